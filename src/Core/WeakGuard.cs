@@ -1,0 +1,12 @@
+namespace Core
+{
+    /// <summary>
+    /// How a combatant reacts to something: weak, neutral or guarding.
+    /// </summary>
+    public enum WeakGuard
+    {
+        Weak,
+        Neutral,
+        Guard
+    }
+}

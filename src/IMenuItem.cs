@@ -1,0 +1,7 @@
+/// <summary>
+/// Menu entries that are loaded from a data value of any type.
+/// </summary>
+public interface IMenuItem
+{
+    void Load<ItemType>(ItemType data);
+}
