@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class AnimatorHelper 
+public static class AnimatorHelper 
 {
     private static IEnumerator PlayAndWaitUntilState(Animator anim, string state)
     {
@@ -15,7 +15,7 @@ public class AnimatorHelper
         }
     }
 
-    public static IEnumerator PlayAnimationAndWaitUntilEnd(Animator anim, string state)
+    public static IEnumerator PlayAnimationAndWaitUntilEnd(this Animator anim, string state)
     {
         yield return PlayAndWaitUntilState(anim, state);
         yield return new WaitForSeconds(anim.GetCurrentAnimatorStateInfo(0).length);
@@ -29,7 +29,7 @@ public class AnimatorHelper
         yield return new WaitForSeconds(anim.GetCurrentAnimatorStateInfo(0).length - leadupTime);
     }
 
-    public static bool IsAnimationFinished(Animator anim)
+    public static bool IsAnimationFinished(this Animator anim)
     {
         // Looping states also pass 1, so this only shows that one loop has finished.
         return anim.GetCurrentAnimatorStateInfo(0).normalizedTime > 1 && !anim.IsInTransition(0);

@@ -140,7 +140,7 @@ public class FieldCombatBridge : MonoBehaviour
                 fieldEnemy.SetActive(false);
             
             // Couldn't avoid the battle, we won!
-            if (exitState == ExitState.Victory)
+            if (exitState == ExitState.VICTORY)
             {
                 // The Lua variable is only set when it already exists, so enemies without a
                 // declared variable record nothing.

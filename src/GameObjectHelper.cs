@@ -4,10 +4,10 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
 
-public class GameObjectHelper
+public static class GameObjectHelper
 {
     // Sets the gameobject and its children's layer given a layer name
-    public static void SetLayerChildren(GameObject go, string layerName)
+    public static void SetLayerChildren(this GameObject go, string layerName)
     {
         // A null or empty name is ignored instead of becoming an unknown layer.
         if(!string.IsNullOrEmpty(layerName))
@@ -17,7 +17,7 @@ public class GameObjectHelper
         }
     }
     // Sets the gameobject's layer given a layer name
-    public static void SetLayer(GameObject go, string layerName)
+    public static void SetLayer(this GameObject go, string layerName)
     {
         if(!string.IsNullOrEmpty(layerName))
             SetLayer(go, LayerMask.NameToLayer(layerName));
@@ -33,7 +33,7 @@ public class GameObjectHelper
     }
 
     // Sets the gameobject's and all the children's layer to the same layer on all the children
-    public static void SetLayerChildren(GameObject go, int layer)
+    public static void SetLayerChildren(this GameObject go, int layer)
     {
         // The true argument includes inactive children, and the root itself is part of the result.
         var children = go.GetComponentsInChildren<Transform>( true );
@@ -56,7 +56,7 @@ public class GameObjectHelper
         }
     }
 
-    public static void SetSortingLayerChildren(GameObject go, string layerName)
+    public static void SetSortingLayerChildren(this GameObject go, string layerName)
     {
         var children = go.GetComponentsInChildren<Renderer>(true);
         foreach(var child in children)
@@ -81,7 +81,7 @@ public class GameObjectHelper
         }
     }
 
-    public static void SetMaskLayerIDChildren(SpriteMask parent, int frontID, int backID)
+    public static void SetMaskLayerIDChildren(this SpriteMask parent, int frontID, int backID)
     {
         parent.frontSortingLayerID = frontID;
         parent.backSortingLayerID = backID;
@@ -101,7 +101,7 @@ public class GameObjectHelper
             UnityEngine.Object.Destroy(o.gameObject);
     }
 
-    public static void ClearChildren(GameObject go)
+    public static void ClearChildren(this GameObject go)
     {   
         foreach(Transform child in go.transform)
         {
@@ -144,7 +144,7 @@ public class GameObjectHelper
         return null;
     }
     
-    public static Transform GetNamedChildRecursive(Transform parent, string childName)
+    public static Transform GetNamedChildRecursive(this Transform parent, string childName)
     {
         // Returns the first match in hierarchy order, including the parent; inactive children are
         // skipped.

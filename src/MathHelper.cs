@@ -22,7 +22,7 @@ public static class MathHelper
     }
 
     // Convert a Hex string to Color(Color32)
-    public static Color32 ToColor(string HexString)
+    public static Color32 ToColor(this string HexString)
     {
         // Parses the string as hex without a prefix; a "#" or "0x" prefix makes int.Parse throw.
         return ToColor(int.Parse(HexString, NumberStyles.HexNumber));

@@ -40,7 +40,7 @@ namespace Combat {
             /// Reading a missing key stores the given default, so later reads return that first
             /// default even if a different one is passed.
             /// </summary>
-            public T Get(string key, T defaultValue) {
+            public T Get(string key, T defaultValue = default) {
                 if (!values.ContainsKey(key)) {
                     values[key] = defaultValue;
                     return defaultValue;

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using ArticyEnums;
 using Consts;
-using PixelCrushers.DialogueSystem.ArticyFormulaParts;
 
 namespace Combat
 {
@@ -158,10 +157,10 @@ namespace Combat
 			float period = Mathf.Clamp(Mathf.Ceil(slopeProportionalSec), 1f, 99);
 			if (continuousDamageBuilt >= period && comb.CurrentLife > downLimit)
 			{
-				wComb.Damage((int)continuousDamageBuilt, measure, main.ui.staveDamageTemplate, downLimit, showDamageNumber: true, isIndirectDamage: false);
+				wComb.Damage((int)continuousDamageBuilt, measure, main.ui.staveDamageTemplate, downLimit, showDamageNumbers: true, damNumOffset: false);
 				if (comb.IsDead())
 				{
-					main.QueueDeath(new List<WorldCombatant> {wComb}, mainCombatant: null);
+					main.QueueDeath(new List<WorldCombatant> {wComb}, interr: null);
 				}
 
 				// Keeps the remainder below one period so leftover build-up carries into the next

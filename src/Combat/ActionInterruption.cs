@@ -280,7 +280,7 @@ namespace Combat
                 }
 
                 // Player turn events, only on player-side actions
-                if (performer.team == TeamLuke.Party)
+                if (performer.team == TeamLuke.Player)
                 {
                     foreach (var enemy in main.targeting.GetEnemies())
                         enemy.CombatantRef.OnPlayerTurnEvent?.Invoke(this);

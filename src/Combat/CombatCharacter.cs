@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using Core;
-using Core.Cutscenes;
-using core;
 using UnityEngine.Serialization;
 using PixelCrushers.DialogueSystem;
 

@@ -386,7 +386,7 @@ namespace Combat
                     DialogueInterruption interr = new DialogueInterruption("Dialogue/Bass Basement/When Babby uses Performance");
                     main.interruptionQueue.QueueInterruption(interr);
 
-                    DamageCalculator dc = CommonObjects.GetDamageCalc();
+                    StatDamageCalculator dc = CommonObjects.GetDamageCalc();
                     main.ChangeGlam(dc.glamMax);
                 }
             }

@@ -3,12 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core;
-using Core.Data;
-using Editor;
 using PixelCrushers.DialogueSystem;
-using Global.Audio;
 using Global.UI;
-using Global.Xml;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

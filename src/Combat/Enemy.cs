@@ -127,7 +127,7 @@ namespace Combat
         /// Stats are rebuilt from scratch in layers: stave bar effect, then current measure, then
         /// the bench bonus when benched, then current stats are recomputed.
         /// </summary>
-        public void RecomputeStats(bool benched)
+        public void RecomputeStats(bool benched = false)
         {
             // For core enemy stats, use enemyItem rather than Measure/Stave
             CombatantRef.ResetStatsLayers();
@@ -265,7 +265,7 @@ namespace Combat
         /// once, the two forms' parents trade places over the given duration, and the index updates
         /// only after the wait.
         /// </summary>
-        public IEnumerator SwapTo(int index, float duration)
+        public IEnumerator SwapTo(int index, float duration = 0f)
         {
             if (index == ActiveSwapIndex) yield break;
 

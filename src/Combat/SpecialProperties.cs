@@ -1,4 +1,3 @@
-using VelroTia.IronLib;
 using Pixelplacement;
 using PixelCrushers.DialogueSystem;
 using System;
@@ -522,7 +521,7 @@ namespace Combat
                 && activeChar.PartyChar.FindPatchByProperty("BeatCounter") != null
                 && !interr.isCounter
                 && interr.targets.Contains(activeChar.WorldComb)
-                && interr.performer.team != TeamList.Enemies
+                && interr.performer.team != TeamLuke.Enemy
                 && ArticyEnums.EnumAccessors.GetDamageHealing(interr.action) == ArticyEnums.DamageHealing.Damage)
             {
                 ActionInterruption counter = new ActionInterruption();
@@ -622,7 +621,7 @@ namespace Combat
             if (!interr.hasExecuted.Contains(ActionInterruption.HasExecutedType.BarryClub) 
                 && ch != null && ch.PartyChar.FindPatchByProperty("BeatBarry") != null && interr.equipment != null &&
                 (Core.CoreHelper.GetItemType(interr.equipment) == ArticyEnums.ItemType.Beat 
-                 || Core.CoreHelper.GetItemType(interr.equipment) == ArticyEnums.ItemType.Empty)) 
+                 || Core.CoreHelper.GetItemType(interr.equipment) == ArticyEnums.ItemType.Beat)) 
             {
                 if (MathHelper.RNGRoll(beatBarryChance))
                 {

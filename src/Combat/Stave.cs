@@ -514,7 +514,7 @@ namespace Combat
         /// </summary>
         private void ApplySpecialMeasureEffects(Item newEffect)
         {
-            if(team == TeamLuke.Party)
+            if(team == TeamLuke.Player)
             {
                 CheckPetSummon(newEffect);
                 CheckParalyze();

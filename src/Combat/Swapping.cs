@@ -127,7 +127,7 @@ namespace Combat
                 return;
 
             // Passing true ignores this frame's Interact press, so the bumpers don't flicker.
-            Combat.UI.CombatUI.BumperVisibility bumperVis = SwappingEnabled(true) ? Combat.UI.CombatUI.BumperVisibility.Active : Combat.UI.CombatUI.BumperVisibility.Inactive;
+            Combat.UI.CombatUI.BumperVisibility bumperVis = SwappingEnabled(true) ? Combat.UI.CombatUI.BumperVisibility.Shown : Combat.UI.CombatUI.BumperVisibility.Inactive;
             main.ui.SetSwappingActive(bumperVis);
         }
 
@@ -176,7 +176,7 @@ namespace Combat
                     && (ignoreButtonPress || !input.GetButtonDown("Interact"))
                     && !midTweenAnim
                     && !Logging.GetComponent<Combat.UI.CombatCallForHelp>(main.ui.gameObject).IsShowing()
-                    && (main.state == State.START || main.IsPlayerTurnMenuShowing());
+                    && (main.state == State.PAUSED || main.IsPlayerTurnMenuShowing());
         }
 
         private void SwapWorldChars(int originalIndex, int newIndex)

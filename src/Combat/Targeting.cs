@@ -7,6 +7,7 @@ using Rewired;
 using PixelCrushers.DialogueSystem;
 using Animancer;
 using UnityEngine.UI;
+using ArticyEnums;
 
 namespace Combat
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Player;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif

@@ -5,7 +5,7 @@ using UnityEngine;
 using ArticyEnums;
 
 using PixelCrushers.DialogueSystem;
-using static DeathState;
+using static Combat.DeathState;
 using DamageNumberBuffer = Global.CircularBuffer<Combat.UI.DamageNumber>;
 using static ArticyEnums.DamageHealing;
 
@@ -84,7 +84,7 @@ namespace Combat
         /// </summary>
         /// <param name="damage">Damage amount (usually positive)</param>
         /// <param name="action">Action this damage emerged from</param>
-        public void Damage(int damage, Item action, GameObject dmgTemplate, float min, bool showDamageNumbers, bool damNumOffset)
+        public void Damage(int damage, Item action, GameObject dmgTemplate, float min = 0f, bool showDamageNumbers = true, bool damNumOffset = true)
         {
             // Revival applies only to dead combatants. It puts them back to Alive before the
             // healing below.

@@ -1,12 +1,11 @@
 using UnityEngine;
 using PixelCrushers.DialogueSystem;
 using ArticyEnums;
-using Extensions;
 using Combat;
 
 namespace Core
 {
-    public class CoreHelper
+    public static class CoreHelper
     {
         /// <summary>
         /// A mod costs its reduced amount when its class matches the character's or the character
@@ -35,7 +34,7 @@ namespace Core
         /// Percent costs scale by max hype and truncate; 25 with max hype 90 gives 22. Percent mode
         /// needs a non-null character.
         /// </summary>
-        public static int GetHypeCost(Item mod, PartyCharacter ch)
+        public static int GetHypeCost(this Item mod, PartyCharacter ch)
         {
             var hypeCost = GetHypeCostBase(mod, ch);
             var usageList = EnumAccessors.GetStatUsageList(mod);
@@ -64,12 +63,12 @@ namespace Core
             return hypeCost;
         }
 
-        public static string GetMoneyText(string moneyAmount)
+        public static string GetMoneyText(this string moneyAmount)
         {
             return "$" + moneyAmount;
         }
 
-        public static bool HasItem(Item item)
+        public static bool HasItem(this Item item)
         {
             return CommonObjects.GetInventory().HasItem(item.Name);
         }
@@ -77,7 +76,7 @@ namespace Core
         /// <summary>
         /// Follows the UpgradedBeat chain until a held beat is found or the chain ends.
         /// </summary>
-        public static bool HasBeatOrUpgradedVersion(Item baseBeat)
+        public static bool HasBeatOrUpgradedVersion(this Item baseBeat)
         {
             Item item = baseBeat;
             while (item != null)
@@ -91,12 +90,12 @@ namespace Core
             return false;
         }
 
-        public static void AddItem(Item item)
+        public static void AddItem(this Item item)
         {
             CommonObjects.GetInventory().AddItem(item.Name, true);
         }
 
-        public static ItemType GetItemType(Item item)
+        public static ItemType GetItemType(this Item item)
         {
             // A missing slot logs the item name, then the next line throws.
             var itemTypeSlot = DialogueManager.MasterDatabase.GetSlot(item, "ItemTypeSlot");

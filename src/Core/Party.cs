@@ -1,11 +1,5 @@
-using Articy.VelroTia;
-using Articy.VelroTia.GlobalVariables;
-using Core.Combat;
-using Core.Global;
-using Drivers.Common;
 using FMODUnity;
 using Global;
-using Global.Extensions;
 using PixelCrushers.DialogueSystem;
 using System;
 using System.Collections.Generic;
@@ -231,7 +225,7 @@ namespace Core
             }
         }
 
-        public int NextChar(int charIndex, int dir)
+        public int NextChar(int charIndex, int dir = 1)
         {
             // Adding Count before the modulo keeps a negative dir from giving a negative index.
             // For example (0 - 1 + 3) % 3 = 2. This only holds for dir no smaller than -Count, and

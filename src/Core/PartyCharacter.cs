@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using Articy.ZalvoZa;
 using Combat;
 using Field;
 using Global;
@@ -93,7 +92,7 @@ namespace Core
             CombatantRef.CurrentHype = CombatantRef.Current.MaxHype;
         }
 
-        public void RecomputeStats(ActionBar actionBar, bool isCounter)
+        public void RecomputeStats(ActionBar actionBar, bool isCounter = false)
         {
             RecomputeStats(CombatantRef, GetClass(), EquippedPatches, actionBar, isCounter);
         }

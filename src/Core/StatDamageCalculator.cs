@@ -75,7 +75,7 @@ namespace Core
         /// A negative value lowers the stat and a positive one raises it; min lets a caller keep a
         /// target above zero.
         /// </summary>
-        public void ApplyDamage(int value, Combatant comb, FormulaApplication app, float min)
+        public void ApplyDamage(int value, Combatant comb, FormulaApplication app, float min = 0)
         {
             switch (app)
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Combat;
-using Extensions;
 using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;

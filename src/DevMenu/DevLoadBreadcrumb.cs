@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine.Networking;
 using Global;
-using Extensions;
 using PixelCrushers;
 using PixelCrushers.DialogueSystem;
 

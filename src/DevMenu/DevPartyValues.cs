@@ -3,7 +3,6 @@ using UnityEngine;
 using Combat;
 using PixelCrushers.DialogueSystem;
 using System.Linq;
-using Extensions;
 using Global;
 using System;
 using static Combat.CombatCharacter;

@@ -7,11 +7,9 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using Field;
-using Extensions;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using Global;
-using RichPresence;
 using System.Collections;
 
 namespace DevMenu

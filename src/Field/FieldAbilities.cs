@@ -4,7 +4,7 @@ using Field.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Events;
-using Consts.Core;
+using static Consts.Core;
 using PixelCrushers.DialogueSystem;
 using Global.UI;
 

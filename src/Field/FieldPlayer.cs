@@ -1,7 +1,5 @@
 using Core;
-using Core.AbilityImpls;
 using Global;
-using Global.Save;
 using Pixelplacement;
 using PixelCrushers;
 using PixelCrushers.DialogueSystem;

@@ -1,5 +1,4 @@
 using Combat.UI;
-using Core.AbilityImpls;
 using Field.UI;
 using Global;
 using PixelCrushers.DialogueSystem;

@@ -36,7 +36,7 @@ namespace Global
 			prevSnapshot = now;
 		}
 
-		public StringBuilder GetPlaytimeString(bool seconds)
+		public StringBuilder GetPlaytimeString(bool seconds = false)
 		{
 			TimeSpan ts = TimeSpan.FromSeconds(party.playTime);
 			timerBuilder.Length = 0;

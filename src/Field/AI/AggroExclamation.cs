@@ -1,4 +1,3 @@
-using Field.Machine;
 
 namespace Field.AI
 {

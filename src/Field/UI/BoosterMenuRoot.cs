@@ -1,4 +1,3 @@
-using Character;
 
 namespace Field.UI
 {

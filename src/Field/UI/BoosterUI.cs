@@ -1,5 +1,4 @@
 using Core;
-using Field.EncounterComponents;
 using Global;
 using Global.UI;
 using PixelCrushers.DialogueSystem;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Core;
-using Field.EncounterComponents;
 using UnityEngine;
 
 namespace Field.UI

@@ -1,5 +1,4 @@
 using Core;
-using Field.EncounterComponents;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using Core;
-using Field.EncounterComponents;
 using PixelCrushers.DialogueSystem;
 using System.Collections.Generic;
 using Global;

@@ -1,6 +1,5 @@
 namespace Field.UI
 {
-    using Configuration;
     using Core;
     using UnityEngine;
 

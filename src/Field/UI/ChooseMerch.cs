@@ -1,5 +1,3 @@
-using Character;
-using Field.Configuration;
 
 namespace Field.UI
 {

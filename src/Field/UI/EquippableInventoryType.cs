@@ -1,12 +1,9 @@
 using Global.UI;
-using Global.UI.Alert;
-using Global.UI.Buttons;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using AlertData = Global.UI.Alert.AlertData;
 
 namespace Field.UI
 {

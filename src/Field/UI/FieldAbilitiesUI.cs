@@ -1,4 +1,3 @@
-using Field.EncounterComponents;
 using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Field.EncounterComponents;
 using Global;
 using Global.UI;
 using Rewired;

@@ -44,7 +44,7 @@ namespace Field.UI
             menuItem.Load(gear);
             
             // Only Gear items carry a hype cost; every other type clears the warning.
-            if (gear.item.GetItemType() == ItemType.Gear) //if the item is gear, determine if the hype cost for this char is incurrable
+            if (gear.item.GetItemType() == ArticyEnums.ItemType.Mod) //if the item is gear, determine if the hype cost for this char is incurrable
             {
                 PartyCharacter curChar = ui.gear.charSelector.GetSelectedCharacter();
                 int hypeCost = gear.item.GetHypeCost(curChar);
@@ -60,7 +60,7 @@ namespace Field.UI
             var mainMenuUI = CommonObjects.GetMainMenuUI();
             
             // Core slot 1 opens the core picker; every other slot uses the generic gear picker.
-            if (slot == 1 && inventoryType == EquippableInventoryType.Core)
+            if (slot == 1 && inventoryType == EquippableInventoryType.Mods)
             {
                 mainMenuUI.gear.CoreClick();
             }

@@ -1,5 +1,4 @@
 using ArticyEnums;
-using Common;
 using Field.UI;
 using System.Collections.Generic;
 using TMPro;
@@ -59,7 +58,7 @@ namespace Field.UI
             {
                 Item areaSlot = DialogueManager.MasterDatabase.GetSlot(gig, "AreaSlot");
                 string areaSet = areaSlot.LookupValue("GigSet");
-                Variable showSet = DialogueLua.GetVariable("GigSet." + areaSet);
+                Lua.Result showSet = DialogueLua.GetVariable("GigSet." + areaSet);
                 
                 // A gig is listed only when the Lua variable GigSet.<set of its area> is true.
                 if (showSet.AsBool)

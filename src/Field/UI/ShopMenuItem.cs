@@ -29,7 +29,7 @@ namespace Field.UI {
             UIHelper.SetText(price, CoreHelper.GetMoneyText(item.LookupValue("Price")));
             // Only Stave items fill the character icon, using the portrait of their eligible
             // character; other items leave it unchanged.
-            if (CoreHelper.GetItemType(item) == ArticyEnums.ItemType.Stave) {
+            if (CoreHelper.GetItemType(item) == ArticyEnums.ItemType.Mod) {
                 Item partyChar = DialogueManager.MasterDatabase.GetSlot(item, "EligibleCharacter");
                 characterIcon.sprite = CommonObjects.GetGlobalSprite(partyChar, "StavePortrait");
             }

@@ -1,13 +1,10 @@
 using Field.AI;
-using Field.Machine;
 using FMODUnity;
 
 namespace Field.UI
 {
     using ArticyEnums;
     using Audio;
-    using Character;
-    using Configuration;
     using Core;
     using Global.UI;
     using PixelCrushers.DialogueSystem;

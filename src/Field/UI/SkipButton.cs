@@ -3,7 +3,6 @@ namespace Field.UI
     using AI;
     using ArticyEnums;
     using Audio;
-    using Character;
     using Core;
     using PixelCrushers.DialogueSystem;
     using PixelCrushers.DialogueSystem.SequencerCommands;

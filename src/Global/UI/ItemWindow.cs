@@ -69,7 +69,7 @@ namespace Global.UI{
             }
         }
 
-        public void Load(Item item, PartyCharacter ch){
+        public void Load(Item item, PartyCharacter context = null){
             // An empty or null inventory entry hides the whole panel rather than showing stale
             // data.
             if(CommonObjects.GetInventory().IsNullOrEmpty(item)){
@@ -119,7 +119,7 @@ namespace Global.UI{
             // Attack and Merch share the damage type display, so this switch is separate from the
             // per-type one below.
             switch(type){
-                case ArticyEnums.ItemType.Attack:
+                case ArticyEnums.ItemType.Mod:
                 case ArticyEnums.ItemType.Merch:
                     g.showDamageType = true;
                     Item damageTypeSlot = DialogueManager.MasterDatabase.GetSlot(actionSlot, "DamageTypeSlot");
@@ -139,14 +139,14 @@ namespace Global.UI{
                     g.showHype = true;
                     // Example result is the Hype string, the separator, a space, then the cost for
                     // this character.
-                    UIHelper.SetText(modHypeCost, gameStrings.LookupString("CoreStrings", "Hype") + gameStrings.LookupString("MiscStrings", "Separator") + " " + CoreHelper.GetHypeCostDisplay(item, ch));
+                    UIHelper.SetText(modHypeCost, gameStrings.LookupString("CoreStrings", "Hype") + gameStrings.LookupString("MiscStrings", "Separator") + " " + CoreHelper.GetHypeCostDisplay(item, context));
                     UIHelper.SetImageSprite(modEligibleCharIcon, CommonObjects.GetGlobalSprite(charSlot, "StavePortrait"));
                     UIHelper.SetText(modEligibleCharName, charSlot.LookupValue("DisplayName"));
 
                     // Shown glam is per-hit glam after the character's bonus times the hit count,
                     // e.g. 5 per hit over 3 hits shows 15.
                     int glam = actionSlot.LookupInt("GlamAmount");
-                    glam = CommonObjects.GetDamageCalc().ApplyMoreGlam(glam, ch);
+                    glam = CommonObjects.GetDamageCalc().ApplyMoreGlam(glam, context);
                     glam *= actionSlot.LookupInt("NumberOfHits");
                     // Hidden when zero or when the party has not unlocked glam, even though the
                     // text is still set.

@@ -15,7 +15,7 @@ namespace Global.UI{
 		private List<GameObject> menuItems;
 
 		/////returns the selected gameobject if there is one
-		public GameObject Load<ItemType>(List<ItemType> data, int selectIndex){
+		public GameObject Load<ItemType>(List<ItemType> data, int selectIndex = 0){
 			// Old entries are cleared on every load, so the list only ever holds the current data.
 			GameObjectHelper.ClearChildren(gameObject);
 			menuItems = new List<GameObject>();

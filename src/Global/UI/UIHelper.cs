@@ -48,7 +48,7 @@ namespace Global.UI{
         }
 
         //set active helper function for objects
-        public static void SetActive(GameObject obj, bool enabled){
+        public static void SetActive(GameObject obj, bool enabled = true){
             if(obj != null){
                 obj.SetActive(enabled);
             }
@@ -58,7 +58,7 @@ namespace Global.UI{
         /// Suppresses the player-only event for this selection, then restores the flag for later
         /// player input.
         /// </summary>
-        public static void SelectObject(GameObject selection){
+        public static void SelectObject(GameObject selection = null){
             SelectableItem s = selection == null ? null : selection.GetComponent<SelectableItem>();
             if(s != null){
                 s.FirePlayerSelect = false;

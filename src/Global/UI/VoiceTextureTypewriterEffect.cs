@@ -5,6 +5,9 @@ namespace Global.UI
 {
     public class VoiceTextureTypewriterEffect : TextMeshProTypewriterEffect
     {
+        public string FMODNickname;
+        public float voicePitch;
+
         /// <summary>
         /// Adds a per-letter voice sound on top of the base character audio; a speaker with no
         /// nickname gets only the base sound.

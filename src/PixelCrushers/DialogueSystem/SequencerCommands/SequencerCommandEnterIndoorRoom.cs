@@ -19,8 +19,8 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
             var fieldRoom = GetSubject(0);
             var indoorRoom = GetSubject(1);
 
-            var indoors = fieldRoom.gameObject.GetComponent<Field.Indoors>();
-            var room = indoorRoom.gameObject.GetComponent<Field.IndoorRoom>();
+            var indoors = fieldRoom.gameObject.GetComponent<global::Field.Indoors>();
+            var room = indoorRoom.gameObject.GetComponent<global::Field.IndoorRoom>();
 
             indoors.Enter(room);
             Stop();

@@ -19,7 +19,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
             // logged. The command stops either way, so a missing actor never stalls the sequence.
             if(fieldEntityObj != null && fieldEntityObj.gameObject.activeInHierarchy
                 && toThisTransformObj != null && toThisTransformObj.gameObject.activeInHierarchy)
-                fieldEntityObj.gameObject.GetComponent<Field.FieldEntity>().FaceToward(toThisTransformObj.transform);
+                fieldEntityObj.gameObject.GetComponent<global::Field.FieldEntity>().FaceToward(toThisTransformObj.transform);
             else
                 Debug.LogError("FaceToward: object not found or inactive.");
 

@@ -36,7 +36,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
         private float endTime;
         private Vector3 originalPosition;
         private Quaternion originalRotation;
-        private Field.FieldEntity entity;
+        private global::Field.FieldEntity entity;
 
         private Vector2 delta;
 
@@ -72,7 +72,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
 
             // The subject must carry a FieldEntity. It is disabled while the move runs and
             // re-enabled in OnDestroy.
-            entity = subject.gameObject.GetComponent<Field.FieldEntity>();
+            entity = subject.gameObject.GetComponent<global::Field.FieldEntity>();
 
             if (DialogueDebug.logInfo) Debug.Log(string.Format(CultureInfo.InvariantCulture, "{0}: Sequencer: MoveObjectTo({1}, {2}, {3}, {4})", new System.Object[] { DialogueDebug.Prefix, target, subject, duration, nameOptional }));
             if ((target == null) && DialogueDebug.logWarnings) Debug.LogWarning(string.Format("{0}: Sequencer: MoveObjectTo() target '{1}' wasn't found.", new System.Object[] { DialogueDebug.Prefix, GetParameter(0) }));

@@ -20,7 +20,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
             // A missing subject is skipped silently. The angle goes to SetFacing as given, e.g. 90
             // faces right.
             if(fieldEntityObj != null)
-                fieldEntityObj.gameObject.GetComponent<Field.FieldEntity>().SetFacing(GetParameterAsFloat(1));
+                fieldEntityObj.gameObject.GetComponent<global::Field.FieldEntity>().SetFacing(GetParameterAsFloat(1));
             Stop();
         }
 

@@ -38,7 +38,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
             duration = GetParameterAsFloat(2);
 
             //Check if field entity exist and if we want to call Spline()
-            var entity = (subject.GetComponent<Field.FieldEntity>());
+            var entity = (subject.GetComponent<global::Field.FieldEntity>());
             // Entity calls happen only when the flag is true (the default) and a FieldEntity
             // exists, so plain transforms can follow a spline too.
             doEntityShit = GetParameterAsBool(3, true) && entity != null;
