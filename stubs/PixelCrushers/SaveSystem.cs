@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using UnityEngine;
 
 namespace PixelCrushers
@@ -126,7 +127,11 @@ namespace PixelCrushers
 		[SerializeField] int m_framesToWaitBeforeApplyData = 1;
 
 		static readonly List<Saver> savers = new List<Saver>();
-		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { IncludeFields = true };
+		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions
+		{
+			IncludeFields = true,
+			NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals
+		};
 		static SavedGameData m_savedGameData = new SavedGameData();
 		static SavedGameDataStorer m_storer;
 		static SceneTransitionManager m_sceneTransitionManager;

@@ -1,7 +1,6 @@
 // Stand-in for the Dialogue System's sequencer command base (PixelCrushers.DialogueSystem.SequencerCommands.
 // SequencerCommand) and its built-in Fade command. The base declares no Awake/Start/Update/OnDestroy: the game's
 // commands declare their own.
-using System;
 using System.Globalization;
 using UnityEngine;
 

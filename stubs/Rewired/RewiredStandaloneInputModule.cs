@@ -1,6 +1,8 @@
 // Stands in for Rewired.Integration.UnityUI.RewiredStandaloneInputModule, the UI input module on the
-// EventSystem object: it keeps the pointer flags that the game sets.
+// EventSystem object: it keeps the pointer flags that the game sets, and each frame turns player 0's
+// UI actions into the EventSystem's move, submit and cancel on the selected object.
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Rewired.Integration.UnityUI
 {
@@ -9,5 +11,25 @@ namespace Rewired.Integration.UnityUI
 		public bool allowMouseInput { get; set; } = true;
 		public bool allowMouseInputIfTouchSupported { get; set; } = true;
 		public bool allowTouchInput { get; set; } = true;
+
+		public string horizontalAxis = "UIHorizontal";
+		public string verticalAxis = "UIVertical";
+		public string submitButton = "Submit";
+		public string cancelButton = "Cancel";
+
+		void Update()
+		{
+			if (EventSystem.current == null || EventSystem.current.gameObject != gameObject)
+				return;
+			Player player = ReInput.players.GetPlayer(0);
+			if (player.GetButtonDown(horizontalAxis))
+				EventSystem.SendMove(player.GetAxisRaw(horizontalAxis) < 0f ? MoveDirection.Left : MoveDirection.Right);
+			if (player.GetButtonDown(verticalAxis))
+				EventSystem.SendMove(player.GetAxisRaw(verticalAxis) < 0f ? MoveDirection.Down : MoveDirection.Up);
+			if (player.GetButtonDown(submitButton))
+				EventSystem.SendSubmit();
+			if (player.GetButtonDown(cancelButton))
+				EventSystem.SendCancel();
+		}
 	}
 }
