@@ -382,7 +382,7 @@ namespace Field
 
             for (int i = 0; i < party.Chars.Count; ++i)
             {
-                var casual = cutscenePlayers[i];
+                var casual = cutscenePlayers[party.Chars[i].characterIndex];
 
                 var go = casual.gameObject;
                 go.SetActive(true);

@@ -23,7 +23,7 @@ namespace Field
             // Usables whose parsed name is empty show no prompt.
             if (usableName.Length > 0)
             {
-                var tmpUI = selector.GetComponentInChildren<TextMeshProUGUI>();
+                var tmpUI = selector.GetComponentInChildren<TextMeshProUGUI>(true);
                 UIHelper.SetText(tmpUI, usableName);
                 selector.SetActive(true);
             }

@@ -7,7 +7,8 @@ namespace Gamestore
 {
     public class GamestoreManager : MonoBehaviour
     {
-        private Core.Inventory inventory;
+        // Looked up on each use: a restart replaces the core objects and their inventory.
+        private Core.Inventory inventory => CommonObjects.GetInventory();
         public Gamestore ActiveGamestore { get; private set; }
 
         void Awake()
@@ -16,9 +17,6 @@ namespace Gamestore
             ActiveGamestore = new GOGGamestore();
             
             ActiveGamestore.Init();
-
-            // SubmitItemStats depends on this, so it must not be called before Awake.
-            inventory = CommonObjects.GetInventory();
         }
 
         void Update()

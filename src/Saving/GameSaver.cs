@@ -42,9 +42,10 @@ namespace Saving
     public MetaInfoSaver metaInfoSaver;
 
     /// <summary>
-    /// Remembered here because the saveEnded callback carries no prefix.
+    /// Remembered here because the saveEnded callback carries no prefix or slot.
     /// </summary>
     string prefixToSave = string.Empty;
+    int slotToSave;
 
     string prevSceneName;
 
@@ -73,6 +74,7 @@ namespace Saving
     public void SaveGameAtSlot(string prefix, int slot)
     {
       prefixToSave = prefix;
+      slotToSave = slot;
       if(SaveSystem.instance != null)
       {
         SaveSystem.SaveToSlot(prefix, slot);
@@ -89,10 +91,10 @@ namespace Saving
       SaveGameAtSlot(MANUAL_SAVE_PREFIX, slot);
     }
 
-    // Called when the game has saved. Updates the save order of the slot's files.
+    // Called when the game has saved. Updates the save order of the saved slot's files.
     public void OnSaveEnded()
     {
-      SetSaveOrders(prefixToSave, slot);
+      SetSaveOrders(prefixToSave, slotToSave);
     }
 
     /// Retrieves the prefixes for files in the given slot in order from most recent to least recent.

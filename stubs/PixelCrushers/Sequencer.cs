@@ -78,14 +78,14 @@ namespace PixelCrushers.DialogueSystem
 			}
 		}
 
-		// The subtitle's end time replaces {{end}} in the sequence.
+		// The subtitle's end time replaces {{end}} in the sequence; [var=] and [lua()] tags are replaced as in the text.
 		internal void PlaySequence(string sequence, Transform speaker, Transform listener, float subtitleEnd = 0)
 		{
 			this.speaker = speaker;
 			this.listener = listener;
 			playing = true;
 			var now = DialogueTime.time;
-			foreach (var text in Split(sequence ?? "", ';'))
+			foreach (var text in Split(FormattedText.ParseCode(sequence ?? ""), ';'))
 			{
 				var q = Parse(text.Replace("{{end}}", subtitleEnd.ToString(CultureInfo.InvariantCulture)), now);
 				if (q != null) queued.Add(q);

@@ -156,6 +156,9 @@ namespace UnityEngine
 		public Transform Find(string n)
 		{
 			Transform t = this;
+			// As in Unity, an empty path names the transform itself.
+			if (n.Length == 0)
+				return t;
 			foreach (string part in n.Split('/'))
 			{
 				Transform next = null;

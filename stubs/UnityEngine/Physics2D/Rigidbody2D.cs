@@ -11,6 +11,7 @@ namespace UnityEngine
 	public sealed class Rigidbody2D : Component
 	{
 		internal bool sleeping;
+		Vector2 force;
 
 		public Vector2 velocity;
 		public float angularVelocity;
@@ -27,15 +28,20 @@ namespace UnityEngine
 			sleeping = false;
 		}
 
+		// A force is applied to the velocity at the next step, as in Unity (a velocity set before then keeps it).
 		public void AddForce(Vector2 force)
 		{
 			sleeping = false;
-			velocity += force * (Time.fixedDeltaTime / (mass > 0f ? mass : 1f));
+			this.force += force;
 		}
 
 		internal void Step(float dt)
 		{
-			if (sleeping || (velocity.x == 0f && velocity.y == 0f))
+			if (sleeping)
+				return;
+			velocity += force * (dt / (mass > 0f ? mass : 1f));
+			force = Vector2.zero;
+			if (velocity.x == 0f && velocity.y == 0f)
 				return;
 			transform.position = transform.position + (Vector3)(velocity * dt);
 		}

@@ -27,8 +27,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
                 // parsed by MathHelper.ToColor before the alpha is applied.
                 if (!string.IsNullOrEmpty(colorString))
                     UIHelper.SetImageColor(image, MathHelper.ToColor(colorString));
-                UIHelper.SetImageAlpha(image, targetAlpha);
-                UIHelper.FadeImage(image, targetAlpha, delaySeconds, durationSeconds);
+                UIHelper.FadeImage(image, image.color.a, targetAlpha, durationSeconds);
             }
             Stop();
         }

@@ -1,0 +1,68 @@
+// The start: small helpers with which the scene builders make objects and set fields as the inspector would.
+// (Inside a class that has its own Build() method, name this class as global::Build.)
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static class Build
+{
+	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+	// An inactive GameObject with the given components (activate it once its fields are set).
+	public static GameObject Object(string name, Transform parent = null, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		if (parent != null)
+			go.transform.SetParent(parent, false);
+		foreach (Type t in components)
+			go.AddComponent(t);
+		return go;
+	}
+
+	// A component of type T added to go.
+	public static T Add<T>(GameObject go) where T : Component
+	{
+		return go.AddComponent<T>();
+	}
+
+	// An inactive child of parent carrying a T.
+	public static T Child<T>(string name, Transform parent) where T : Component
+	{
+		return Object(name, parent).AddComponent<T>();
+	}
+
+	// Sets a field (public or private, declared on the type or a base type) as a scene file would.
+	public static void Set(object target, string field, object value)
+	{
+		Field(target.GetType(), field).SetValue(target, value);
+	}
+
+	public static T Get<T>(object target, string field)
+	{
+		return (T)Field(target.GetType(), field).GetValue(target);
+	}
+
+	// Calls a method (public or private) by name.
+	public static object Call(object target, string method, params object[] args)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			MethodInfo m = t.GetMethod(method, Fields | BindingFlags.Static);
+			if (m != null)
+				return m.Invoke(target, args);
+		}
+		throw new MissingMethodException(target.GetType().Name, method);
+	}
+
+	static FieldInfo Field(Type type, string field)
+	{
+		for (Type t = type; t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, Fields);
+			if (f != null)
+				return f;
+		}
+		throw new MissingFieldException(type.Name, field);
+	}
+}

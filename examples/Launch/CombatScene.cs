@@ -1,0 +1,549 @@
+// The start: the Combat scene's objects (CombatMain with its parts and the turn menu's state machine, the staves,
+// the character slots, the combat UI, TroopBGParent) and the Addressables prefabs that combat loads (the troops,
+// the backgrounds, the effect animations and the stave animations), as the scene and prefab files hold them.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using ArticyEnums;
+using Audio;
+using Combat;
+using Combat.UI;
+using Global;
+using Global.UI;
+using PixelCrushers.DialogueSystem;
+using TMPro;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using B = global::Build;
+
+public static class CombatScene
+{
+	// Addressables keys of the troops and the background that the field's encounters name.
+	public const string PythonTroop = "Troops/Slimes";
+	public const string ShrubTroop = "Troops/Shrubs";
+	public const string Background = "Backgrounds/Town";
+
+	public static void Build()
+	{
+		RegisterPrefabs();
+
+		// The staves start first: CombatMain reads their measures in its Start.
+		Stave playerStave = Stave("PlayerStave", TeamLuke.Player);
+		Stave enemyStave = Stave("EnemyStave", TeamLuke.Enemy);
+		playerStave.otherStave = enemyStave;
+		enemyStave.otherStave = playerStave;
+		playerStave.gameObject.SetActive(true);
+		enemyStave.gameObject.SetActive(true);
+
+		GameObject root = B.Object("CombatMain");
+		root.tag = "CombatMain";
+		CombatMain main = root.AddComponent<CombatMain>();
+		foreach (Type t in new[] { typeof(InterruptionQueue), typeof(Swapping), typeof(Targeting), typeof(SpecialProperties),
+			typeof(Pets), typeof(EffectAnims), typeof(CombatEnemyAI), typeof(Performances) })
+			root.AddComponent(t);
+		Fill(root, 2);
+		B.Set(main, "enemySwapDuration", 0.5f);
+		B.Set(main, "playerTurnFMODNick", "PlayerTurn");
+		B.Set(main, "runDuration", 0.5f);
+		B.Set(main, "escapeActionItemName", "[Action] Escape");
+		B.Set(main, "lifeLeechActionItemName", "[Action] Life Leech Heal");
+		B.Set(root.GetComponent<Swapping>(), "playerSwapDuration", 0.25f);
+		B.Set(root.GetComponent<Pets>(), "petBonusName", "Pet Bonus");
+		B.Set(root.GetComponent<Pets>(), "pets", new StringGameObjectDictionary { { "Cuttlebuddy", Pet("Cuttlebuddy", root.transform) } });
+		SpecialProperties special = root.GetComponent<SpecialProperties>();
+		B.Set(special, "basketballMaxPoints", 10);
+		foreach (string list in new[] { "hotTakeActionNames", "arhythmicActions" })
+			B.Set(special, list, new List<string>());
+		Performances perfs = root.GetComponent<Performances>();
+		main.perfs = perfs;
+		B.Set(perfs, "main", main);
+		B.Set(perfs, "performanceBgs", new StringGameObjectDictionary());
+		B.Set(perfs, "flybyPortraits", new List<Image>());
+		B.Set(perfs, "barEffectClearName", "[Bar Effect] Clear");
+		B.Set(perfs, "perfReviveActionName", "[Action] Revive");
+		EffectAnims effects = root.GetComponent<EffectAnims>();
+		B.Set(effects, "main", main);
+		CombatStates.TurnMenu(root);
+		main.playerStave = playerStave;
+		main.enemyStave = enemyStave;
+		root.SetActive(true);
+
+		GameObject troopParent = B.Object("TroopBGParent");
+		troopParent.tag = "TroopBGParent";
+		troopParent.SetActive(true);
+		B.Child<MusicPlayer>("Combat", null).gameObject.SetActive(true);
+
+		main.chars = new List<CombatCharacter>();
+		for (int i = 0; i < GlobalScene.CharNames.Length; i++)
+		{
+			GameObject slot = B.Object(GlobalScene.CharNames[i] + "Slot");
+			slot.transform.position = new Vector3(-3f - i, -i, 0f);
+			GameObject ch = B.Object(GlobalScene.CharNames[i] + "Combat", slot.transform, typeof(CombatCharacter), typeof(ActionBar), typeof(AnimationEvents));
+			FieldScene.Entity(ch);
+			WorldCombatant wc = ch.GetComponent<WorldCombatant>();
+			wc.team = TeamLuke.Player;
+			wc.actionBar = ch.GetComponent<ActionBar>();
+			wc.selfStave = main.playerStave;
+			wc.runDestinationOffset = new Vector3(2f, 0f, 0f);
+			Fill(ch, 1);
+			main.chars.Add(ch.GetComponent<CombatCharacter>());
+			slot.SetActive(true);
+		}
+
+		// The intro: once the party and the troop have run in, the battle starts.
+		GameObject intro = Cutscene("IntroCutscene", null, "SendMessage(Resume,,CombatMain)@0.75");
+		intro.GetComponent<DialogueSystemTrigger>().trigger = DialogueSystemTriggerEvent.OnStart;
+		intro.SetActive(true);
+		main.ui = CombatUI(main);
+		B.Set(main, "exitToTitle", ExitToTitle());
+		main.ui.gameObject.SetActive(true);
+	}
+
+	static Stave Stave(string name, TeamLuke team)
+	{
+		GameObject go = B.Object(name, null, typeof(RectTransform));
+		Stave stave = go.AddComponent<Stave>();
+		Fill(go, 1);
+		stave.team = team;
+		B.Set(stave, "barEffectXScale", team == TeamLuke.Player ? 1f : -1f);
+		stave.stavePositions = new List<RectTransform>();
+		stave.staveCenterPositions = new List<RectTransform>();
+		List<GameObject> selections = new List<GameObject>();
+		for (int i = 0; i < 4; i++)
+		{
+			stave.stavePositions.Add(B.Child<RectTransform>("Slot" + i, go.transform));
+			stave.staveCenterPositions.Add(B.Child<RectTransform>("Center" + i, go.transform));
+			selections.Add(B.Object("Selection" + i, go.transform));
+			stave.stavePositions[i].gameObject.SetActive(true);
+			stave.staveCenterPositions[i].gameObject.SetActive(true);
+		}
+		B.Set(stave, "selectionEffects", selections);
+		return stave;
+	}
+
+	static CombatUI CombatUI(CombatMain main)
+	{
+		GameObject go = B.Object("CombatUI", null, typeof(RectTransform), typeof(Canvas));
+		CombatUI ui = go.AddComponent<CombatUI>();
+		go.AddComponent<CombatCallForHelp>();
+		ui.canvas = go.GetComponent<RectTransform>();
+		ui.turnMenu = TurnMenu(go.transform, main);
+		ui.playerActionBar = Slider("PlayerActionBar", go.transform);
+		ui.petActionBar = Slider("PetActionBar", go.transform);
+		ui.enemyActionBar = Slider("EnemyActionBar", go.transform);
+		ui.glamBar = B.Child<LiveNumberBar>("GlamBar", go.transform);
+		ui.glamBar.gameObject.AddComponent<Animator>();
+		Fill(ui.glamBar.gameObject, 1);
+		ui.cursorTemplate = B.Object("Cursor", go.transform, typeof(RectTransform));
+		Fill(go, 3);
+		ui.namePlateShowTime = 1f;
+		ui.namePlateDelayTime = 0.25f;
+		ui.charPanels = new List<CharacterPanel>();
+		for (int i = 0; i < 3; i++)
+		{
+			CharacterPanel panel = B.Child<CharacterPanel>("CharacterPanel" + i, go.transform);
+			panel.gameObject.AddComponent<Animator>();
+			Fill(panel.gameObject, 2);
+			B.Set(panel, "characterIndex", i);
+			ui.charPanels.Add(panel);
+		}
+		ui.playlistMenuItems = new List<PlaylistMenuItem>();
+		for (int i = 0; i < 3; i++)
+		{
+			PlaylistMenuItem item = B.Child<PlaylistMenuItem>("Playlist" + i, ui.playlistContainer.transform);
+			Fill(item.gameObject, 1);
+			ui.playlistMenuItems.Add(item);
+		}
+		B.Set(go.GetComponent<CombatCallForHelp>(), "helpTabs", new List<MeasureHelpTab>());
+		B.Set(ui.directSwapUI, "slices", new List<DirectSwapCharacter>());
+		ui.enemyActionBarParent.gameObject.SetActive(true);
+		DamageTemplate(ui.normalDamageTemplate);
+		DamageTemplate(ui.staveDamageTemplate);
+		VictoryWindow(ui.victoryWindow, main);
+		GameOver(go.transform);
+		foreach (Transform child in go.transform)
+			if (child.gameObject != ui.turnMenu.gameObject && child.gameObject != ui.victoryWindow.gameObject
+				&& child.gameObject != ui.cursorTemplate && child.gameObject != ui.enemyActionBar.gameObject && child.name != "GameOverUI" && child.name != "namePlateContainer"
+				&& child.name != "keyUI")
+				child.gameObject.SetActive(true);
+		return ui;
+	}
+
+	static Slider Slider(string name, Transform parent)
+	{
+		GameObject go = B.Object(name, parent, typeof(Slider), typeof(StaveSlider), typeof(Animator));
+		Fill(go, 1);
+		foreach (Transform child in go.transform)
+			child.gameObject.SetActive(true);
+		return go.GetComponent<Slider>();
+	}
+
+	static void DamageTemplate(GameObject template)
+	{
+		template.AddComponent(template.name == "staveDamageTemplate" ? typeof(StaveDamageNumber) : typeof(DamageNumber));
+		template.AddComponent<RectTransform>();
+		Fill(template, 1);
+		B.Child<TextMeshProUGUI>("Text", template.transform).gameObject.SetActive(true);
+		DamageHealing2DDictionary colors = new DamageHealing2DDictionary();
+		foreach (DamageHealing dh in Enum.GetValues(typeof(DamageHealing)))
+			colors[dh] = new FormulaApplicationColorDictionary { { FormulaApplication.Life, Color.white }, { FormulaApplication.Hype, Color.white } };
+		B.Set(template.GetComponent<DamageNumber>(), "colors", colors);
+		B.Set(template.GetComponent<DamageNumber>(), "duration", 0.5f);
+		if (template.GetComponent<StaveDamageNumber>() != null)
+		{
+			B.Set(template.GetComponent<StaveDamageNumber>(), "fountainCount", 3);
+			B.Set(template.GetComponent<StaveDamageNumber>(), "fountainParamName", "Fountain");
+		}
+	}
+
+	// The turn menu: a list of boxes (each a button that clicks its TurnMenuItem) under the bank and list control.
+	static TurnMenu TurnMenu(Transform parent, CombatMain main)
+	{
+		GameObject go = B.Object("TurnMenu", parent, typeof(RectTransform), typeof(TurnMenu), typeof(TurnMenuBank), typeof(ListPositionCtrl));
+		TurnMenu menu = go.GetComponent<TurnMenu>();
+		menu.bank = go.GetComponent<TurnMenuBank>();
+		menu.listControl = go.GetComponent<ListPositionCtrl>();
+		Fill(go, 3);
+		menu.listControl.listType = ListPositionCtrl.ListType.Linear;
+		menu.listControl.listBank = menu.bank;
+		ListBox[] boxes = new ListBox[11];
+		for (int i = 0; i < boxes.Length; i++)
+		{
+			GameObject box = B.Object("Box" + i, go.transform, typeof(ListBox), typeof(TurnMenuItem), typeof(Button));
+			Fill(box, 1);
+			B.Get<Animator>(box.GetComponent<TurnMenuItem>(), "effectAnim").gameObject.AddComponent<Outline>();
+			Button button = box.GetComponent<Button>();
+			button.onClick = new UnityEvent();
+			TurnMenuItem item = box.GetComponent<TurnMenuItem>();
+			button.onClick.AddListener(item.OnClick);
+			boxes[i] = box.GetComponent<ListBox>();
+		}
+		for (int i = 0; i < boxes.Length; i++)
+			boxes[i].GetComponent<Button>().navigation = new Navigation {
+				selectOnUp = i > 0 ? boxes[i - 1].GetComponent<Button>() : null,
+				selectOnDown = i < boxes.Length - 1 ? boxes[i + 1].GetComponent<Button>() : null };
+		menu.listControl.listBoxes = boxes;
+		foreach (Transform child in go.transform)
+			child.gameObject.SetActive(true);
+		return menu;
+	}
+
+	static void VictoryWindow(VictoryWindow window, CombatMain main)
+	{
+		B.Set(window, "main", main);
+		B.Set(window, "currencySymbol", "$");
+		Button cont = B.Get<Button>(window, "victoryContinue");
+		cont.onClick = new UnityEvent();
+		cont.onClick.AddListener(window.ContinueButtonClick);
+		ExperienceBar bar = B.Get<ExperienceBar>(window, "EXPBar");
+		B.Set(bar, "sliderAnimatingSpeed", 200f);
+		B.Set(bar, "levelUpSound", "LevelUp");
+		foreach (Transform child in window.transform)
+			if (child.name != "levelUpMessage")
+				child.gameObject.SetActive(true);
+		foreach (Transform child in bar.transform)
+			if (child.name != "levelUpMessage")
+				child.gameObject.SetActive(true);
+		CombatStates.VictoryWindow(window.gameObject, cont);
+	}
+
+	// The game-over screen: two buttons (retry from the slot, quit to title) whose click cutscene performs the choice.
+	static void GameOver(Transform parent)
+	{
+		GameObject go = B.Object("GameOverUI", parent, typeof(GameOverUI));
+		GameOverUI over = go.GetComponent<GameOverUI>();
+		B.Set(over, "clickCutscene", Cutscene("ClickCutscene", go.transform, "SendMessage(PerformButtonAction,,GameOverUI)"));
+		for (int i = 0; i < 2; i++)
+		{
+			int action = i;
+			Button button = B.Child<Button>(i == 0 ? "Retry" : "Title", go.transform);
+			button.onClick = new UnityEvent();
+			button.onClick.AddListener(() => over.OnClick(action));
+			button.gameObject.SetActive(true);
+		}
+	}
+
+	static ExitToTitle ExitToTitle()
+	{
+		GameObject go = B.Object("ExitToTitle", null, typeof(ExitToTitle));
+		Fill(go, 1);
+		B.Set(go.GetComponent<ExitToTitle>(), "holdMinimumTime", 0.5f);
+		go.SetActive(true);
+		return go.GetComponent<ExitToTitle>();
+	}
+
+	static GameObject Pet(string name, Transform parent)
+	{
+		GameObject go = B.Object(name, parent, typeof(Pet), typeof(ActionBar));
+		WorldCombatant wc = go.GetComponent<WorldCombatant>();
+		wc.team = TeamLuke.Player;
+		wc.actionBar = go.GetComponent<ActionBar>();
+		return go;
+	}
+
+	// An object whose DialogueSystemTrigger plays the sequence when it is switched on, as the cutscene prefabs do.
+	public static GameObject Cutscene(string name, Transform parent, string sequence)
+	{
+		GameObject go = B.Object(name, parent, typeof(DialogueSystemTrigger));
+		DialogueSystemTrigger trigger = go.GetComponent<DialogueSystemTrigger>();
+		trigger.trigger = DialogueSystemTriggerEvent.OnEnable;
+		trigger.sequence = sequence;
+		return go;
+	}
+
+	static void RegisterPrefabs()
+	{
+		Addressables.RegisterPrefab(PythonTroop, () => Troop("[Enemy] Python"));
+		Addressables.RegisterPrefab(ShrubTroop, () => Troop("[Enemy] Shrubbusher"));
+		Addressables.RegisterPrefab(Background, () => B.Object(Background));
+		foreach (string key in new[] { "Effect Hit", "BeatFind", "InkDrop" })
+			Addressables.RegisterPrefab(key, EffectAnimation);
+		foreach (string key in new[] { "Stave Clear", "Measure Venom", "Measure Encore", "Measure Bomb", "Bar Amped", "Modifier Empower" })
+			Addressables.RegisterPrefab(key, StaveAnimation);
+	}
+
+	// A troop: its enemies (tagged CombatEnemy) and its cutscenes, which call CombatMain as the cutscene sequences do.
+	static GameObject Troop(params string[] enemies)
+	{
+		GameObject go = B.Object("Troop", null, typeof(Troop), typeof(CombatCutscenes));
+		Troop troop = go.GetComponent<Troop>();
+		CombatCutscenes cutscenes = go.GetComponent<CombatCutscenes>();
+		troop.cutscenes = cutscenes;
+		cutscenes.victoryCutscene = Cutscene("VictoryCutscene", go.transform, "SendMessage(ShowVictoryWindow,,CombatMain)@0.5");
+		cutscenes.runCutscene = Cutscene("RunCutscene", go.transform, "SendMessage(ExitCombat,,CombatMain)@0.5");
+		cutscenes.gameOverCutscene = Cutscene("GameOverCutscene", go.transform, "SetActive(GameOverUI,true)@0.5");
+		cutscenes.exitCutscene = Cutscene("ExitCutscene", go.transform, "SendMessage(ExitCombat,,CombatMain)");
+		cutscenes.exitCombatPreFade = Cutscene("ExitCombatPreFade", go.transform, "");
+		for (int i = 0; i < enemies.Length; i++)
+		{
+			GameObject e = B.Object(enemies[i].Substring(8), go.transform, typeof(Enemy), typeof(ActionBar), typeof(AnimationEvents));
+			e.tag = "CombatEnemy";
+			FieldScene.Entity(e);
+			e.transform.position = new Vector3(3f + i, 1f - i, 0f);
+			Enemy enemy = e.GetComponent<Enemy>();
+			B.Set(enemy, "enemyArticyName", enemies[i]);
+			B.Set(enemy, "enemyStaveOffset", 0.5f * i);
+			B.Set(enemy, "minions", new List<Minion>());
+			B.Set(enemy, "swappableEnemies", new List<SwappableEnemy>());
+			B.Set(enemy, "key", B.Object("Key", e.transform));
+			enemy.keySprite = e.transform;
+			WorldCombatant wc = e.GetComponent<WorldCombatant>();
+			wc.team = TeamLuke.Enemy;
+			wc.actionBar = e.GetComponent<ActionBar>();
+			wc.runDestinationOffset = new Vector3(2f, 0f, 0f);
+			e.SetActive(true);
+		}
+		go.SetActive(true);
+		return go;
+	}
+
+	// An effect animation: its clip fires the "DamageNumbers" animation event when it plays.
+	static GameObject EffectAnimation()
+	{
+		GameObject go = B.Object("EffectAnimation", null, typeof(Animator), typeof(EffectAnimation), typeof(AnimationEvents), typeof(ClipEvents));
+		go.GetComponent<ClipEvents>().events = new[] { "Play", "DamageNumbers" };
+		// The placeholder clip has no length: the effect is held 0.1 s past it, as long as the clip would play.
+		go.GetComponent<EffectAnimation>().leadupTime = -0.1f;
+		go.SetActive(true);
+		return go;
+	}
+
+	static GameObject StaveAnimation()
+	{
+		GameObject go = B.Object("StaveAnimation", null, typeof(RectTransform), typeof(Animator), typeof(StaveAnimation), typeof(AddressableInstance));
+		Fill(go, 1);
+		go.GetComponent<StaveAnimation>().animator = go.GetComponent<Animator>();
+		go.GetComponent<StaveAnimation>().harmonyEffect = null;
+		go.GetComponent<Animator>().SetInteger("BombCount", 3);
+		go.SetActive(true);
+		return go;
+	}
+
+	// Gives every unset inspector field that holds a GameObject or a component a child object of its own (an inactive
+	// child named after the field, with that component), as the scene file's UI objects are; own components get
+	// theirs in turn, down to the given depth. Lists and fields that point elsewhere are set by the builders.
+	public static void Fill(GameObject go, int depth)
+	{
+		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+			FillFields(mb, depth);
+	}
+
+	static void FillFields(Component c, int depth)
+	{
+		for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				bool serialized = f.IsPublic ? !f.IsNotSerialized : f.GetCustomAttribute<SerializeField>() != null;
+				if (!serialized || f.GetValue(c) as UnityEngine.Object != null)
+					continue;
+				if (f.FieldType == typeof(GameObject))
+					f.SetValue(c, B.Object(f.Name, c.transform));
+				else if (f.FieldType == typeof(Transform) || f.FieldType == typeof(RectTransform))
+					f.SetValue(c, f.FieldType == typeof(Transform) ? B.Object(f.Name, c.transform).transform : B.Child<RectTransform>(f.Name, c.transform));
+				else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && depth > 0
+					&& f.FieldType.Namespace != "Combat")
+				{
+					Component child = B.Object(f.Name, c.transform, f.FieldType).GetComponent(f.FieldType);
+					f.SetValue(c, child);
+					if (child is MonoBehaviour)
+						FillFields(child, depth - 1);
+					foreach (Transform grand in child.transform)
+						grand.gameObject.SetActive(true);
+				}
+			}
+	}
+}
+
+// Plays an animation clip's events as Unity does: when the Animator enters a state, the named methods are sent to
+// the object's components (the clip's AnimationEvents). events holds state, method, state, method, ...
+public class ClipEvents : MonoBehaviour
+{
+	public string[] events = new string[0];
+	Animator animator;
+	bool entered;
+
+	void Awake()
+	{
+		animator = GetComponent<Animator>();
+	}
+
+	void LateUpdate()
+	{
+		for (int i = 0; i < events.Length; i += 2)
+		{
+			bool inState = animator.GetCurrentAnimatorStateInfo(0).IsName(events[i]);
+			if (inState && !entered)
+				foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+				{
+					MethodInfo m = mb.GetType().GetMethod(events[i + 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+					if (m != null)
+						m.Invoke(mb, null);
+				}
+			entered = inState;
+		}
+	}
+}
+
+// Plays an Animator controller's part: its states, the transitions between them (on a trigger, which the transition
+// consumes, or a bool), and the StateMachineBehaviours of each state, entered and left as Unity's Animator would.
+public class CombatStates : MonoBehaviour
+{
+	class Transition
+	{
+		public string from, to, parameter;
+		public bool trigger;
+	}
+
+	readonly List<Transition> transitions = new List<Transition>();
+	readonly Dictionary<string, Type[]> stateTypes = new Dictionary<string, Type[]>();
+	readonly Dictionary<string, StateMachineBehaviour[]> behaviours = new Dictionary<string, StateMachineBehaviour[]>();
+	public Animator animator;
+	public string state;
+	public Func<string> enterWhen;
+	bool started;
+
+	void On(string from, string parameter, bool trigger, string to)
+	{
+		foreach (string f in from.Split(','))
+			transitions.Add(new Transition { from = f, to = to, parameter = parameter, trigger = trigger });
+	}
+
+	void States(string name, params Type[] types)
+	{
+		stateTypes[name] = types;
+	}
+
+	// The turn menu's controller on the CombatMain object.
+	public static void TurnMenu(GameObject go)
+	{
+		CombatStates s = go.AddComponent<CombatStates>();
+		s.animator = go.GetComponent<Animator>();
+		s.state = "Waiting";
+		const string menus = "PlayerTurn,MerchMenu,MixMenu,Targeting";
+		s.On("Waiting", "ActionBarFull", false, "PlayerTurn");
+		s.On("Waiting,Queueing", "Swap", true, null);
+		s.On(menus, "Swap", true, "PlayerTurn");
+		s.On("PlayerTurn", "MerchMenu", false, "MerchMenu");
+		s.On("PlayerTurn", "MixMenu", false, "MixMenu");
+		s.On("PlayerTurn,MerchMenu,MixMenu", "Targeting", true, "Targeting");
+		s.On("MerchMenu,MixMenu", "BackButton", true, "PlayerTurn");
+		s.On("Targeting", "Queueing", true, "Queueing");
+		s.On("Targeting", "MixAnother", true, "MixMenu");
+		s.On("Targeting", "BackButton", true, "Back");
+		s.On("Queueing,Waiting", "Restart", true, "Waiting");
+		s.On("Waiting,Queueing," + menus, "Done", true, "Done");
+		s.States("PlayerTurn", typeof(PlayerTurnBehavior));
+		s.States("MerchMenu", typeof(MerchMenuBehavior));
+		s.States("MixMenu", typeof(MixMenuBehavior));
+		s.States("Targeting", typeof(TargetingBehavior));
+		s.States("Queueing", typeof(QueueingBehavior));
+		s.States("Done", typeof(DoneBehavior));
+	}
+
+	// The victory window's controller: it enters VictoryIdle once the window shows (its intro played), with the
+	// continue button selected.
+	public static void VictoryWindow(GameObject go, Button cont)
+	{
+		go.AddComponent<Animator>();
+		CombatStates s = go.AddComponent<CombatStates>();
+		s.animator = go.GetComponent<Animator>();
+		s.state = "Intro";
+		s.enterWhen = () => { UIHelper.SelectObject(cont.gameObject); return "VictoryIdle"; };
+		s.States("VictoryIdle", typeof(VictoryIdleBehavior));
+	}
+
+	void LateUpdate()
+	{
+		if (!started)
+		{
+			started = true;
+			// The behaviours find CombatMain when they are created, as the controller's are when the animator starts.
+			if (behaviours.Count == 0)
+				foreach (KeyValuePair<string, Type[]> st in stateTypes)
+					behaviours[st.Key] = Array.ConvertAll(st.Value, t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t));
+			animator.Play(state);
+			if (enterWhen != null)
+			{
+				Enter(enterWhen());
+				return;
+			}
+		}
+		foreach (Transition t in transitions)
+			if (t.from == state && animator.GetBool(t.parameter))
+			{
+				if (t.trigger)
+					animator.ResetTrigger(t.parameter);
+				if (t.to == null)
+					return;
+				string to = t.to;
+				if (to == "Back")
+					to = animator.GetBool("MixMenu") ? "MixMenu" : animator.GetBool("MerchMenu") ? "MerchMenu" : "PlayerTurn";
+				Enter(to);
+				return;
+			}
+		StateMachineBehaviour[] current;
+		if (behaviours.TryGetValue(state, out current))
+			foreach (StateMachineBehaviour b in current)
+				b.OnStateUpdate(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+	}
+
+	void Enter(string to)
+	{
+		StateMachineBehaviour[] current;
+		if (behaviours.TryGetValue(state, out current))
+			foreach (StateMachineBehaviour b in current)
+				b.OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+		state = to;
+		animator.Play(to, 0, 0f);
+		if (behaviours.TryGetValue(state, out current))
+			foreach (StateMachineBehaviour b in current)
+				b.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+	}
+
+	void OnEnable()
+	{
+		started = false;
+	}
+}

@@ -1,0 +1,341 @@
+// The start: the map scenes ("Town" and "Beach"), each under one root tagged MapRoot; and the parts of two engine
+// assets their objects hold in the scene (the field enemies' AI Animator controller, the Dialogue System trigger's
+// OnTriggerEnter event).
+using System.Collections.Generic;
+using Field;
+using Field.AI;
+using Global;
+using Pathfinding;
+using Pixelplacement;
+using PixelCrushers.DialogueSystem;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using B = Build;
+
+public static class MapScenes
+{
+	public static void Build(string name)
+	{
+		if (name != "Town" && name != "Beach")
+			return;
+		GameObject root = B.Object(name);
+		root.tag = "MapRoot";
+		B.Child<AstarPath>("Navmesh", root.transform).gameObject.SetActive(true);
+		Point("FastTravelSpot", root.transform, 0, -3);
+		Point(name == "Town" ? "Start" : "FromTown", root.transform, name == "Town" ? 0 : 5, 0);
+		Point("FromBeach", root.transform, -5, 0);
+		CelestialEnabler sky = B.Child<CelestialEnabler>("Sky", root.transform);
+		B.Set(sky, "enableCelestialSky", name == "Town");
+		sky.gameObject.SetActive(true);
+		if (name == "Town")
+		{
+			Warp("ToBeach", root.transform, -8, 0, "Beach", "FromTown");
+			Npc("Bob", root.transform, 3, 0, "Town/Bob");
+			Enemy("Slime1", root.transform, 0, 8, "[Enemy] Slime");
+			House(root.transform, 0, -10);
+			Platform(root.transform, 10, 10);
+			B.Set(Zone<ForcePush>("Fan", root.transform, -10, 10).GetComponent<ForcePush>(), "forceMultiplier", 10f);
+			Zone<CrowdsurfTrigger>("Crowd", root.transform, -10, -10);
+			LayerChange stairs = Zone<LayerChange>("Stairs", root.transform, 10, -10).GetComponent<LayerChange>();
+			B.Set(stairs, "layer", "Foreground");
+			B.Set(stairs, "sortingLayer", "Foreground");
+		}
+		else
+		{
+			Warp("ToTown", root.transform, 8, 0, "Town", "FromBeach");
+		}
+		root.SetActive(true);
+	}
+
+	static GameObject Point(string name, Transform parent, float x, float y)
+	{
+		GameObject go = B.Object(name, parent);
+		go.transform.position = new Vector3(x, y, 0);
+		go.SetActive(true);
+		return go;
+	}
+
+	static GameObject Zone<T>(string name, Transform parent, float x, float y) where T : Component
+	{
+		GameObject go = Point(name, parent, x, y);
+		BoxCollider2D box = B.Add<BoxCollider2D>(go);
+		box.isTrigger = true;
+		box.size = new Vector2(2, 2);
+		B.Add<T>(go);
+		return go;
+	}
+
+	// A warp zone: touching it primes the warp and plays the warp cutscene.
+	static void Warp(string name, Transform parent, float x, float y, string map, string spawn)
+	{
+		GameObject go = B.Object(name, parent, typeof(BoxCollider2D), typeof(MapWarp), typeof(DialogueSystemTrigger), typeof(TriggerOnEnter));
+		go.transform.position = new Vector3(x, y, 0);
+		go.GetComponent<BoxCollider2D>().isTrigger = true;
+		MapWarp warp = go.GetComponent<MapWarp>();
+		warp.destinationMap = map;
+		warp.destinationObject = spawn;
+		warp.destinationArea = map;
+		warp.facing = map == "Town" ? -1 : 1;
+		DialogueSystemTrigger trigger = go.GetComponent<DialogueSystemTrigger>();
+		trigger.sequence = "SendMessage(PrimeWarp,,listener)";
+		trigger.conversation = "Warps/Warp";
+		go.GetComponent<TriggerOnEnter>().acceptedTag = "Player";
+		go.SetActive(true);
+	}
+
+	static void Npc(string name, Transform parent, float x, float y, string conversation)
+	{
+		GameObject go = B.Object(name, parent, typeof(BoxCollider2D), typeof(FieldNPC), typeof(Usable), typeof(DialogueSystemTrigger));
+		go.tag = "NPC";
+		go.transform.position = new Vector3(x, y, 0);
+		go.GetComponent<BoxCollider2D>().isTrigger = true;
+		FieldScene.Entity(go);
+		go.GetComponent<Usable>().overrideName = name;
+		go.GetComponent<Usable>().autoFaceOnUse = true;
+		DialogueSystemTrigger trigger = go.GetComponent<DialogueSystemTrigger>();
+		trigger.conversation = conversation;
+		B.Set(go.GetComponent<FieldNPC>(), "trigger", trigger);
+		go.SetActive(true);
+	}
+
+	// A field enemy: its body, encounter trigger and AI object (roam, chase, return through the A* stand-in).
+	public static FieldEnemy Enemy(string name, Transform parent, float x, float y, string articyName)
+	{
+		GameObject go = B.Object(name, parent, typeof(Rigidbody2D), typeof(FieldEntity), typeof(FieldEnemy), typeof(AIPath), typeof(AIDestinationSetter));
+		go.tag = "EnemyEncounter";
+		go.transform.position = new Vector3(x, y, 0);
+		FieldEntity entity = FieldScene.Entity(go);
+		entity.path = go.GetComponent<AIPath>();
+		entity.aiDestination = go.GetComponent<AIDestinationSetter>();
+		FieldEnemy enemy = go.GetComponent<FieldEnemy>();
+		Collider2D collision = FieldScene.Collider("Collision", go.transform, false, null);
+		B.Add<PhysicsPersist>(collision.gameObject);
+		B.Set(enemy, "collision", collision);
+		B.Set(enemy, "entity", entity);
+		B.Set(enemy, "enemyArticyName", articyName);
+		B.Set(enemy, "encounterObject", B.Object("EncounterObject", go.transform));
+		B.Set(enemy, "shockwaveEffect", B.Object("ShockwaveEffect", go.transform));
+		B.Set(enemy, "exclamation", B.Object("Exclamation", go.transform));
+
+		GameObject encounter = B.Object("Encounter", go.transform, typeof(BoxCollider2D), typeof(FieldEnemyEncounter), typeof(DialogueSystemTrigger), typeof(TriggerOnEnter));
+		encounter.GetComponent<BoxCollider2D>().isTrigger = true;
+		B.Set(enemy, "encounterTrigger", encounter.GetComponent<BoxCollider2D>());
+		FieldEnemyEncounter fight = encounter.GetComponent<FieldEnemyEncounter>();
+		fight.troopData = ScriptableObject.CreateInstance<TroopData>();
+		fight.troopData.troopData = new List<TroopData.TroopPrefab> { new TroopData.TroopPrefab { troopAddr = new AssetReferenceGameObject("Troops/Slimes") } };
+		fight.backgroundPrefabAddr = new AssetReferenceGameObject("Backgrounds/Town");
+		B.Set(fight, "musicPlayer", "Combat");
+		B.Set(fight, "musicTrack", "Battle");
+		B.Set(fight, "victoryTrack", "Victory");
+		B.Set(fight, "encounterSoundEffect", "Encounter");
+		encounter.GetComponent<DialogueSystemTrigger>().sequence = "SendMessage(PrimeEncounter,,listener); SendMessage(StartCombat,,listener)";
+		encounter.GetComponent<TriggerOnEnter>().acceptedTag = "PlayerEnemyBounding";
+		encounter.SetActive(true);
+
+		GameObject ai = B.Object("AI", go.transform, typeof(Animator), typeof(AICommon), typeof(EnemyAggro),
+			typeof(RoamIdleMovement), typeof(ChaseReactive), typeof(ReturnToPatrolArea), typeof(AIController));
+		ai.GetComponent<AICommon>().parentEntity = entity;
+		EnemyAggro aggro = ai.GetComponent<EnemyAggro>();
+		aggro.radius = 3f;
+		B.Set(aggro, "enemy", enemy);
+		B.Set(aggro, "aggroSoundFMODNick", "Aggro");
+		RoamIdleMovement roam = ai.GetComponent<RoamIdleMovement>();
+		roam.radius = 2f;
+		roam.pauseTimeMin = 0.5f;
+		roam.pauseTimeMax = 1f;
+		roam.moveTimeMin = 0.5f;
+		roam.moveTimeMax = 1f;
+		roam.movementSpeed = 1f;
+		ChaseReactive chase = ai.GetComponent<ChaseReactive>();
+		chase.radius = 6f;
+		chase.aggroPauseTime = 0.5f;
+		chase.timeOut = 5f;
+		chase.movementSpeed = 3f;
+		ReturnToPatrolArea back = ai.GetComponent<ReturnToPatrolArea>();
+		back.pauseTime = 0.5f;
+		back.movementSpeed = 2f;
+		B.Set(enemy, "AIAnimator", ai.GetComponent<Animator>());
+		ai.SetActive(true);
+		go.SetActive(true);
+		return enemy;
+	}
+
+	// A house of two rooms on one floor: an entrance, an exit and a door into the second room.
+	static void House(Transform parent, float x, float y)
+	{
+		GameObject house = Point("House", parent, x, y);
+		house.SetActive(false);
+		Indoors indoors = B.Add<Indoors>(house);
+		indoors.flipObjectData = new List<Indoors.FlipObjectData>();
+		B.Set(indoors, "indoorObjectsMask", B.Child<SpriteMask>("ObjectsMask", house.transform));
+		SpriteGroup exterior = B.Child<SpriteGroup>("Exterior", house.transform);
+		SpriteRenderer wall = FieldScene.Sprite("Wall", exterior.transform);
+		wall.sortingLayerName = "Objects";
+		B.Set(indoors, "exterior", exterior);
+		B.Set(indoors, "exteriorMainGraphic", wall);
+		IndoorRoom hall = Room("Hall", house.transform, "BehindIndoorBackground0");
+		IndoorRoom kitchen = Room("Kitchen", house.transform, "BehindIndoorBackground1");
+		indoors.initialInterior = hall;
+		B.Set(Zone<IndoorEntrance>("Entrance", house.transform, x, y + 1).GetComponent<IndoorEntrance>(), "root", indoors);
+		B.Set(Zone<IndoorExit>("Exit", house.transform, x - 3, y - 3).GetComponent<IndoorExit>(), "root", indoors);
+		B.Set(Zone<IndoorRoomEntrance>("KitchenDoor", house.transform, x + 3, y - 3).GetComponent<IndoorRoomEntrance>(), "root", kitchen);
+		foreach (Transform t in house.GetComponentsInChildren<Transform>(true))
+			t.gameObject.SetActive(true);
+	}
+
+	static IndoorRoom Room(string name, Transform parent, string backgroundLayer)
+	{
+		GameObject go = B.Object(name, parent, typeof(SpriteGroup), typeof(IndoorRoom));
+		IndoorRoom room = go.GetComponent<IndoorRoom>();
+		room.flipObjectData = new List<Indoors.FlipObjectData>();
+		B.Set(room, "objectsToFlipActive", new List<GameObject>());
+		B.Set(room, "innerBlackMask", B.Child<SpriteMask>("InnerBlack", go.transform));
+		SpriteRenderer floor = FieldScene.Sprite("Floor", go.transform);
+		floor.sortingLayerName = backgroundLayer;
+		B.Set(room, "mainBGGraphic", floor);
+		FieldScene.Sprite("Table", go.transform).sortingLayerName = backgroundLayer.Replace("Background", "Objects");
+		return room;
+	}
+
+	// A lift between A (10,10) and B (10,16) that waits at A for the player.
+	static void Platform(Transform parent, float x, float y)
+	{
+		GameObject go = B.Object("Platform", parent, typeof(SpriteRenderer), typeof(MovingPlatform));
+		go.transform.position = new Vector3(x, y, 0);
+		Spline spline = B.Child<Spline>("Track", parent);
+		Point("AnchorA", spline.transform, x, y).AddComponent<SplineAnchor>();
+		Point("AnchorB", spline.transform, x, y + 6).AddComponent<SplineAnchor>();
+		spline.gameObject.SetActive(true);
+		MovingPlatform platform = go.GetComponent<MovingPlatform>();
+		B.Set(platform, "spline", spline);
+		B.Set(platform, "duration", 1f);
+		B.Set(platform, "pausedTime", 0.5f);
+		B.Set(platform, "doorTime", 0.25f);
+		B.Set(platform, "activatePointAOnEnter", true);
+		foreach (string end in new[] { "A", "B" })
+		{
+			GameObject zone = Zone<DialogueSystemTrigger>("Dock" + end, parent, x, end == "A" ? y : y + 6);
+			B.Set(platform, "point" + end + "ZoneTrigger", zone.GetComponent<BoxCollider2D>());
+			if (end == "A")
+			{
+				zone.GetComponent<DialogueSystemTrigger>().sequence = "SendMessage(ActivatePointA,,Platform)";
+				B.Add<TriggerOnEnter>(zone).acceptedTag = "PlayerIndoorCollision";
+			}
+			B.Set(platform, "point" + end + "Door", Point("Door" + end, parent, x, end == "A" ? y - 1 : y + 7));
+			B.Set(platform, "point" + end + "Layer", "Default");
+			B.Set(platform, "point" + end + "SortingLayer", end == "A" ? "Objects" : "Foreground");
+		}
+		go.SetActive(true);
+	}
+}
+
+// The field enemies' AI Animator controller: its states with their StateMachineBehaviours and the trigger
+// transitions between them, played as Unity's Animator plays the controller asset (enter, update each frame, exit).
+public class AIController : MonoBehaviour
+{
+	public class State
+	{
+		public string name;
+		public StateMachineBehaviour[] behaviours;
+	}
+
+	public List<State> states;
+	// (from, trigger, to)
+	public List<(string, string, string)> transitions;
+
+	Animator animator;
+	State current;
+
+	void Awake()
+	{
+		animator = GetComponent<Animator>();
+		if (states == null)
+			Standard();
+	}
+
+	void Start()
+	{
+		Enter(states[0]);
+	}
+
+	void Update()
+	{
+		if (!animator.enabled)
+			return;
+		foreach ((string from, string trigger, string to) in transitions)
+		{
+			if (from == current.name && animator.GetBool(trigger))
+			{
+				animator.ResetTrigger(trigger);
+				foreach (StateMachineBehaviour b in current.behaviours)
+					b.OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+				Enter(states.Find(s => s.name == to));
+				break;
+			}
+		}
+		foreach (StateMachineBehaviour b in current.behaviours)
+			b.OnStateUpdate(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+	}
+
+	void Enter(State state)
+	{
+		current = state;
+		animator.Play(state.name);
+		foreach (StateMachineBehaviour b in state.behaviours)
+			b.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+	}
+
+	// Idle (patrol, watch) → AggroPause ("!") → ReactiveMovement (chase) → ReturnPause → ReturnToPatrol → Idle.
+	void Standard()
+	{
+		states = new List<State>
+		{
+			Make("Idle", ScriptableObject.CreateInstance<IdleBehavior>(), ScriptableObject.CreateInstance<EnemyAggroBehavior>()),
+			Make("IdlePause", Delay("IdlePauseTimeMin", "IdlePauseTimeMax"), ScriptableObject.CreateInstance<EnemyAggroBehavior>()),
+			Make("AggroPause", ScriptableObject.CreateInstance<AggroExclamation>(), Delay("AggroPauseTime", "AggroPauseTime")),
+			Make("ReactiveMovement", ScriptableObject.CreateInstance<ReactiveBehavior>()),
+			Make("ReactivePause", Delay("AggroPauseTime", "AggroPauseTime")),
+			Make("ReturnPause", Delay("ReturnPauseTime", "ReturnPauseTime")),
+			Make("ReturnToPatrol", ScriptableObject.CreateInstance<ReturnToPatrolBehavior>()),
+		};
+		transitions = new List<(string, string, string)>
+		{
+			("Idle", "Pause", "IdlePause"), ("Idle", "Aggro", "AggroPause"),
+			("IdlePause", "Continue", "Idle"), ("IdlePause", "Aggro", "AggroPause"),
+			("AggroPause", "Continue", "ReactiveMovement"),
+			("ReactiveMovement", "Pause", "ReactivePause"), ("ReactiveMovement", "OutsideChaseRadius", "ReturnPause"),
+			("ReactivePause", "Continue", "ReactiveMovement"), ("ReactivePause", "OutsideChaseRadius", "ReturnPause"),
+			("ReturnPause", "Continue", "ReturnToPatrol"),
+			("ReturnToPatrol", "ReturnDone", "Idle"),
+		};
+	}
+
+	static State Make(string name, params StateMachineBehaviour[] behaviours)
+	{
+		return new State { name = name, behaviours = behaviours };
+	}
+
+	static MovementDelay Delay(string min, string max)
+	{
+		MovementDelay delay = ScriptableObject.CreateInstance<MovementDelay>();
+		B.Set(delay, "pauseFloatMin", min);
+		B.Set(delay, "pauseFloatMax", max);
+		return delay;
+	}
+}
+
+// The Dialogue System trigger's OnTriggerEnter event: when a collider with the accepted tag enters this object's
+// trigger, the object's DialogueSystemTriggers fire with that collider's object as the actor.
+public class TriggerOnEnter : MonoBehaviour
+{
+	public string acceptedTag;
+
+	void OnTriggerEnter2D(Collider2D other)
+	{
+		if (!other.CompareTag(acceptedTag))
+			return;
+		foreach (DialogueSystemTrigger trigger in GetComponents<DialogueSystemTrigger>())
+			if (trigger.enabled)
+				trigger.Fire(other.transform);
+	}
+}

@@ -1,0 +1,174 @@
+// Music and sound (MusicPlayer, MusicRadius, FMODSoundEvents, the volume settings) and the achievements, through
+// the FMOD and Galaxy stand-ins' records.
+using System.IO;
+using Audio;
+using FMOD.Studio;
+using FMODUnity;
+using Galaxy.Api;
+using PixelCrushers.DialogueSystem;
+using UnityEngine;
+using Xunit;
+
+public class AudioTests : GameTest
+{
+	static RuntimeManager.InstanceRecord Last(string path)
+	{
+		return RuntimeManager.Instances.FindLast(i => i.Path == path);
+	}
+
+	[Fact]
+	public void MusicPlayerKeepsRestartsPausesAndStops()
+	{
+		BootToTitle();
+		MusicPlayer player = CommonObjects.GetGlobal().mainMusicPlayer;
+		player.Play("BlankTape", false);
+		RuntimeManager.InstanceRecord first = Last("event:/Music/BlankTape");
+		player.Play("BlankTape", false);
+		Assert.Same(first, Last("event:/Music/BlankTape"));
+
+		player.PlayPath("event:/Music/BlankTape", true);
+		RuntimeManager.InstanceRecord second = Last("event:/Music/BlankTape");
+		Assert.NotSame(first, second);
+		Assert.True(first.State == PLAYBACK_STATE.STOPPED && first.Released);
+		Assert.Equal("event:/Music/BlankTape", player.GetEventPath());
+
+		player.PauseMusic();
+		Assert.True(second.Paused);
+		player.ResumeMusic();
+		Assert.False(second.Paused);
+
+		CommonObjects.GetGlobal().titleMusicPlayer.Play("TitleTheme", true);
+		MusicPlayer.StopAllMusic();
+		Assert.Equal(PLAYBACK_STATE.STOPPED, second.State);
+		Assert.Equal(PLAYBACK_STATE.STOPPED, Last("event:/Music/TitleTheme").State);
+		player.Play("", false);
+		Assert.True(second.Released);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void MusicPlayerFadesItsParameterThenPauses()
+	{
+		BootToTitle();
+		MusicPlayer player = CommonObjects.GetGlobal().mainMusicPlayer;
+		player.Play("BlankTape", true);
+		RuntimeManager.InstanceRecord music = Last("event:/Music/BlankTape");
+		player.SetParameter("MusicVolume", 0.8f);
+		player.FadeParameter("MusicVolume", -1, 0.2f, 0.5f, "pause");
+		Engine.RunFrames(10);
+		Assert.InRange(music.Parameters["MusicVolume"], 0.21f, 0.79f);
+		Engine.RunFrames(30);
+		Assert.Equal(0.2f, music.Parameters["MusicVolume"], 3);
+		Assert.True(music.Paused);
+
+		RuntimeManager.StudioSystem.setParameterByName("Muffled", 1f);
+		MusicPlayer.FadeGlobalParameter("Muffled", -1, 0f, 0.25f);
+		Engine.RunFrames(5);
+		Assert.InRange(RuntimeManager.GlobalParameters["Muffled"], 0.01f, 0.99f);
+		Engine.RunFrames(20);
+		Assert.Equal(0f, RuntimeManager.GlobalParameters["Muffled"], 3);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void MusicRadiusCrossfadesByThePlayersDistance()
+	{
+		StartNewGameToField();
+		CommonObjects.GetGlobal().mainMusicPlayer.Play("TitleTheme", true);
+		RuntimeManager.InstanceRecord outer = Last("event:/Music/TitleTheme");
+		GameObject indoor = Build.Object("IndoorMusicPlayer", null, typeof(MusicPlayer));
+		indoor.SetActive(true);
+		Vector3 player = CommonObjects.GetFieldPlayer().indoorCollider.transform.position;
+		GameObject radio = Build.Object("Radio", null, typeof(CircleCollider2D), typeof(MusicRadius));
+		radio.transform.position = player + new Vector3(6, 0, 0);
+		CircleCollider2D circle = radio.GetComponent<CircleCollider2D>();
+		circle.isTrigger = true;
+		circle.radius = 10;
+		Build.Set(radio.GetComponent<MusicRadius>(), "self", circle);
+		Build.Set(radio.GetComponent<MusicRadius>(), "fmodEvent", "BlankTape");
+		Build.Set(radio.GetComponent<MusicRadius>(), "innerRadius", 2f);
+		radio.SetActive(true);
+		Engine.RunFrames(5);
+
+		RuntimeManager.InstanceRecord inner = Last("event:/Music/BlankTape");
+		Assert.Equal(PLAYBACK_STATE.PLAYING, inner.State);
+		Assert.Equal(0.5f, outer.Parameters["MusicVolume"], 3);
+		Assert.Equal(0.5f, inner.Parameters["MusicVolume"], 3);
+
+		radio.transform.position = player + new Vector3(100, 0, 0);
+		Engine.RunFrames(5);
+		Assert.Equal(PLAYBACK_STATE.STOPPED, inner.State);
+		Assert.Equal(1f, outer.Parameters["MusicVolume"]);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SoundEventsPlayByNicknameAndStopTheBuses()
+	{
+		BootToTitle();
+		FMODSoundEvents events = CommonObjects.GetFMODSoundEvents();
+		events.PlayEvent("Select", new Vector3(1, 2, 0));
+		Assert.Equal("event:/UI/Select", RuntimeManager.OneShots[RuntimeManager.OneShots.Count - 1].Path);
+		Assert.Equal(new Vector3(1, 2, 0), RuntimeManager.OneShots[RuntimeManager.OneShots.Count - 1].Position);
+		events.PlayEvent("TapeUI");
+		Assert.Equal(CommonObjects.GetMainCamera().transform.position, RuntimeManager.OneShots[RuntimeManager.OneShots.Count - 1].Position);
+
+		int played = RuntimeManager.OneShots.Count;
+		Assert.False(events.EventExists("NoSuchSound"));
+		events.PlayEvent("NoSuchSound");
+		Assert.Equal(played, RuntimeManager.OneShots.Count);
+
+		events.SetGlobalParameter("Muffled", 0.5f);
+		Assert.Equal(0.5f, RuntimeManager.GlobalParameters["Muffled"]);
+		CommonObjects.GetGlobal().mainMusicPlayer.Play("BlankTape", true);
+		FMODSoundEvents.ShutTheFuckUpFMOD();
+		Assert.Equal(PLAYBACK_STATE.STOPPED, Last("event:/Music/BlankTape").State);
+		Assert.Equal(new[] { "bus:/Music", "bus:/SFX", "bus:/Voice" }, RuntimeManager.StoppedBuses);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void VolumeSettingsReachTheFmodSliders()
+	{
+		File.WriteAllText(Path.Combine(saveDir, "config.ini"), "[Volume]\nMusicVolume=40\nSFXVolume=75\nVoiceVolume=0\n");
+		BootToTitle();
+		Assert.Equal(0.4f, RuntimeManager.GlobalParameters["MusicVolumeSlider"], 3);
+		Assert.Equal(0.75f, RuntimeManager.GlobalParameters["SFXVolumeSlider"], 3);
+		Assert.Equal(0f, RuntimeManager.GlobalParameters["VoiceVolumeSlider"], 3);
+
+		CommonObjects.GetGlobal().config.MuteAllBusses();
+		Assert.Equal(0f, RuntimeManager.GlobalParameters["SFXVolumeSlider"]);
+		CommonObjects.GetGlobal().config.ApplySFXVolume();
+		Assert.Equal(0.75f, RuntimeManager.GlobalParameters["SFXVolumeSlider"], 3);
+	}
+
+	[Fact]
+	public void StatsAndAchievementsReachTheStore()
+	{
+		BootToTitle();
+		Gamestore.GamestoreManager store = CommonObjects.GetGlobal().gamestoreManager;
+		Assert.True(Build.Get<bool>(Build.Get<object>(store.ActiveGamestore, "achievementRetrieveListener"), "retrieved"));
+		DialogueLua.SetVariable("Door.KickTotal", 80);
+		store.SubmitDoorStats();
+		Assert.Equal(80, GalaxyInstance.StatValues["STAT_DOORS"]);
+		Assert.DoesNotContain("ACH_DOORS", GalaxyInstance.Achievements);
+		DialogueLua.SetVariable("Door.KickTotal", 81);
+		store.SubmitDoorStats();
+		Assert.Contains("ACH_DOORS", GalaxyInstance.Achievements);
+
+		store.SubmitGigStats();
+		Assert.Equal(0, GalaxyInstance.StatValues["STAT_GIGS"]);
+		CommonObjects.GetInventory().AddItem("[Beat] Kick Drum");
+		Assert.Equal(1, GalaxyInstance.StatValues["STAT_BEATS_COLLECTED"]);
+		Assert.Equal(1, GalaxyInstance.StatValues["STAT_BEATS_UPGRADED"]);
+
+		Sequencer seq = DialogueManager.PlaySequence("PopAchievement(ACH_ENCORE)");
+		Assert.True(Engine.RunUntil(() => seq == null || !seq.IsPlaying, 60));
+		Assert.Contains("ACH_ENCORE", GalaxyInstance.Achievements);
+
+		store.ResetAchievements();
+		Assert.Empty(GalaxyInstance.Achievements);
+		Assert.Empty(GalaxyInstance.StatValues);
+		Assert.Empty(Engine.Errors);
+	}
+}

@@ -1,0 +1,304 @@
+// The field jobs (issue 8): walking, abilities, talking, enemies, combat entry, warps, buildings and the rest, run
+// from the start (a new game in the "Town" map) by input actions, contacts and the scene's wired calls.
+using System.IO;
+using System.Linq;
+using Combat;
+using Field;
+using FMODUnity;
+using Global;
+using PixelCrushers.DialogueSystem;
+using Rewired;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class FieldTests : GameTest
+{
+	FieldPlayer player;
+	FieldMain main;
+
+	static Player Input { get { return ReInput.players.GetPlayer(0); } }
+
+	void ToTown()
+	{
+		BootToTitle();
+		DialogueLua.SetVariable("Common.LastWarpDestination", "Town@Start");
+		DialogueLua.SetVariable("Common.CurrentArea", "Town");
+		Assert.True(TitleScene.StartGame(0), "the field did not load");
+		main = CommonObjects.GetFieldMain();
+		player = main.player;
+	}
+
+	// Puts the player at (x, y) and runs frames so the contacts there are seen.
+	void Stand(float x, float y, int frames = 5)
+	{
+		player.transform.position = new Vector3(x, y, 0);
+		Engine.RunFrames(frames);
+	}
+
+	static bool Loaded(string scene)
+	{
+		for (int i = 0; i < SceneManager.sceneCount; i++)
+			if (SceneManager.GetSceneAt(i).name == scene)
+				return true;
+		return false;
+	}
+
+	static GameObject Find(string name)
+	{
+		return GameObject.Find(name);
+	}
+
+	[Fact]
+	public void WalkMovesAndFacesThePlayer()
+	{
+		ToTown();
+		Assert.Equal(Vector3.zero, player.transform.position);
+		Input.SetAxis("MoveHoriz", -1);
+		Engine.RunFrames(30);
+		Assert.True(player.transform.position.x < -1);
+		Assert.True(player.entity.animator.GetBool("Moving"));
+		Assert.True(player.entity.sprite.flipX);
+		Input.SetAxis("MoveHoriz", 0);
+		Engine.RunFrames(2);
+		Assert.False(player.entity.animator.GetBool("Moving"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SwapChangesTheLeaderOnTheField()
+	{
+		ToTown();
+		var party = CommonObjects.GetParty();
+		party.DefaultParty();
+		var first = party.ActiveChar();
+		Input.Press("SwapRight");
+		Engine.RunFrames(3);
+		Assert.NotSame(first, party.ActiveChar());
+		Assert.Equal(party.ActiveChar().GetCurrentFieldAnim(), player.entity.animator.runtimeAnimatorController);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void MainMenuButtonPopsUpTheMenu()
+	{
+		ToTown();
+		Input.Press("MainMenu");
+		Engine.RunFrames(3);
+		Assert.True(main.mainMenuUI.UIStateMachine.GetBool("MainMenuButton") || Find("MainMenu") != null);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void MadDashSpeedsUpAndLeavesATrail()
+	{
+		ToTown();
+		Input.SetAxis("MoveVert", -1);
+		Engine.RunFrames(2);
+		Input.Press("FieldAbility");
+		Engine.RunFrames(10);
+		Assert.True(player.IsDashing());
+		Assert.True(player.GetComponent<Rigidbody2D>().velocity.magnitude > player.NormalSpeed * 2);
+		Assert.NotEmpty(Find("Trail").GetComponentsInChildren<SpriteMimic>());
+		Engine.RunFrames(40);
+		Assert.False(player.IsDashing());
+		Assert.True(player.Control.enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ShockwaveFreezesNearbyEnemies()
+	{
+		ToTown();
+		CommonObjects.GetParty().DefaultParty();
+		Input.Press("SwapRight");
+		Engine.RunFrames(3);
+		Assert.Equal(1, CommonObjects.GetParty().ActiveChar().characterIndex);
+		var enemy = Find("Slime1").GetComponent<FieldEnemy>();
+		Stand(enemy.transform.position.x + 2, enemy.transform.position.y + 2.5f, 1);
+		Input.Press("FieldAbility");
+		Engine.RunFrames(3);
+		Assert.True(enemy.IsShockwaveActive());
+		Assert.True(player.entity.animator.GetBool("Shockwave"));
+		Assert.False(enemy.GetComponentInChildren<Animator>().enabled && enemy.transform.Find("AI").GetComponent<Animator>().enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TalkingToAnNpcFreezesTheFieldUntilItEnds()
+	{
+		ToTown();
+		var enemyAI = Find("Slime1").transform.Find("AI").GetComponent<Animator>();
+		Stand(2.5f, 0);
+		var prompt = player.GetComponentInChildren<UsableEvents>().selector;
+		Assert.True(prompt.activeSelf);
+		Assert.Equal("Bob", prompt.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+		Input.Press("Interact");
+		Engine.RunFrames(3);
+		Assert.True(DialogueManager.isConversationActive);
+		Assert.False(player.Control.enabled);
+		Assert.False(enemyAI.enabled);
+		Assert.False(player.entity.sprite.flipX);
+		Assert.True(Engine.RunUntil(() => !DialogueManager.isConversationActive, 600));
+		Engine.RunFrames(2);
+		Assert.True(player.Control.enabled);
+		Assert.True(enemyAI.enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void EnemyPatrolsAggroesChasesAndReturns()
+	{
+		ToTown();
+		var enemy = Find("Slime1").GetComponent<FieldEnemy>();
+		var ai = enemy.transform.Find("AI").GetComponent<Animator>();
+		Vector3 home = enemy.transform.position;
+		Engine.RunFrames(120);
+		Assert.NotEqual(home, enemy.transform.position);
+		int sounds = RuntimeManager.OneShots.Count;
+		Stand(enemy.transform.position.x + 2.5f, enemy.transform.position.y, 1);
+		Assert.True(Engine.RunUntil(() => ai.GetCurrentAnimatorStateInfo(0).IsName("AggroPause"), 120));
+		Assert.True(enemy.transform.Find("Exclamation").gameObject.activeSelf);
+		Assert.True(RuntimeManager.OneShots.Count > sounds);
+		Assert.True(Engine.RunUntil(() => enemy.IsDetectingPlayer() && ai.GetCurrentAnimatorStateInfo(0).IsName("ReactiveMovement"), 120));
+		Stand(home.x + 30, home.y, 1);
+		Assert.True(Engine.RunUntil(() => ai.GetCurrentAnimatorStateInfo(0).IsName("Idle"), 600));
+		Assert.False(enemy.IsDetectingPlayer());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void WarpLoadsTheNextMapAtItsSpawnpoint()
+	{
+		ToTown();
+		Stand(-8, 0, 1);
+		Assert.True(Engine.RunUntil(() => Loaded("Beach") && !Loaded("Town") && !DialogueManager.isConversationActive, 600));
+		Assert.Equal(new Vector3(5, 0, 0), player.transform.position);
+		Assert.Equal("Beach@FromTown", DialogueLua.GetVariable("Common.LastWarpDestination").AsString);
+		Assert.Equal("Beach", DialogueLua.GetVariable("Common.CurrentArea").AsString);
+		Assert.Equal("[Area] Beach", MapLoader.GetAreaEntityName());
+		Assert.Equal("Beach Theme", MapLoader.GetAreaMusicTrack());
+		Assert.Equal("Town", main.mapLoader.PreviousArea);
+		Assert.False(main.celestial.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TouchingAnEnemyStartsCombatAndVictoryRemovesIt()
+	{
+		ToTown();
+		Transform enemy = Find("Slime1").transform;
+		Stand(enemy.position.x, enemy.position.y, 1);
+		Assert.Equal("Battle", DialogueLua.GetVariable("Encounter.MusicTrack").AsString);
+		Assert.True(Engine.RunUntil(() => Loaded("Combat") && main.bridge.CurrentTroop != null, 300));
+		Assert.False(main.fieldRoot.gameObject.activeSelf);
+		Assert.False(Find("Slime1") != null);
+		main.bridge.CurrentTroop.invincibilityAfterBattle = true;
+		main.bridge.ExitCombat(ExitState.VICTORY);
+		Engine.RunFrames(5);
+		Assert.False(Loaded("Combat"));
+		Assert.True(main.fieldRoot.gameObject.activeSelf);
+		Assert.False(enemy.gameObject.activeSelf);
+		Assert.True(DialogueLua.GetVariable("FieldEnemy.Slime1").AsBool);
+		player.abilities.ActivatePostCombat();
+		Engine.RunFrames(2);
+		Assert.True(player.Invisible);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void FastTravelListsTheOtherSpotsAndWarps()
+	{
+		ToTown();
+		string assets = Path.Combine(saveDir, "StreamingAssets");
+		Directory.CreateDirectory(Path.Combine(assets, "FastTravel"));
+		File.WriteAllBytes(Path.Combine(assets, "FastTravel", "Beach.png"), new byte[0]);
+		Application.SetStreamingAssetsPath(assets);
+		main.ShowFastTravel();
+		Engine.RunFrames(70);
+		var items = main.fastTravelUI.GetComponentsInChildren<Field.UI.FastTravelMenuItem>();
+		Assert.Single(items);
+		Assert.Equal("Beach", items[0].GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+		Assert.Same(items[0].gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+		UnityEngine.EventSystems.EventSystem.SendSubmit();
+		Assert.True(Engine.RunUntil(() => Loaded("Beach") && !Loaded("Town") && !DialogueManager.isConversationActive, 600));
+		Assert.False(main.fastTravelUI.gameObject.activeSelf);
+		Assert.Equal(new Vector3(0, -3, 0), player.transform.position);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void EnteringAHouseShowsItsRoomsAndLeavingRestoresTheOutside()
+	{
+		ToTown();
+		var wall = Find("Wall").GetComponent<SpriteRenderer>();
+		var hall = Find("Hall").transform.Find("Floor").GetComponent<SpriteRenderer>();
+		var kitchen = Find("Kitchen").transform.Find("Floor").GetComponent<SpriteRenderer>();
+		Stand(0, -9);
+		Assert.Equal("IndoorObjects", player.entity.sprite.sortingLayerName);
+		Assert.Equal("IndoorHighObjects", wall.sortingLayerName);
+		Assert.Equal("IndoorBackground", hall.sortingLayerName);
+		Assert.Equal("FrontIndoorBackground1", kitchen.sortingLayerName);
+		Stand(3, -13);
+		Assert.Equal("IndoorBackground", kitchen.sortingLayerName);
+		Stand(-3, -13, 20);
+		Assert.Equal("Objects", player.entity.sprite.sortingLayerName);
+		Assert.Equal("Objects", wall.sortingLayerName);
+		Assert.Equal("BehindIndoorBackground1", kitchen.sortingLayerName);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void FieldZonesMoveAndReLayerThePlayer()
+	{
+		ToTown();
+		Stand(10, -10);
+		Assert.Equal(LayerMask.NameToLayer("Foreground"), player.gameObject.layer);
+		Assert.Equal("Foreground", player.entity.sprite.sortingLayerName);
+		Stand(-10, -10);
+		Assert.True(DialogueLua.GetVariable("Pokalyps.Crowdsurfing").AsBool);
+		Assert.Equal(1f, player.entity.animator.GetLayerWeight(1));
+		Stand(-9.5f, 10, 10);
+		Assert.True(player.transform.position.x > -9.5f);
+		Stand(10, 10);
+		Assert.True(Engine.RunUntil(() => player.transform.position.y > 15.9f && player.transform.parent == main.fieldRoot, 300));
+		Assert.Equal("Foreground", player.entity.sprite.sortingLayerName);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void CutsceneGroupMovesUseEachMembersDouble()
+	{
+		ToTown();
+		CommonObjects.GetParty().BriffOnly();
+		DialogueManager.PlaySequence("GroupOut(0.5, FromBeach)");
+		Engine.RunFrames(5);
+		Assert.Equal(LayerMask.NameToLayer("Dummy"), player.gameObject.layer);
+		Assert.True(Find("BriffCasual") != null);
+		Assert.Null(Find("FayeCasual"));
+		DialogueManager.PlaySequence("GroupIn(0.5)");
+		Engine.RunFrames(60);
+		Assert.Null(Find("BriffCasual"));
+		Assert.Equal(0, player.gameObject.layer);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SkyCameraIgnoresAndNamedSpeedsHoldTheirState()
+	{
+		ToTown();
+		main.celestial.SetState(CelestialAlignment.State.Stars);
+		Assert.Equal(CelestialAlignment.State.Stars, main.celestial.GetState());
+		Assert.Equal(1, DialogueLua.GetVariable("Common.CelestialState").AsInt);
+		Vector3 cam = main.cameraFollow.transform.parent.position;
+		Stand(4, 4, 30);
+		Assert.True(main.cameraFollow.transform.parent.position.x > cam.x + 1);
+		var slime = Find("Slime1").transform.Find("Collision").GetComponent<Collider2D>();
+		slime.gameObject.SetActive(false);
+		slime.gameObject.SetActive(true);
+		Assert.True(Physics2D.GetIgnoreCollision(slime, player.collision));
+		Assert.Equal(6f, main.GetNamedSpeed("Run"));
+		Assert.True(main.CanChangeClassSlot());
+		Assert.Empty(Engine.Errors);
+	}
+}

@@ -1,0 +1,50 @@
+// The base of the tests: a reset engine, a fresh save folder and the start's scene builders installed.
+using System;
+using System.IO;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public abstract class GameTest : IDisposable
+{
+	protected readonly string saveDir;
+
+	protected GameTest()
+	{
+		Engine.Reset();
+		saveDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(saveDir);
+		Application.SetPersistentDataPath(saveDir);
+		Scenes.Install();
+	}
+
+	// Builds the Launch scene and runs frames until the title menu shows.
+	protected void BootToTitle()
+	{
+		Assert.True(Scenes.BootToTitle(), "the title did not show");
+	}
+
+	// From the title, starts a new game on slot 0 and runs frames until the Field scene and its map are loaded.
+	protected void StartNewGameToField()
+	{
+		BootToTitle();
+		Assert.True(TitleScene.StartGame(0), "the field did not load");
+	}
+
+	// Presses an action on Rewired's player 0 (with an axis sign for UIVertical/UIHorizontal) and runs frames.
+	protected static void Press(string action, float axis = 0f, int frames = 30)
+	{
+		Player player = ReInput.players.GetPlayer(0);
+		if (axis != 0f)
+			player.SetAxis(action, axis);
+		player.Press(action);
+		Engine.RunFrames(frames);
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		try { Directory.Delete(saveDir, true); } catch (IOException) { }
+	}
+}

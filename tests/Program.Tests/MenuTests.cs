@@ -1,0 +1,325 @@
+// The field's menus (issue 10): each job from its entry (input, button, sequence, public call) to its result.
+using System.IO;
+using Core;
+using Field;
+using Field.UI;
+using Global.UI;
+using PixelCrushers.DialogueSystem;
+using Rewired;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuTests : GameTest
+{
+	static FieldMain Main { get { return FieldScene.Main; } }
+	static MainMenuUI Menu { get { return Main.mainMenuUI; } }
+	static Party Party { get { return CommonObjects.GetParty(); } }
+	static Inventory Inventory { get { return CommonObjects.GetInventory(); } }
+
+	static void Press(string action, int frames = 3)
+	{
+		ReInput.players.GetPlayer(0).Press(action);
+		Engine.RunFrames(frames);
+	}
+
+	static void Click(GameObject go, int frames = 3)
+	{
+		go.GetComponent<Button>().onClick.Invoke();
+		Engine.RunFrames(frames);
+	}
+
+	static string State(Component ui)
+	{
+		return ui.GetComponent<MenuStates>().Current;
+	}
+
+	static string Text(object owner, string field)
+	{
+		return Build.Get<TextMeshProUGUI>(owner, field).text;
+	}
+
+	static GameObject Row(MenuList list, int i)
+	{
+		return list.GetMenuItem(i);
+	}
+
+	static void Sequence(string sequence)
+	{
+		Sequencer seq = DialogueManager.PlaySequence(sequence);
+		Engine.RunUntil(() => seq == null || !seq.IsPlaying, 120);
+	}
+
+	// The field with the main menu open.
+	void OpenMenu()
+	{
+		StartNewGameToField();
+		Press("MainMenu");
+		Assert.Equal("MainMenu", State(Menu));
+	}
+
+	[Fact]
+	public void MainMenuOpensWithThePartyAndCloses()
+	{
+		StartNewGameToField();
+		Party.money = 321;
+		Press("MainMenu");
+		Assert.Equal("MainMenu", State(Menu));
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(Build.Get<GameObject>(Menu, "mainMenu").activeSelf);
+		Assert.Equal("321", Text(Menu, "currentBopsText"));
+		Assert.Equal(Party.GetNextEXP(Party.experience).ToString(), Text(Menu, "expValue"));
+		Assert.Equal(Party.GetStockText().ToString(), Text(Menu, "currentStockText"));
+		Assert.Equal(Party.Chars[0].DisplayName, Build.Get<TextMeshProUGUI>(Build.Get<System.Collections.Generic.List<CharacterPanel>>(Menu, "mainMenuCharPanels")[0], "nameText").text);
+		Press("Cancel");
+		Assert.Equal("Closed", State(Menu));
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Build.Get<GameObject>(Menu, "mainMenu").activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void GearEquipsAPatchComparesStatsSwapsCharacterAndShowsDetails()
+	{
+		OpenMenu();
+		Party.Join("Ian");
+		Inventory.AddItem("[Patch] Sweatband");
+		Click(Build.Get<GameObject>(Menu, "firstItem"));
+		Assert.Equal("GearMenu", State(Menu));
+		GearSlotButton slot = Build.Get<System.Collections.Generic.List<GearSlotButton>>(Menu.gear, "patchSlots")[0];
+		UIHelper.SelectObject(slot.gameObject);
+		Click(slot.gameObject);
+		Assert.Equal("ChooseGear", State(Menu));
+		GameObject row = Menu.gear.menuList.GetFirstMenuItem();
+		Assert.Equal("Sweatband", row.GetComponentInChildren<TextMeshProUGUI>(true).text);
+		StatDisplay life = Menu.gear.statsWindow.GetComponent<StatDisplay>();
+		Assert.True(Build.Get<GameObject>(life, "arrowUp").activeSelf);
+		Click(row);
+		Assert.Equal("GearMenu", State(Menu));
+		Assert.Equal("[Patch] Sweatband", Party.Chars[0].EquippedPatches[0].Name);
+		Press("SwapRight");
+		Assert.Equal(1, Menu.gear.charSelector.CharIndex);
+		Press("FieldAbility");
+		Assert.False(Build.Get<Animator>(Menu.gear.perfWindow, "mainAnimator").GetBool("Hidden"));
+		Press("Help");
+		Animator info = Build.Get<Animator>(Menu.GetComponentInChildren<GearCallForHelp>(true), "infoWindow");
+		Assert.True(info.GetBool("Active"));
+		Assert.False(Menu.UIStateMachine.enabled);
+		Press("Cancel");
+		Assert.False(info.GetBool("Active"));
+		Assert.True(Menu.UIStateMachine.enabled);
+		Assert.Equal("GearMenu", State(Menu));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void MerchHealsACharacterAndTheTeaPartyRestores()
+	{
+		OpenMenu();
+		Inventory.AddItem("[Merch] Hot Cocoa");
+		Combatant faye = Party.Chars[0].CombatantRef;
+		faye.CurrentLife = 1;
+		int stock = Party.stock;
+		Click(Menu.transform.Find("MainMenu/MerchButton").gameObject);
+		Assert.Equal("ChooseMerch", State(Menu));
+		MenuList list = Build.Get<MenuList>(Menu.merch, "merchList");
+		Click(list.GetFirstMenuItem());
+		Assert.Equal("ChooseCharacter", State(Menu));
+		Click(Build.Get<System.Collections.Generic.List<CharacterPanel>>(Menu.merch, "chooseCharPanels")[0].gameObject);
+		Assert.True(faye.CurrentLife > 1);
+		Assert.Equal(stock - 1, Party.stock);
+		Assert.Equal("ChooseMerch", State(Menu));
+
+		Inventory.AddItem("[Key Merch] Barry's Tea Party");
+		faye.CurrentLife = 1;
+		stock = Party.stock = Party.stockMaximum;
+		int cost = Party.BarrysTeaPartyStockCost();
+		Press("FieldAbility");
+		Assert.Equal("BarrysTeaParty", State(Menu));
+		Click(Build.Get<GameObject>(Menu.merch, "barryConfirmButton"));
+		Assert.Equal((float)faye.Current.MaxLife, faye.CurrentLife);
+		Assert.Equal(stock - cost, Party.stock);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void GigsListTheShownSideGigsWithTheirState()
+	{
+		OpenMenu();
+		Click(Menu.transform.Find("MainMenu/GigsButton").gameObject);
+		Assert.Equal("Gigs", State(Menu));
+		MenuList list = Build.Get<MenuList>(Menu.gigs, "sideGigs");
+		Assert.Equal(2, list.transform.childCount);
+		Assert.Equal("Lost Cat", Row(list, 0).GetComponentInChildren<TextMeshProUGUI>(true).text);
+		Assert.Equal("???", Row(list, 1).GetComponentInChildren<TextMeshProUGUI>(true).text);
+		UIHelper.SelectObject(Row(list, 0));
+		Assert.Equal("Bring the cat home.", Text(Menu.gigs, "gigDescription"));
+		Assert.Equal(2, Build.Get<Transform>(Menu.gigs, "rewardsParentBG").childCount);
+		Assert.True(Build.Get<GameObject>(Menu.gigs, "rewardsLockedIcon").activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void HotTipPopupSetsItsVariableAndTheMenuListsIt()
+	{
+		StartNewGameToField();
+		Sequence("ShowHotTips([HotTip] Dashing)");
+		Assert.True(Main.hotTipsUI.gameObject.activeSelf);
+		Assert.Equal("Hold to dash.", Text(Main.hotTipsUI, "description"));
+		Assert.True(DialogueLua.GetVariable("HotTips.Dashing").AsBool);
+		Click(Build.Get<StealFocus>(Main.hotTipsUI, "continueButton").gameObject);
+		Assert.False(Main.hotTipsUI.gameObject.activeSelf);
+		Press("MainMenu");
+		Click(Menu.transform.Find("MainMenu/HotTipsButton").gameObject);
+		Assert.Equal("HotTips", State(Menu));
+		MenuList list = Build.Get<MenuList>(Menu.hotTips, "tipsList");
+		Assert.Equal(1, list.transform.childCount);
+		Assert.Equal("Dash past trouble.", Text(Menu.hotTips, "description"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ConfigMenuAppliesAndSavesASetting()
+	{
+		OpenMenu();
+		Click(Menu.transform.Find("MainMenu/ConfigButton").gameObject);
+		Assert.Equal("Config", State(Menu));
+		Build.Get<Slider>(Menu.configMenu, "musicVolume").value = 30;
+		Assert.Equal(30, CommonObjects.GetGlobal().config.musicVolume);
+		Assert.Contains("MusicVolume=30", File.ReadAllText(Path.Combine(Application.persistentDataPath, "config.ini")));
+		Press("Cancel");
+		Assert.Equal("MainMenu", State(Menu));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ShopSellsRefusesAndSendsExitShop()
+	{
+		StartNewGameToField();
+		Party.money = 200;
+		DialogueManager.PlaySequence("ShowShop([Shop] Corner Store); SetVariable(Menus.ShopExited, true)@Message(ExitShop)");
+		Engine.RunFrames(3);
+		ShopsMenuUI shop = Main.shopUI;
+		Assert.Equal("ShopRoot", State(shop));
+		Assert.Equal(3, shop.shopMenuList.transform.childCount);
+		Assert.Equal("Welcome in!", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);
+		Click(Row(shop.shopMenuList, 2));
+		Assert.Equal("You're a little short.", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);
+		UIHelper.SelectObject(Row(shop.shopMenuList, 0));
+		Assert.Equal("Sweatband", shop.itemWindow.gearName.text);
+		Click(Row(shop.shopMenuList, 0));
+		Assert.Equal("Confirm", State(shop));
+		Click(shop.purchaseButton);
+		Assert.True(Inventory.HasItem("[Patch] Sweatband"));
+		Assert.Equal(80, Party.money);
+		Assert.Equal("ShopRoot", State(shop));
+		Click(Row(shop.shopMenuList, 0));
+		Assert.Equal("Sold out, sorry.", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);
+		Press("Cancel");
+		Assert.Equal("Closed", State(shop));
+		Assert.False(shop.shopWindow.gameObject.activeSelf);
+		Assert.True(DialogueLua.GetVariable("Menus.ShopExited").AsBool);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void BoosterUpgradesABeatForItsPrice()
+	{
+		StartNewGameToField();
+		Inventory.AddItem("[Beat] Clap Track");
+		Party.money = 200;
+		Main.boosterUI.Show();
+		Engine.RunFrames(3);
+		Assert.Equal("BoosterRoot", State(Main.boosterUI));
+		MenuList list = Build.Get<MenuList>(Main.boosterUI, "shopMenuList");
+		Click(list.GetFirstMenuItem());
+		Assert.Equal("Confirm", State(Main.boosterUI));
+		Click(Build.Get<GameObject>(Main.boosterUI, "confirmButton"));
+		Assert.True(Inventory.HasItem("[Beat] Clap Track+"));
+		Assert.False(Inventory.HasItem("[Beat] Clap Track"));
+		Assert.Equal(50, Party.money);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TreasureGivesItsItemOrMoneyAndSendsExitTreasure()
+	{
+		StartNewGameToField();
+		int money = Party.money;
+		DialogueManager.PlaySequence("ShowTreasure([Treasure] Sock Chest); SetVariable(Menus.TreasureExited, true)@Message(ExitTreasure)");
+		Engine.RunFrames(3);
+		Assert.True(Main.treasureUI.window.activeSelf);
+		Assert.Equal("Lucky Sock", Main.treasureUI.itemWindow.gearName.text);
+		Assert.True(Inventory.HasItem("[Patch] Lucky Sock"));
+		Click(Build.Get<StealFocus>(Main.treasureUI, "continueButton").gameObject);
+		Assert.False(Main.treasureUI.window.activeSelf);
+		Assert.True(DialogueLua.GetVariable("Menus.TreasureExited").AsBool);
+		Sequence("ShowTreasure([Treasure] Bops Pouch)");
+		Assert.Equal(money + 75, Party.money);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void HoldingSkipFastForwardsTheCutscene()
+	{
+		StartNewGameToField();
+		DialogueManager.StartConversation("Cutscenes/Stage Fright");
+		Engine.RunFrames(2);
+		ReInput.players.GetPlayer(0).SetButton("Skip", true);
+		Engine.RunUntil(() => !DialogueManager.isConversationActive, 120);
+		ReInput.players.GetPlayer(0).SetButton("Skip", false);
+		Engine.RunFrames(3);
+		Assert.False(DialogueManager.isConversationActive);
+		Assert.Equal(2, DialogueLua.GetVariable("StageFright.Line").AsInt);
+		Assert.False(DialogueLua.GetVariable("Common.SkippingCutscene").AsBool);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void HudShowsVitalsCooldownPlayTimeGigMoneyAndSaveNotices()
+	{
+		StartNewGameToField();
+		Engine.RunFrames(5);
+		FieldVitalsUI vitals = Object.FindObjectOfType<FieldVitalsUI>();
+		CharacterPanel panel = Build.Get<System.Collections.Generic.List<CharacterPanel>>(vitals, "charPanels")[0];
+		Combatant faye = Party.Chars[0].CombatantRef;
+		Assert.Equal((int)faye.CurrentLife + " / " + (int)faye.Current.MaxLife, Text(Build.Get<LiveNumberBar>(panel, "lifeBar"), "numText"));
+		Assert.Equal(Party.GetStockText().ToString(), Text(vitals, "stockText"));
+		Assert.Equal(CommonObjects.GetGlobal().playTimer.GetPlaytimeString(true).ToString(), Text(vitals.GetComponent<PlaytimeDisplay>(), "timeValue"));
+		Press("FieldAbility", 40);
+		Assert.True(Build.Get<GameObject>(Main.fieldAbilitiesUI, "parentObject").activeSelf);
+		GigNotification gig = vitals.GetComponentInChildren<GigNotification>();
+		gig.GigPopup("[Gig] Lost Cat");
+		Assert.Equal("Lost Cat", Text(gig, "gigTitle"));
+		Assert.True(gig.GetComponent<Animator>().GetBool("Enter"));
+		Party.money = 640;
+		Sequence("ShowMeTheMoney(true)");
+		Engine.RunFrames(2);
+		Global.UI.MoneyDisplayUI money = CommonObjects.GetGlobalUI().moneyDisplay;
+		Assert.True(money.gameObject.activeInHierarchy);
+		Assert.Equal(Party.GetMoneyText().ToString(), Text(money, "moneyValue"));
+		CommonObjects.GetGlobal().saveMessage.ShowSaveMessage();
+		GameObject notice = Build.Get<GameObject>(CommonObjects.GetGlobal().saveMessage, "autosaveMessageObject");
+		Assert.True(notice.activeSelf);
+		Engine.RunFrames(150);
+		Assert.False(notice.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SubtitlePanelTakesTheSpeakersStylingAndVoice()
+	{
+		StartNewGameToField();
+		DialogueManager.StartConversation("Menus/Sal Says Hi");
+		Engine.RunFrames(5);
+		VoiceTexturePanel panel = Object.FindObjectOfType<VoiceTexturePanel>(true);
+		VoiceTexturePanelRefs refs = panel.GetComponent<VoiceTexturePanelRefs>();
+		Assert.Equal("Hi there.", panel.subtitleText.text);
+		Assert.Equal(new Color(0x20 / 255f, 0x30 / 255f, 0x40 / 255f), refs.panelFill.color);
+		Assert.Equal(30f, refs.typewriterEffect.charactersPerSecond);
+		Assert.Equal("Sal", refs.typewriterEffect.FMODNickname);
+		Assert.Equal(1.5f, FMODUnity.RuntimeManager.GlobalParameters["VoicePitch"]);
+		Assert.Empty(Engine.Errors);
+	}
+}
