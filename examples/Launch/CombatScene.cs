@@ -225,6 +225,11 @@ public static class CombatScene
 				selectOnUp = i > 0 ? boxes[i - 1].GetComponent<Button>() : null,
 				selectOnDown = i < boxes.Length - 1 ? boxes[i + 1].GetComponent<Button>() : null };
 		menu.listControl.listBoxes = boxes;
+		BarEffectWindow bar = menu.itemWindow.barWindow;
+		ModifierGameObjectDictionary icons = new ModifierGameObjectDictionary();
+		foreach (ModBehavior mb in Enum.GetValues(typeof(ModBehavior)))
+			icons[mb] = B.Object(mb + "Icon", bar.transform);
+		B.Set(bar, "modIcons", icons);
 		foreach (Transform child in go.transform)
 			child.gameObject.SetActive(true);
 		return menu;
@@ -296,10 +301,11 @@ public static class CombatScene
 	static void RegisterPrefabs()
 	{
 		Addressables.RegisterPrefab(PythonTroop, () => Troop("[Enemy] Python"));
-		Addressables.RegisterPrefab(ShrubTroop, () => Troop("[Enemy] Shrubbusher"));
+		Addressables.RegisterPrefab(ShrubTroop, () => Troop("[Enemy] Shrubbusher", "[Enemy] Shrubbusher"));
 		Addressables.RegisterPrefab(Background, () => B.Object(Background));
-		foreach (string key in new[] { "Effect Hit", "BeatFind", "InkDrop" })
-			Addressables.RegisterPrefab(key, EffectAnimation);
+		Addressables.RegisterPrefab("Effect Hit", () => EffectAnimation(true));
+		foreach (string key in new[] { "BeatFind", "InkDrop" })
+			Addressables.RegisterPrefab(key, () => EffectAnimation(false));
 		foreach (string key in new[] { "Stave Clear", "Measure Venom", "Measure Encore", "Measure Bomb", "Bar Amped", "Modifier Empower" })
 			Addressables.RegisterPrefab(key, StaveAnimation);
 	}
@@ -339,11 +345,11 @@ public static class CombatScene
 		return go;
 	}
 
-	// An effect animation: its clip fires the "DamageNumbers" animation event when it plays.
-	static GameObject EffectAnimation()
+	// An effect animation: a hit's clip fires the "DamageNumbers" animation event when it plays.
+	static GameObject EffectAnimation(bool hit)
 	{
 		GameObject go = B.Object("EffectAnimation", null, typeof(Animator), typeof(EffectAnimation), typeof(AnimationEvents), typeof(ClipEvents));
-		go.GetComponent<ClipEvents>().events = new[] { "Play", "DamageNumbers" };
+		go.GetComponent<ClipEvents>().events = hit ? new[] { "Play", "DamageNumbers" } : new string[0];
 		// The placeholder clip has no length: the effect is held 0.1 s past it, as long as the clip would play.
 		go.GetComponent<EffectAnimation>().leadupTime = -0.1f;
 		go.SetActive(true);
@@ -361,8 +367,8 @@ public static class CombatScene
 		return go;
 	}
 
-	// Gives every unset inspector field that holds a GameObject or a component a child object of its own (an inactive
-	// child named after the field, with that component), as the scene file's UI objects are; own components get
+	// Gives every unset inspector field that holds a GameObject, a Transform or a component a child object of its own
+	// (a child named after the field, with that component), as the scene file's UI objects are; own components get
 	// theirs in turn, down to the given depth. Lists and fields that point elsewhere are set by the builders.
 	public static void Fill(GameObject go, int depth)
 	{
@@ -381,7 +387,12 @@ public static class CombatScene
 				if (f.FieldType == typeof(GameObject))
 					f.SetValue(c, B.Object(f.Name, c.transform));
 				else if (f.FieldType == typeof(Transform) || f.FieldType == typeof(RectTransform))
-					f.SetValue(c, f.FieldType == typeof(Transform) ? B.Object(f.Name, c.transform).transform : B.Child<RectTransform>(f.Name, c.transform));
+				{
+					// Places and parents are active; GameObjects (effects, windows) start hidden.
+					Transform place = f.FieldType == typeof(Transform) ? B.Object(f.Name, c.transform).transform : B.Child<RectTransform>(f.Name, c.transform);
+					place.gameObject.SetActive(true);
+					f.SetValue(c, place);
+				}
 				else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && depth > 0
 					&& f.FieldType.Namespace != "Combat")
 				{

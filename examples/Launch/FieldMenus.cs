@@ -508,14 +508,15 @@ public class MenuStates : MonoBehaviour
 			b.OnStateUpdate(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
 	}
 
-	// The current state is already the next one when the last one's OnStateExit runs (as the behaviours' checks expect).
+	// As a transition does: the next state is entered as it starts, the last one exited as it ends (so the current state
+	// is already the next one when OnStateExit runs, as the behaviours' checks expect).
 	void Go(string next)
 	{
 		string last = Current;
 		Current = next;
-		foreach (StateMachineBehaviour b in behaviours[last])
-			b.OnStateExit(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
 		foreach (StateMachineBehaviour b in behaviours[next])
 			b.OnStateEnter(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
+		foreach (StateMachineBehaviour b in behaviours[last])
+			b.OnStateExit(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
 	}
 }

@@ -12,7 +12,6 @@ using PixelCrushers.DialogueSystem;
 using Rewired;
 using TMPro;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using B = Build;
@@ -57,9 +56,9 @@ public static class FieldScene
 		FieldMenus.Build(main, UIRoot);
 		FieldPlayer player = main.player = BuildPlayer(main, root.transform);
 
-		GameObject rig = B.Object("CameraRig", root.transform);
-		rig.SetActive(true);
-		GameObject cam = B.Object("Main Camera", rig.transform, typeof(Camera), typeof(SmoothCameraFollow2D));
+		// The camera stays on through combat (the Combat scene has none), so it is not under the field root.
+		GameObject rig = B.Object("CameraRig");
+		GameObject cam = B.Object("Main Camera", rig.transform, typeof(Camera), typeof(SmoothCameraFollow2D), typeof(CameraShake));
 		cam.tag = "MainCamera";
 		main.cameraFollow = cam.GetComponent<SmoothCameraFollow2D>();
 		cam.SetActive(true);
@@ -81,6 +80,7 @@ public static class FieldScene
 
 		mainObj.SetActive(true);
 		root.SetActive(true);
+		rig.SetActive(true);
 	}
 
 	// A fast-travel spot for each map, with the warp that lands there; the warp cutscene plays "Warps/Warp".

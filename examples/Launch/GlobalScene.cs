@@ -51,6 +51,8 @@ public static class GlobalScene
 		global.assetLoader = global::Build.Child<AssetLoader>("AssetLoader", t);
 		global::Build.Set(global.assetLoader, "globalAddressableLabel", "global");
 		global::Build.Set(global.assetLoader, "hotTipVideos", new StringVideoDictionary());
+		foreach (string clip in new[] { "HotTipDashing", "HotTipSwapping" })
+			global::Build.Get<StringVideoDictionary>(global.assetLoader, "hotTipVideos")[clip] = new AssetReferenceT<UnityEngine.Video.VideoClip>(clip);
 		global.gameStrings = global::Build.Child<GameStrings>("GameStrings", t);
 		global.fmodSoundEvents = global::Build.Child<FMODSoundEvents>("FMODSoundEvents", t);
 		global.fmodSoundEvents.nicknameDatabase = SoundNicknames();
@@ -144,6 +146,8 @@ public static class GlobalScene
 		party.hypeEscapePercentRequirement = 0.5f;
 		party.startingChar = CharNames[0];
 		party.levelBaseStats = new List<StatsSerialized>();
+		for (int i = 0; i <= party.levelMaximum; i++)
+			party.levelBaseStats.Add(new StatsSerialized { toughness = 4 + i, resistance = 4 + i });
 		party.classBonuses = new StringStatsDictionary();
 		party.classBonuses["Sampler"] = new StatsSerialized();
 		party.levelAbbreviationString = new LocalizedString((TableReference)"TitleStrings", (TableEntryReference)"LevelAbbreviation");
@@ -231,7 +235,7 @@ public static class GlobalScene
 	{
 		FMODNicknameDatabase db = ScriptableObject.CreateInstance<FMODNicknameDatabase>();
 		db.soundEvents = new StringStringDictionary();
-		foreach (string nick in new[] { "TapeUI", "BackButton", "Select", "Submit" })
+		foreach (string nick in new[] { "TapeUI", "BackButton", "Select", "Submit", "Menu", "Confirm", "Cancel", "Fail", "Equip", "Purchase", "BeatBoost", "MerchUse" })
 			db.soundEvents[nick] = "event:/UI/" + nick;
 		foreach (string nick in new[] { "BlankTape", "TitleTheme" })
 			db.soundEvents[nick] = "event:/Music/" + nick;

@@ -31,9 +31,16 @@ public static class MapScenes
 		{
 			Warp("ToBeach", root.transform, -8, 0, "Beach", "FromTown");
 			Npc("Bob", root.transform, 3, 0, "Town/Bob");
-			Enemy("Slime1", root.transform, 0, 8, "[Enemy] Slime");
+			B.Add<BusEnemy>(Enemy("Slime1", root.transform, 0, 8, "[Enemy] Slime").gameObject);
+			Enemy("Slime2", root.transform, -8, 8, "[Enemy] Slime", typeof(ErraticIdleMovement), typeof(ChargeReactive), typeof(ReturnNoPath));
+			Enemy("Slime3", root.transform, 16, 0, "[Enemy] Slime", typeof(WarpIdleMovement), typeof(FleeReactive), typeof(WarpReturnMovement));
+			Enemy("Slime4", root.transform, -16, 0, "[Enemy] Slime", typeof(NoIdleMovement), typeof(ChaseNoPathReactive), typeof(ReturnToPatrolArea));
+			BusCounts counts = B.Add<BusCounts>(root);
+			foreach (string list in new[] { "flauntVariableNames", "harpleenVariableNames", "ravestoneVariableNames", "twinkleVariableNames" })
+				B.Set(counts, list, new List<string> { "Slime1" });
 			House(root.transform, 0, -10);
 			Platform(root.transform, 10, 10);
+			Snowfield(root.transform, 20, -10);
 			B.Set(Zone<ForcePush>("Fan", root.transform, -10, 10).GetComponent<ForcePush>(), "forceMultiplier", 10f);
 			Zone<CrowdsurfTrigger>("Crowd", root.transform, -10, -10);
 			LayerChange stairs = Zone<LayerChange>("Stairs", root.transform, 10, -10).GetComponent<LayerChange>();
@@ -98,9 +105,12 @@ public static class MapScenes
 		go.SetActive(true);
 	}
 
-	// A field enemy: its body, encounter trigger and AI object (roam, chase, return through the A* stand-in).
-	public static FieldEnemy Enemy(string name, Transform parent, float x, float y, string articyName)
+	// A field enemy: its body, encounter trigger and AI object (by default: roam, chase and return through the A*
+	// stand-in; or the given idle, reactive and return movements).
+	public static FieldEnemy Enemy(string name, Transform parent, float x, float y, string articyName, params System.Type[] ai)
 	{
+		if (ai.Length == 0)
+			ai = new[] { typeof(RoamIdleMovement), typeof(ChaseReactive), typeof(ReturnToPatrolArea) };
 		GameObject go = B.Object(name, parent, typeof(Rigidbody2D), typeof(FieldEntity), typeof(FieldEnemy), typeof(AIPath), typeof(AIDestinationSetter));
 		go.tag = "EnemyEncounter";
 		go.transform.position = new Vector3(x, y, 0);
@@ -132,32 +142,32 @@ public static class MapScenes
 		encounter.GetComponent<TriggerOnEnter>().acceptedTag = "PlayerEnemyBounding";
 		encounter.SetActive(true);
 
-		GameObject ai = B.Object("AI", go.transform, typeof(Animator), typeof(AICommon), typeof(EnemyAggro),
-			typeof(RoamIdleMovement), typeof(ChaseReactive), typeof(ReturnToPatrolArea), typeof(AIController));
-		ai.GetComponent<AICommon>().parentEntity = entity;
-		EnemyAggro aggro = ai.GetComponent<EnemyAggro>();
+		GameObject brain = B.Object("AI", go.transform, typeof(Animator), typeof(AICommon), typeof(EnemyAggro), ai[0], ai[1], ai[2], typeof(AIController));
+		brain.GetComponent<AICommon>().parentEntity = entity;
+		EnemyAggro aggro = brain.GetComponent<EnemyAggro>();
 		aggro.radius = 3f;
 		B.Set(aggro, "enemy", enemy);
 		B.Set(aggro, "aggroSoundFMODNick", "Aggro");
-		RoamIdleMovement roam = ai.GetComponent<RoamIdleMovement>();
-		roam.radius = 2f;
-		roam.pauseTimeMin = 0.5f;
-		roam.pauseTimeMax = 1f;
-		roam.moveTimeMin = 0.5f;
-		roam.moveTimeMax = 1f;
-		roam.movementSpeed = 1f;
-		ChaseReactive chase = ai.GetComponent<ChaseReactive>();
-		chase.radius = 6f;
-		chase.aggroPauseTime = 0.5f;
-		chase.timeOut = 5f;
-		chase.movementSpeed = 3f;
-		ReturnToPatrolArea back = ai.GetComponent<ReturnToPatrolArea>();
-		back.pauseTime = 0.5f;
-		back.movementSpeed = 2f;
-		B.Set(enemy, "AIAnimator", ai.GetComponent<Animator>());
-		ai.SetActive(true);
+		Tune(brain.GetComponent(ai[0]), ("radius", 2f), ("pauseTimeMin", 0.5f), ("pauseTimeMax", 1f), ("moveTimeMin", 0.5f),
+			("moveTimeMax", 1f), ("movementSpeed", 1f), ("idleAnimTimeMin", 0.5f), ("idleAnimTimeMax", 1f), ("invisibleTime", 0.3f));
+		Tune(brain.GetComponent(ai[1]), ("radius", 6f), ("aggroPauseTime", 0.5f), ("timeOut", 3f), ("movementSpeed", 3f),
+			("chargeTime", 0.5f), ("pauseTime", 0.5f));
+		Tune(brain.GetComponent(ai[2]), ("pauseTime", 0.5f), ("movementSpeed", 2f), ("invisibleTime", 0.3f));
+		B.Set(enemy, "AIAnimator", brain.GetComponent<Animator>());
+		brain.SetActive(true);
 		go.SetActive(true);
 		return enemy;
+	}
+
+	// Sets those of the named fields that the component has (WarpIdleMovement's radius is a whole number).
+	static void Tune(Component c, params (string field, object value)[] values)
+	{
+		foreach ((string field, object value) in values)
+		{
+			System.Reflection.FieldInfo f = c.GetType().GetField(field);
+			if (f != null)
+				f.SetValue(c, f.FieldType == typeof(int) ? (object)System.Convert.ToInt32(value) : value);
+		}
 	}
 
 	// A house of two rooms on one floor: an entrance, an exit and a door into the second room.
@@ -195,6 +205,48 @@ public static class MapScenes
 		B.Set(room, "mainBGGraphic", floor);
 		FieldScene.Sprite("Table", go.transform).sortingLayerName = backgroundLayer.Replace("Background", "Objects");
 		return room;
+	}
+
+	// The snowman game: a field where two snowballs spawn (they roll when pushed and grow), and the shelter they
+	// melt in.
+	static void Snowfield(Transform parent, float x, float y)
+	{
+		RandomPositionSpawner spawner = Point("Snowfield", parent, x, y).AddComponent<RandomPositionSpawner>();
+		spawner.gameObject.SetActive(false);
+		CircleCollider2D area = Point("Area", spawner.transform, x, y).AddComponent<CircleCollider2D>();
+		area.isTrigger = true;
+		spawner.gameObject.SetActive(true);
+		Zone<SpecialIndoorEntrance>("Shelter", parent, x, y - 6);
+		for (int i = 1; i <= 2; i++)
+		{
+			GameObject go = B.Object("Snowball" + i, parent, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(UnityEngine.Rendering.SortingGroup), typeof(Snowball));
+			Snowball ball = go.GetComponent<Snowball>();
+			go.GetComponent<UnityEngine.Rendering.SortingGroup>().enabled = false;
+			SpriteRenderer sprite = FieldScene.Sprite("Ball", go.transform);
+			B.Set(ball, "spawnChance", 1f);
+			B.Set(ball, "body", go.GetComponent<Rigidbody2D>());
+			B.Set(ball, "ballSprite", sprite);
+			B.Set(ball, "ballPrio", B.Add<GraphicalPriority>(sprite.gameObject));
+			B.Set(ball, "parent", go.transform);
+			B.Set(ball, "ball", sprite.transform);
+			B.Set(ball, "top", Point("Top", go.transform, 0, 0.5f).transform);
+			B.Set(ball, "face", Point("Face", go.transform, 0, 0).transform);
+			Spline spline = B.Child<Spline>("Roll", go.transform);
+			Point("From", spline.transform, 0, 0).AddComponent<SplineAnchor>();
+			Point("To", spline.transform, 0, 1).AddComponent<SplineAnchor>();
+			spline.gameObject.SetActive(true);
+			B.Set(ball, "spline", spline);
+			B.Set(ball, "formingConversation", B.Object("Forming", go.transform));
+			B.Set(ball, "usable", B.Object("Usable", go.transform));
+			B.Set(ball, "randSpawner", spawner);
+			B.Set(ball, "sortingGroup", go.GetComponent<UnityEngine.Rendering.SortingGroup>());
+			B.Set(ball, "growRate", 0.5f);
+			B.Set(ball, "maxGraphicalPriorityOffset", 1f);
+			B.Set(ball, "fadeOutTime", 0.5f);
+			B.Set(ball, "rollSound", "SnowRoll");
+			B.Set(ball, "rollSoundRate", 1f);
+			go.SetActive(true);
+		}
 	}
 
 	// A lift between A (10,10) and B (10,16) that waits at A for the player.

@@ -3670,7 +3670,7 @@ namespace Combat
                     }
                     else
                     {
-                        vars.ints.Set("sequence",0);
+                        vars.ints.Set("sequence1",0);
                         vars.ints.Set("state",1);
                         actionName = "[Action] Squawkcharge";
                     }

@@ -238,7 +238,7 @@ namespace Core {
 		}
 
 		public static Func<Item, bool> FilterEligibleChar(string charName, Item excludeMod) {
-            return mod => mod.LookupValue("EligibleCharacter") == charName && mod != excludeMod;
+            return mod => DialogueManager.MasterDatabase.GetSlot(mod, "EligibleCharacter") == DialogueManager.MasterDatabase.GetItem(charName) && mod != excludeMod;
         }
 
         public static Comparison<Item> SortItemName() {

@@ -23,6 +23,7 @@ public class CombatTests : GameTest
 	{
 		StartNewGameToField();
 		Party party = CommonObjects.GetParty();
+		beforeCombat?.Invoke(party);
 		if (mods.Length == 0)
 			mods = new[] { "[Mod] Power Chord" };
 		for (int i = 0; i < mods.Length; i++)
@@ -33,6 +34,8 @@ public class CombatTests : GameTest
 		Engine.RunFrames(2);
 		return CommonObjects.GetCombatMain();
 	}
+
+	System.Action<Party> beforeCombat;
 
 	static string Errors() => string.Join("\n", Engine.Errors.Take(2));
 
@@ -72,4 +75,246 @@ public class CombatTests : GameTest
 		Assert.Equal(ExitState.VICTORY, CommonObjects.GetFieldPlayer().abilities.exitState);
 		Assert.Empty(Engine.Errors);
 	}
+
+	// Runs the queue until it has nothing left to do.
+	static void Settle(CombatMain main, int frames = 600)
+	{
+		Engine.RunUntil(() => main.interruptionQueue.IsEmpty() && main.performingAction == null, frames);
+		Engine.RunFrames(30);
+	}
+
+	[Fact]
+	public void EnteringCombatBindsThePartyLettersTwinEnemiesAndRunsTheBars()
+	{
+		CombatMain main = EnterCombat(CombatScene.ShrubTroop);
+		Party party = CommonObjects.GetParty();
+		Assert.Same(party.ActiveChar(), main.GetActiveChar().PartyChar);
+		Assert.Equal(new[] { "Shrubbusher A", "Shrubbusher B" }, main.targeting.GetEnemies().Select(e => e.GetFullDisplayName()).OrderBy(n => n));
+		Assert.Equal(TeamLuke.Enemy, main.targeting.GetEnemies()[0].WorldComb.team);
+		Assert.Equal(18f, main.targeting.GetEnemies()[0].CombatantRef.CurrentLife);
+
+		// The real-time loop: once combat is active, the bars run and a full player bar brings the turn menu.
+		Assert.True(Engine.RunUntil(() => main.state == State.ACTIVE, 120));
+		float before = main.actionBar.ActionTime;
+		Engine.RunFrames(5);
+		Assert.True(main.actionBar.ActionTime > before);
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		Assert.Equal(State.PAUSED, main.state);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void StavesTakeBarEffectsMeasuresModifiersAndLocksAndMeasuresActOverTime()
+	{
+		CombatMain main = EnterCombat();
+		Enemy python = main.targeting.GetEnemies()[0];
+		Engine.RunUntil(() => MenuShows(main), 1200);
+
+		// The enemy's venom on the party's stave, with no modifier: a lock, so the enemy holds the key. It runs after:
+		var venom = new StaveInterruption(false) { staveAction = ItemNamed("[Stave Action] Venom"), performer = python.WorldComb,
+			staves = new List<Stave> { main.enemyStave.otherStave }, targetCount = 1 };
+		main.interruptionQueue.QueueImmediateInterruption(venom);
+		// the party's own stave: the bar effect, then two measures empowered by their modifier.
+		var encore = new StaveInterruption(false) { staveAction = ItemNamed("[Stave Action] Encore"), performer = main.GetActiveCharCombatant(),
+			staves = new List<Stave> { main.playerStave }, targetCount = 1 };
+		main.interruptionQueue.QueueImmediateInterruption(encore);
+		main.interruptionQueue.EndCurrentInterruption();
+		Assert.True(Engine.RunUntil(() => main.playerStave.GetMeasure(2).Name == "[Measure Effect] Venom", 600), "staves " + Errors());
+		Assert.Equal("[Measure Effect] Encore+", main.playerStave.GetMeasure(0).Name);
+		Assert.Equal("[Bar Effect] Amped", main.playerStave.GetBarEffect().Name);
+		Assert.Equal("[Measure Effect] Encore+", main.playerStave.GetMeasure(1).Name);
+		Assert.Equal("[Modifier] Empower", main.playerStave.GetModifier(1).Name);
+		Assert.True(Engine.RunUntil(() => python.HasKey, 300));
+
+		// The venom measure hurts whoever's bar passes through it.
+		Combatant faye = main.GetActiveCharCombatant().CombatantRef;
+		float life = faye.CurrentLife;
+		Press("Submit");
+		Press("Submit");
+		Assert.True(Engine.RunUntil(() => faye.CurrentLife < life - 5, 1200), "no venom " + Errors());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void EscapeOnTheTurnMenuRunsBackToTheField()
+	{
+		CombatMain main = EnterCombat();
+		CommonObjects.GetParty().AllowEscapeOverride = true;
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		ReInput.players.GetPlayer(0).SetAxis("UIVertical", -1f);
+		for (int i = 0; i < 4 && Selected() != "Escape"; i++)
+			Press("UIVertical");
+		Assert.Equal("Escape", Selected());
+		Press("Submit");
+		Press("Submit");
+		Assert.True(Engine.RunUntil(() => !CommonObjects.CombatMainExists(), 600), "no escape " + Errors());
+		Assert.Equal(ExitState.ESCAPED, CommonObjects.GetFieldPlayer().abilities.exitState);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AFallenPartyGetsTheGameOverScreenWhoseTitleButtonQuitsToTitle()
+	{
+		CombatMain main = EnterCombat();
+		Assert.True(Engine.RunUntil(() => main.state == State.ACTIVE, 120));
+		foreach (var c in main.targeting.GetPresentChars())
+			c.PartyChar.CombatantRef.CurrentLife = 0;
+		main.QueueDeath(main.targeting.GetPresentChars().Select(c => c.WorldComb).ToList(), null);
+		GameObject over = main.ui.transform.Find("GameOverUI").gameObject;
+		Assert.True(Engine.RunUntil(() => over.activeInHierarchy, 600), "no game over " + Errors());
+		over.transform.Find("Title").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Assert.True(Engine.RunUntil(TitleScene.Shown, 600), "no title " + Errors());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ADeathGivesExperienceMoneyAndTheBeatDropToTheVictoryWindow()
+	{
+		CombatMain main = EnterCombat(CombatScene.ShrubTroop);
+		Assert.True(Engine.RunUntil(() => main.state == State.ACTIVE, 120));
+		var enemies = main.targeting.GetEnemies().Select(e => e.WorldComb).ToList();
+		foreach (var e in enemies)
+			e.CombatantRef.CurrentLife = 0;
+		main.QueueDeath(enemies, null);
+		Assert.True(Engine.RunUntil(() => main.ui.victoryWindow.gameObject.activeInHierarchy, 900), "no victory " + Errors());
+		Assert.Equal("24", Build.Get<TMPro.TextMeshProUGUI>(main.ui.victoryWindow, "victoryEXP").text);
+		Assert.Equal("$14", Build.Get<TMPro.TextMeshProUGUI>(main.ui.victoryWindow, "victoryGold").text);
+		Assert.Equal(new[] { "[Beat] Venom Tune" }, Build.Get<List<Item>>(main, "beats").Select(b => b.Name));
+		Assert.Empty(Engine.Errors);
+	}
+
+	// The rules under the jobs: each damage kind's formula, with its cap and its unknown names.
+	[Fact]
+	public void FormulasGiveDamageHealingAndNothingAndRejectUnknownNames()
+	{
+		CombatMain main = EnterCombat();
+		StatDamageCalculator calc = CommonObjects.GetDamageCalc();
+		Combatant faye = main.GetActiveCharCombatant().CombatantRef;
+		Combatant python = main.targeting.GetEnemies()[0].CombatantRef;
+		FormulaArgs Args(string action, Combatant target) => new FormulaArgs { performer = faye, target = target, action = ItemNamed(action), typeName = ItemType.Mod, applyDamageCap = true, showDamageNumbers = true };
+		float hit = calc.ComputeDamage(Args("[Action] Power Chord", python));
+		float s = faye.Current.Strength, t = python.Current.Toughness;
+		Assert.InRange(hit, (s - t * 0.125f) * 1.25f * 0.75f * (1 + (s - t) * 0.015f) - s * 0.25f, (s - t * 0.125f) * 1.25f * 1.25f * (1 + (s - t) * 0.015f) + s * 0.25f);
+		Assert.True(calc.ComputeDamage(Args("[Action] Soothe", faye)) > 0);
+		Assert.Equal(calc.damageMin, calc.ComputeDamage(Args("[Action] Escape", faye)));
+		FormulaArgs capped = Args("[Action] Power Chord", python);
+		faye.Current.SetStat("Strength", 100000);
+		Assert.Equal(calc.damageCap, calc.ComputeDamage(capped));
+		Assert.Throws<KeyNotFoundException>(() => calc.ComputeDamage(Args("Beat Bad Formula", python)));
+	}
+
+	// Targeting: each kind's list, for the party and for the enemies.
+	[Fact]
+	public void TargetsFollowEachTargetingKind()
+	{
+		CombatMain main = EnterCombat(CombatScene.ShrubTroop);
+		WorldCombatant faye = main.GetActiveCharCombatant();
+		var enemies = main.targeting.GetEnemies().Select(e => e.WorldComb).ToList();
+		List<WorldCombatant> Targets(string action, WorldCombatant performer, WorldCombatant single = null) =>
+			main.targeting.GetTargets(new ActionInterruption { action = ItemNamed(action), performer = performer, singleTarget = single }).ToList();
+		Assert.Equal(new[] { enemies[1] }, Targets("[Action] Power Chord", faye, enemies[1]));
+		Assert.Contains(Targets("[Action] Power Chord", faye)[0], enemies);
+		Assert.Equal(new[] { faye }, Targets("[Action] Bite", enemies[0]));
+		Assert.Equal(enemies, Targets("[Action] Crowd Roar", faye));
+		Assert.Equal(new[] { faye }, Targets("[Action] Crowd Roar", enemies[0]));
+		Assert.Equal(new[] { faye }, Targets("[Action] Escape", faye));
+		Assert.Equal(new[] { faye }, Targets("[Action] Soothe", faye));
+		Assert.Equal(enemies, Targets("[Action] Soothe", enemies[0]));
+		Assert.Equal(new[] { enemies[0] }, Targets("[Action] Encore Call", enemies[0], faye));
+		Assert.Equal(new[] { faye }, Targets("[Action] Revive", faye));
+	}
+
+	// The AI: a routine with counters (Zeen: its strike loop, the charge and signature once its life is low, then the
+	// loop again from its start).
+	[Fact]
+	public void ZeensRoutineLoopsChargesAtLowLifeThenLoopsAgainFromItsStart()
+	{
+		CombatMain main = EnterCombat();
+		Enemy zeen = main.targeting.GetEnemies()[0];
+		zeen.SetStatsAndAI("[Enemy] Zeen");
+		zeen.CombatantRef.CurrentLife = zeen.CombatantRef.Current.MaxLife;
+		string Turn() => main.ai.ChooseEnemyAction("Zeen", zeen, zeen.WorldComb).action.Name;
+		Assert.Equal("[Action] Zeen Strike", Turn());
+		Assert.Equal("[Action] Neststrike", Turn());
+		Assert.Equal("[Action] Zeen Strike", Turn());
+		zeen.CombatantRef.CurrentLife = 1;
+		Assert.Equal("[Action] Squawkcharge", Turn());
+		Assert.Equal("[Action] Zeen Signature", Turn());
+		Assert.Equal("[Action] Zeen Strike", Turn());
+		Assert.Equal("[Action] Neststrike", Turn());
+	}
+
+	[Fact]
+	public void SwapRightOnTheTurnMenuBringsTheNextCharacterIn()
+	{
+		beforeCombat = party => party.Join("Ian");
+		CombatMain main = EnterCombat();
+		Party party = CommonObjects.GetParty();
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		Assert.Equal(0, party.ActiveIndex());
+		Press("SwapRight");
+		Engine.RunFrames(30);
+		Assert.Equal(1, party.ActiveIndex());
+		Assert.Same(party.Chars[1], main.GetActiveChar().PartyChar);
+		Assert.True(MenuShows(main));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void MerchFromTheMerchMenuHealsAnAllyAndSpendsStock()
+	{
+		CombatMain main = EnterCombat();
+		CommonObjects.GetInventory().AddItem("[Merch] Energy Drink");
+		Party party = CommonObjects.GetParty();
+		int stock = party.GetCurrentStock();
+		Combatant faye = main.GetActiveCharCombatant().CombatantRef;
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		faye.CurrentLife = 10;
+		ReInput.players.GetPlayer(0).SetAxis("UIVertical", -1f);
+		Press("UIVertical");
+		Assert.Equal("Merch", Selected());
+		Press("Submit");
+		Assert.Equal("Energy Drink", Selected());
+		float life = faye.CurrentLife;
+		Press("Submit");
+		Press("Submit");
+		Assert.True(Engine.RunUntil(() => faye.CurrentLife > life, 300), "no heal " + Errors());
+		Assert.Equal(stock - 1, party.GetCurrentStock());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void HoldingMainMenuInCombatQuitsToTitle()
+	{
+		CombatMain main = EnterCombat();
+		Assert.True(Engine.RunUntil(() => main.state == State.ACTIVE, 120));
+		ReInput.players.GetPlayer(0).SetButton("MainMenu", true);
+		Assert.True(Engine.RunUntil(TitleScene.Shown, 600), "no title " + Errors());
+		ReInput.players.GetPlayer(0).SetButton("MainMenu", false);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void APetMeasureSummonsThePetWhichTakesItsOwnTurns()
+	{
+		CombatMain main = EnterCombat(CombatScene.PythonTroop, "[Mod] Cuttle Call", "[Mod] Power Chord");
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		Assert.Equal("Cuttle Call", Selected());
+		Press("Submit");
+		Press("Submit");
+		Assert.True(Engine.RunUntil(() => main.pets.currentPet != null, 600), "no pet " + Errors());
+		Assert.Equal("[Pet] Cuttlebuddy", main.pets.currentPet.articyItem.Name);
+		// The party goes on taking its turns until the pet's own bar fills.
+		System.Func<bool> petActs = () => main.performingAction != null && main.performingAction.performer == main.pets.currentPet.WorldComb;
+		for (int i = 0; i < 6 && !petActs(); i++)
+			if (Engine.RunUntil(() => petActs() || MenuShows(main), 1200) && !petActs())
+			{
+				Press("Submit");
+				Press("Submit");
+			}
+		Assert.True(petActs(), "no pet turn " + Errors());
+		Assert.Equal("[Action] Cuttlenerf (Pet)", main.performingAction.action.Name);
+		Assert.Empty(Engine.Errors);
+	}
 }
+

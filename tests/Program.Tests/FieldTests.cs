@@ -21,10 +21,7 @@ public class FieldTests : GameTest
 
 	void ToTown()
 	{
-		BootToTitle();
-		DialogueLua.SetVariable("Common.LastWarpDestination", "Town@Start");
-		DialogueLua.SetVariable("Common.CurrentArea", "Town");
-		Assert.True(TitleScene.StartGame(0), "the field did not load");
+		StartNewGameToField();
 		main = CommonObjects.GetFieldMain();
 		player = main.player;
 	}
@@ -85,7 +82,7 @@ public class FieldTests : GameTest
 		ToTown();
 		Input.Press("MainMenu");
 		Engine.RunFrames(3);
-		Assert.True(main.mainMenuUI.UIStateMachine.GetBool("MainMenuButton") || Find("MainMenu") != null);
+		Assert.True(main.mainMenuUI.UIStateMachine.GetBool("MainMenuButton") || Build.Get<GameObject>(main.mainMenuUI, "mainMenu").activeInHierarchy);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -121,6 +118,23 @@ public class FieldTests : GameTest
 		Assert.True(enemy.IsShockwaveActive());
 		Assert.True(player.entity.animator.GetBool("Shockwave"));
 		Assert.False(enemy.GetComponentInChildren<Animator>().enabled && enemy.transform.Find("AI").GetComponent<Animator>().enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SlinkHidesBriffUnlessAnEnemyIsDetecting()
+	{
+		ToTown();
+		CommonObjects.GetParty().DefaultParty();
+		Input.Press("SwapLeft");
+		Engine.RunFrames(3);
+		Assert.Equal(2, CommonObjects.GetParty().ActiveChar().characterIndex);
+		Input.Press("FieldAbility");
+		Engine.RunFrames(3);
+		Assert.True(player.Invisible);
+		Assert.True(Find("SlinkIcon") != null);
+		Engine.RunFrames(200);
+		Assert.False(player.Invisible);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -167,6 +181,26 @@ public class FieldTests : GameTest
 		Assert.Empty(Engine.Errors);
 	}
 
+	[Theory]
+	[InlineData("Slime2", 2.9f)]
+	[InlineData("Slime3", 1.5f)]
+	[InlineData("Slime4", 2.5f)]
+	public void EachEnemyKindAggroesReactsAndGoesBackToIdle(string name, float offset)
+	{
+		ToTown();
+		Transform enemy = Find(name).transform;
+		var ai = enemy.Find("AI").GetComponent<Animator>();
+		Assert.True(Engine.RunUntil(() =>
+		{
+			player.transform.position = enemy.position + new Vector3(offset, 0, 0);
+			return ai.GetCurrentAnimatorStateInfo(0).IsName("ReactiveMovement");
+		}, 600));
+		Stand(enemy.position.x + 40, enemy.position.y, 1);
+		Assert.True(Engine.RunUntil(() => ai.GetCurrentAnimatorStateInfo(0).IsName("Idle"), 900));
+		Assert.True(enemy.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
 	[Fact]
 	public void WarpLoadsTheNextMapAtItsSpawnpoint()
 	{
@@ -193,6 +227,7 @@ public class FieldTests : GameTest
 		Assert.True(Engine.RunUntil(() => Loaded("Combat") && main.bridge.CurrentTroop != null, 300));
 		Assert.False(main.fieldRoot.gameObject.activeSelf);
 		Assert.False(Find("Slime1") != null);
+		Engine.RunFrames(60);
 		main.bridge.CurrentTroop.invincibilityAfterBattle = true;
 		main.bridge.ExitCombat(ExitState.VICTORY);
 		Engine.RunFrames(5);
@@ -200,6 +235,7 @@ public class FieldTests : GameTest
 		Assert.True(main.fieldRoot.gameObject.activeSelf);
 		Assert.False(enemy.gameObject.activeSelf);
 		Assert.True(DialogueLua.GetVariable("FieldEnemy.Slime1").AsBool);
+		Assert.Equal(0, Lua.Run("return FlaunthaunterCount()").AsInt);
 		player.abilities.ActivatePostCombat();
 		Engine.RunFrames(2);
 		Assert.True(player.Invisible);
@@ -263,6 +299,24 @@ public class FieldTests : GameTest
 		Stand(10, 10);
 		Assert.True(Engine.RunUntil(() => player.transform.position.y > 15.9f && player.transform.parent == main.fieldRoot, 300));
 		Assert.Equal("Foreground", player.entity.sprite.sortingLayerName);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TwoRolledSnowballsFormASnowman()
+	{
+		ToTown();
+		Transform small = Find("Snowball1").transform, big = Find("Snowball2").transform;
+		Assert.True((small.position - new Vector3(20, -10, 0)).magnitude <= 0.5f);
+		small.position = new Vector3(20, -13, 0);
+		small.localScale = new Vector3(3, 3, 1);
+		big.position = new Vector3(26, -13, 0);
+		big.localScale = new Vector3(5, 5, 1);
+		small.GetComponent<Rigidbody2D>().velocity = new Vector2(4, 0);
+		Assert.True(Engine.RunUntil(() => small.Find("Forming").gameObject.activeSelf, 120));
+		Assert.True(small.localScale.x > 3);
+		Assert.Equal(1, DialogueLua.GetVariable("Hoho.SnowmanScore").AsInt);
+		Assert.True(Engine.RunUntil(() => big.Find("Usable").gameObject.activeSelf, 200));
 		Assert.Empty(Engine.Errors);
 	}
 

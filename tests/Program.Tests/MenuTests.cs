@@ -1,4 +1,5 @@
 // The field's menus (issue 10): each job from its entry (input, button, sequence, public call) to its result.
+using System.Collections.Generic;
 using System.IO;
 using Core;
 using Field;
@@ -67,14 +68,17 @@ public class MenuTests : GameTest
 		Press("MainMenu");
 		Assert.Equal("MainMenu", State(Menu));
 		Assert.Equal(0f, Time.timeScale);
+		Assert.False(Main.player.Control.enabled);
 		Assert.True(Build.Get<GameObject>(Menu, "mainMenu").activeSelf);
 		Assert.Equal("321", Text(Menu, "currentBopsText"));
+		Assert.Equal(Party.GetBandLevelString(), Text(Menu, "bandLevel"));
 		Assert.Equal(Party.GetNextEXP(Party.experience).ToString(), Text(Menu, "expValue"));
 		Assert.Equal(Party.GetStockText().ToString(), Text(Menu, "currentStockText"));
-		Assert.Equal(Party.Chars[0].DisplayName, Build.Get<TextMeshProUGUI>(Build.Get<System.Collections.Generic.List<CharacterPanel>>(Menu, "mainMenuCharPanels")[0], "nameText").text);
+		Assert.Equal(Party.Chars[0].DisplayName, Build.Get<TextMeshProUGUI>(Build.Get<List<CharacterPanel>>(Menu, "mainMenuCharPanels")[0], "nameText").text);
 		Press("Cancel");
 		Assert.Equal("Closed", State(Menu));
 		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Main.player.Control.enabled);
 		Assert.False(Build.Get<GameObject>(Menu, "mainMenu").activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
@@ -87,7 +91,7 @@ public class MenuTests : GameTest
 		Inventory.AddItem("[Patch] Sweatband");
 		Click(Build.Get<GameObject>(Menu, "firstItem"));
 		Assert.Equal("GearMenu", State(Menu));
-		GearSlotButton slot = Build.Get<System.Collections.Generic.List<GearSlotButton>>(Menu.gear, "patchSlots")[0];
+		GearSlotButton slot = Build.Get<List<GearSlotButton>>(Menu.gear, "patchSlots")[0];
 		UIHelper.SelectObject(slot.gameObject);
 		Click(slot.gameObject);
 		Assert.Equal("ChooseGear", State(Menu));
@@ -98,6 +102,12 @@ public class MenuTests : GameTest
 		Click(row);
 		Assert.Equal("GearMenu", State(Menu));
 		Assert.Equal("[Patch] Sweatband", Party.Chars[0].EquippedPatches[0].Name);
+		Inventory.AddItem("[Mod] Mic Drop");
+		GearSlotButton modSlot = Build.Get<List<GearSlotButton>>(Menu.gear, "modSlots")[0];
+		UIHelper.SelectObject(modSlot.gameObject);
+		Click(modSlot.gameObject);
+		Click(Menu.gear.menuList.GetFirstMenuItem());
+		Assert.Equal("[Mod] Mic Drop", Party.Chars[0].EquippedMods[0].Name);
 		Press("SwapRight");
 		Assert.Equal(1, Menu.gear.charSelector.CharIndex);
 		Press("FieldAbility");
@@ -126,7 +136,7 @@ public class MenuTests : GameTest
 		MenuList list = Build.Get<MenuList>(Menu.merch, "merchList");
 		Click(list.GetFirstMenuItem());
 		Assert.Equal("ChooseCharacter", State(Menu));
-		Click(Build.Get<System.Collections.Generic.List<CharacterPanel>>(Menu.merch, "chooseCharPanels")[0].gameObject);
+		Click(Build.Get<List<CharacterPanel>>(Menu.merch, "chooseCharPanels")[0].gameObject);
 		Assert.True(faye.CurrentLife > 1);
 		Assert.Equal(stock - 1, Party.stock);
 		Assert.Equal("ChooseMerch", State(Menu));
@@ -149,8 +159,10 @@ public class MenuTests : GameTest
 		OpenMenu();
 		Click(Menu.transform.Find("MainMenu/GigsButton").gameObject);
 		Assert.Equal("Gigs", State(Menu));
+		Assert.Equal("Play the Big Show", Text(Menu.gigs, "mainGigName"));
 		MenuList list = Build.Get<MenuList>(Menu.gigs, "sideGigs");
 		Assert.Equal(2, list.transform.childCount);
+		Assert.True(Row(list, 0).transform.Find("Discovered").gameObject.activeSelf);
 		Assert.Equal("Lost Cat", Row(list, 0).GetComponentInChildren<TextMeshProUGUI>(true).text);
 		Assert.Equal("???", Row(list, 1).GetComponentInChildren<TextMeshProUGUI>(true).text);
 		UIHelper.SelectObject(Row(list, 0));
@@ -165,9 +177,11 @@ public class MenuTests : GameTest
 	{
 		StartNewGameToField();
 		Sequence("ShowHotTips([HotTip] Dashing)");
+		Engine.RunFrames(2);
 		Assert.True(Main.hotTipsUI.gameObject.activeSelf);
 		Assert.Equal("Hold to dash.", Text(Main.hotTipsUI, "description"));
 		Assert.True(DialogueLua.GetVariable("HotTips.Dashing").AsBool);
+		Assert.Equal("HotTipDashing", Build.Get<UnityEngine.Video.VideoPlayer>(Main.hotTipsUI, "videoPlayer").clip.name);
 		Click(Build.Get<StealFocus>(Main.hotTipsUI, "continueButton").gameObject);
 		Assert.False(Main.hotTipsUI.gameObject.activeSelf);
 		Press("MainMenu");
@@ -176,6 +190,7 @@ public class MenuTests : GameTest
 		MenuList list = Build.Get<MenuList>(Menu.hotTips, "tipsList");
 		Assert.Equal(1, list.transform.childCount);
 		Assert.Equal("Dash past trouble.", Text(Menu.hotTips, "description"));
+		Assert.Equal("HotTipDashing", Build.Get<UnityEngine.Video.VideoPlayer>(Menu.hotTips, "videoPlayer").clip.name);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -202,17 +217,24 @@ public class MenuTests : GameTest
 		Engine.RunFrames(3);
 		ShopsMenuUI shop = Main.shopUI;
 		Assert.Equal("ShopRoot", State(shop));
-		Assert.Equal(3, shop.shopMenuList.transform.childCount);
+		Assert.Equal(4, shop.shopMenuList.transform.childCount);
 		Assert.Equal("Welcome in!", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);
 		Click(Row(shop.shopMenuList, 2));
 		Assert.Equal("You're a little short.", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);
+		UIHelper.SelectObject(Row(shop.shopMenuList, 3));
+		Assert.Equal("Mic Drop", shop.itemWindow.gearName.text);
+		Assert.Equal("Icon Mic Drop", shop.itemWindow.gearIcon.sprite.name);
+		Assert.Equal("Feedback", Text(shop.itemWindow.barWindow, "effectName"));
+		Assert.True(Build.Get<GameObject>(shop.itemWindow, "eligibleCharContainer").activeSelf);
 		UIHelper.SelectObject(Row(shop.shopMenuList, 0));
 		Assert.Equal("Sweatband", shop.itemWindow.gearName.text);
+		Assert.False(shop.itemWindow.barWindow.gameObject.activeSelf);
 		Click(Row(shop.shopMenuList, 0));
 		Assert.Equal("Confirm", State(shop));
 		Click(shop.purchaseButton);
 		Assert.True(Inventory.HasItem("[Patch] Sweatband"));
 		Assert.Equal(80, Party.money);
+		Assert.Contains(FMODUnity.RuntimeManager.OneShots, shot => shot.Path == "event:/UI/Purchase");
 		Assert.Equal("ShopRoot", State(shop));
 		Click(Row(shop.shopMenuList, 0));
 		Assert.Equal("Sold out, sorry.", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);
@@ -235,6 +257,8 @@ public class MenuTests : GameTest
 		MenuList list = Build.Get<MenuList>(Main.boosterUI, "shopMenuList");
 		Click(list.GetFirstMenuItem());
 		Assert.Equal("Confirm", State(Main.boosterUI));
+		BeatWindow upgraded = Build.Get<BeatWindow>(Build.Get<ItemWindow>(Main.boosterUI, "itemWindowUpgraded"), "beatWindow");
+		Assert.Equal("Thunderous.", Text(upgraded, "signatureText"));
 		Click(Build.Get<GameObject>(Main.boosterUI, "confirmButton"));
 		Assert.True(Inventory.HasItem("[Beat] Clap Track+"));
 		Assert.False(Inventory.HasItem("[Beat] Clap Track"));
@@ -282,7 +306,7 @@ public class MenuTests : GameTest
 		StartNewGameToField();
 		Engine.RunFrames(5);
 		FieldVitalsUI vitals = Object.FindObjectOfType<FieldVitalsUI>();
-		CharacterPanel panel = Build.Get<System.Collections.Generic.List<CharacterPanel>>(vitals, "charPanels")[0];
+		CharacterPanel panel = Build.Get<List<CharacterPanel>>(vitals, "charPanels")[0];
 		Combatant faye = Party.Chars[0].CombatantRef;
 		Assert.Equal((int)faye.CurrentLife + " / " + (int)faye.Current.MaxLife, Text(Build.Get<LiveNumberBar>(panel, "lifeBar"), "numText"));
 		Assert.Equal(Party.GetStockText().ToString(), Text(vitals, "stockText"));

@@ -40,6 +40,8 @@ public class PartyTests : GameTest
 		Party.Join("Ian");
 		Party.Join("Briff");
 		Assert.Equal(0, Party.ActiveIndex());
+		Assert.Equal("Patch Toughen", Char("Briff").EquippedPatches[0].Name);
+		Assert.True(Inventory.HasItem("Merch Tee"));
 		Assert.Equal(1, Party.Swap(1));
 		Assert.Equal("Ian", Party.ActiveChar().name);
 		Char("Briff").CombatantRef.CurrentLife = 0;
@@ -76,6 +78,9 @@ public class PartyTests : GameTest
 		Party.RegenAllHype();
 		Assert.Equal(Time.deltaTime * Party.hypeSpiritScale * (Stat(Char("Faye"), "Spirit") + Stat(Char("Faye"), "SpecialHypeRegen")),
 			Char("Faye").CombatantRef.CurrentHype, 5);
+		Char("Faye").CombatantRef.CurrentLife = 10;
+		Party.RegenAllLife();
+		Assert.Equal(10 + Time.deltaTime * Party.hypeSpiritScale * Stat(Char("Faye"), "LifeRegen"), Char("Faye").CombatantRef.CurrentLife, 5);
 		Assert.Equal(0, Char("Briff").CombatantRef.CurrentLife);
 		Assert.Empty(Engine.Errors);
 	}
@@ -111,7 +116,9 @@ public class PartyTests : GameTest
 
 		Assert.True(PixelCrushers.DialogueSystem.Lua.IsTrue("HasItem('Stock Jar')"));
 		Assert.Equal(2, (int)Lua("ItemCount(" + (int)ItemType.Patch + ")"));
-		Assert.Equal(Inventory.AllBeatsOwnedAndUpgraded(), PixelCrushers.DialogueSystem.Lua.IsTrue("AllBeatsOwnedAndUpgraded()"));
+		Assert.False(PixelCrushers.DialogueSystem.Lua.IsTrue("AllBeatsOwnedAndUpgraded()"));
+		DialogueManager.MasterDatabase.GetStrip("Orderings", "BeatOrdering").ForEach(b => Inventory.AddItem(b.Name));
+		Assert.True(PixelCrushers.DialogueSystem.Lua.IsTrue("AllBeatsOwnedAndUpgraded()"));
 		Assert.Empty(Engine.Errors);
 	}
 

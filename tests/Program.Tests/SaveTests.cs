@@ -91,6 +91,7 @@ public class SaveTests : GameTest
 		Party.ChangeMoney(42);
 		ListenForMapDone();
 		Saver.LoadScene("Beach@FromTown");
+		Party.ChangeMoney(1000);
 		Assert.True(MapDone(), "MapDoneLoading was not sent");
 		List<string> scenes = LoadedScenes();
 		Assert.Contains("Beach", scenes);
@@ -129,11 +130,13 @@ public class SaveTests : GameTest
 		StartNewGameToField();
 		Party.ChangeMoney(77);
 		Saver.SaveGame();
+		Party.ChangeMoney(11);
+		Saver.SaveGameManual();
 		Party.ChangeMoney(100);
 		ListenForMapDone();
 		Saver.RestartAndLoadGameAtSlot(Saver.slot);
 		Assert.True(MapDone(), "MapDoneLoading was not sent");
-		Assert.Equal(77, Party.money);
+		Assert.Equal(88, Party.money);
 		Assert.Contains("Town", LoadedScenes());
 		Assert.Empty(Engine.Errors);
 	}
@@ -149,6 +152,7 @@ public class SaveTests : GameTest
 		PlayTimer timer = CommonObjects.GetGlobal().playTimer;
 		Assert.Equal("01:02:05", timer.GetPlaytimeString(true).ToString());
 		Assert.Equal("01:02", timer.GetPlaytimeString().ToString());
+		Assert.Empty(Engine.Errors);
 	}
 
 	// Rule: the order of a slot's files, newest first, for a slot other than the GameSaver's own.

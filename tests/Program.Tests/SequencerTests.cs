@@ -17,9 +17,9 @@ using Xunit;
 public class SequencerTests : GameTest
 {
 	// Plays a sequence and runs frames until it ends.
-	static void Run(string sequence, Transform speaker = null, Transform listener = null)
+	static void Run(string sequence)
 	{
-		Sequencer seq = DialogueManager.PlaySequence(sequence, speaker, listener);
+		Sequencer seq = DialogueManager.PlaySequence(sequence);
 		Assert.True(Engine.RunUntil(() => seq == null || !seq.IsPlaying, 1200), "the sequence did not end: " + sequence + " " + string.Join("; ", Engine.Errors));
 	}
 
@@ -325,11 +325,22 @@ public class SequencerTests : GameTest
 		Assert.True(CommonObjects.GetGlobalUI().moneyDisplay.gameObject.activeSelf);
 		Run("ShowMeTheMoney(false)");
 		Assert.False(CommonObjects.GetGlobalUI().moneyDisplay.gameObject.activeSelf);
+
+		Addressables.RegisterPrefab("Sparkle", () => Build.Object("Sparkle", null, typeof(Animator), typeof(EffectAnimation)));
+		Transform bob = Find("Bob");
+		Sequencer seq = DialogueManager.PlaySequence("PlayEffectAnim(Sparkle, Bob)");
+		Engine.RunFrames(2);
+		GameObject sparkle = Build.Get<GameObject>(CommonObjects.GetGlobalUI(), "currentEffectAnim");
+		Assert.Same(bob, sparkle.transform.parent);
+		Assert.Equal(bob.position, sparkle.transform.position);
+		Assert.True(Engine.RunUntil(() => seq == null || !seq.IsPlaying, 600));
+		Engine.RunFrames(1);
+		Assert.True(sparkle == null);
 		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
-	public void CombatCommandsPauseAndPlayEffects()
+	public void CombatCommandPausesTheBattle()
 	{
 		StartNewGameToField();
 		CommonObjects.GetInventory().AddAndEquipIfNotOwned("[Mod] Power Chord", 0, 0);
@@ -337,12 +348,6 @@ public class SequencerTests : GameTest
 		Assert.True(Engine.RunUntil(() => CommonObjects.CombatMainExists() && CommonObjects.GetCombatMain().targeting.GetEnemies().Count > 0, 600));
 		Run("PauseCombat()");
 		Assert.Equal(Combat.State.PAUSED, CommonObjects.GetCombatMain().state);
-
-		Transform python = CommonObjects.GetCombatMain().targeting.GetEnemies()[0].transform;
-		Sequencer seq = DialogueManager.PlaySequence("PlayEffectAnim(BeatFind, " + python.name + ")");
-		Engine.RunFrames(2);
-		Assert.Same(python, Build.Get<GameObject>(CommonObjects.GetGlobalUI(), "currentEffectAnim").transform.parent);
-		Assert.True(Engine.RunUntil(() => seq == null || !seq.IsPlaying, 600));
 		Assert.Empty(Engine.Errors);
 	}
 }
