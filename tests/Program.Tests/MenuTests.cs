@@ -106,7 +106,9 @@ public class MenuTests : GameTest
 		GearSlotButton modSlot = Build.Get<List<GearSlotButton>>(Menu.gear, "modSlots")[0];
 		UIHelper.SelectObject(modSlot.gameObject);
 		Click(modSlot.gameObject);
-		Click(Menu.gear.menuList.GetFirstMenuItem());
+		for (int i = 0; Menu.gear.menuList.GetMenuItem(i) != null; i++)
+			if (Menu.gear.menuList.GetMenuItem(i).GetComponentInChildren<TextMeshProUGUI>(true).text == "Mic Drop")
+				Click(Menu.gear.menuList.GetMenuItem(i));
 		Assert.Equal("[Mod] Mic Drop", Party.Chars[0].EquippedMods[0].Name);
 		Press("SwapRight");
 		Assert.Equal(1, Menu.gear.charSelector.CharIndex);
