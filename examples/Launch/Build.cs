@@ -2,7 +2,9 @@
 // (Inside a class that has its own Build() method, name this class as global::Build.)
 using System;
 using System.Reflection;
+using Global.UI;
 using UnityEngine;
+using UnityEngine.Events;
 
 public static class Build
 {
@@ -30,6 +32,29 @@ public static class Build
 	public static T Child<T>(string name, Transform parent) where T : Component
 	{
 		return Object(name, parent).AddComponent<T>();
+	}
+
+	// A UnityEvent (as the inspector holds it) calling call, if any.
+	public static UnityEvent Event(Action call)
+	{
+		UnityEvent e = new UnityEvent();
+		if (call != null)
+			e.AddListener(call);
+		return e;
+	}
+
+	// A state behaviour of the given type, as an Animator controller asset holds it (for AnimatorStates).
+	public static T Behaviour<T>() where T : StateMachineBehaviour
+	{
+		return ScriptableObject.CreateInstance<T>();
+	}
+
+	// A BackButton state behaviour (Cancel sets the BackButton trigger) whose onBack calls back, if any.
+	public static StateMachineBehaviour Back(Action back = null)
+	{
+		BackButton b = ScriptableObject.CreateInstance<BackButton>();
+		Set(b, "onBack", Event(back));
+		return b;
 	}
 
 	// Sets a field (public or private, declared on the type or a base type) as a scene file would.

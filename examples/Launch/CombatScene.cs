@@ -23,6 +23,7 @@ public static class CombatScene
 	// Addressables keys of the troops and the background that the field's encounters name.
 	public const string PythonTroop = "Troops/Slimes";
 	public const string ShrubTroop = "Troops/Shrubs";
+	public const string ConchonkoTroop = "Troops/Conchonko";
 	public const string Background = "Backgrounds/Town";
 
 	public static void Build()
@@ -54,12 +55,13 @@ public static class CombatScene
 		B.Set(root.GetComponent<Pets>(), "pets", new StringGameObjectDictionary { { "Cuttlebuddy", Pet("Cuttlebuddy", root.transform) } });
 		SpecialProperties special = root.GetComponent<SpecialProperties>();
 		B.Set(special, "basketballMaxPoints", 10);
+		B.Set(special, "freebeesChance", 0.25f);
 		foreach (string list in new[] { "hotTakeActionNames", "arhythmicActions" })
 			B.Set(special, list, new List<string>());
 		Performances perfs = root.GetComponent<Performances>();
 		main.perfs = perfs;
 		B.Set(perfs, "main", main);
-		B.Set(perfs, "performanceBgs", new StringGameObjectDictionary());
+		B.Set(perfs, "performanceBgs", new StringGameObjectDictionary { { "Stage Lights", Engine.CreatePrefab(() => B.Object("Stage Lights", null, typeof(Animator))) } });
 		B.Set(perfs, "flybyPortraits", new List<Image>());
 		B.Set(perfs, "barEffectClearName", "[Bar Effect] Clear");
 		B.Set(perfs, "perfReviveActionName", "[Action] Revive");
@@ -156,7 +158,6 @@ public static class CombatScene
 			Fill(item.gameObject, 1);
 			ui.playlistMenuItems.Add(item);
 		}
-		B.Set(go.GetComponent<CombatCallForHelp>(), "helpTabs", new List<MeasureHelpTab>());
 		B.Set(ui.directSwapUI, "slices", new List<DirectSwapCharacter>());
 		ui.enemyActionBarParent.gameObject.SetActive(true);
 		DamageTemplate(ui.normalDamageTemplate);
@@ -168,7 +169,25 @@ public static class CombatScene
 				&& child.gameObject != ui.cursorTemplate && child.gameObject != ui.enemyActionBar.gameObject && child.name != "GameOverUI" && child.name != "namePlateContainer"
 				&& child.name != "keyUI")
 				child.gameObject.SetActive(true);
+		HelpTabs(go.GetComponent<CombatCallForHelp>(), main);
 		return ui;
+	}
+
+	// The measure help: a tab for the bar (-1) and each measure of both staves, hidden until help is called.
+	static void HelpTabs(CombatCallForHelp help, CombatMain main)
+	{
+		List<MeasureHelpTab> tabs = new List<MeasureHelpTab>();
+		foreach (Stave stave in new[] { main.playerStave, main.enemyStave })
+			for (int i = -1; i < 4; i++)
+			{
+				MeasureHelpTab tab = B.Child<MeasureHelpTab>(stave.name + "Help" + i, help.transform);
+				Fill(tab.gameObject, 2);
+				B.Set(tab, "measureIndex", i);
+				B.Set(tab, "stave", stave);
+				tabs.Add(tab);
+			}
+		B.Set(help, "helpTabs", tabs);
+		CombatStates.Toggle(B.Get<Animator>(help, "helpDarken"), "Active");
 	}
 
 	static Slider Slider(string name, Transform parent)
@@ -302,11 +321,14 @@ public static class CombatScene
 	{
 		Addressables.RegisterPrefab(PythonTroop, () => Troop("[Enemy] Python"));
 		Addressables.RegisterPrefab(ShrubTroop, () => Troop("[Enemy] Shrubbusher", "[Enemy] Shrubbusher"));
+		Addressables.RegisterPrefab(ConchonkoTroop, ConchonkoTroopPrefab);
 		Addressables.RegisterPrefab(Background, () => B.Object(Background));
-		Addressables.RegisterPrefab("Effect Hit", () => EffectAnimation(true));
+		Addressables.RegisterPrefab("Effect Hit", () => EffectAnimation("Play", "DamageNumbers"));
+		// A performance's clip first raises the stage, then hits.
+		Addressables.RegisterPrefab("Effect Performance", () => EffectAnimation("Play", "EnablePerformance", "Play", "DamageNumbers"));
 		foreach (string key in new[] { "BeatFind", "InkDrop" })
-			Addressables.RegisterPrefab(key, () => EffectAnimation(false));
-		foreach (string key in new[] { "Stave Clear", "Measure Venom", "Measure Encore", "Measure Bomb", "Bar Amped", "Modifier Empower" })
+			Addressables.RegisterPrefab(key, () => EffectAnimation());
+		foreach (string key in new[] { "Stave Clear", "Measure Venom", "Measure Encore", "Measure Bomb", "Bar Amped", "Modifier Empower", "Modifier Lock" })
 			Addressables.RegisterPrefab(key, StaveAnimation);
 	}
 
@@ -323,33 +345,72 @@ public static class CombatScene
 		cutscenes.exitCutscene = Cutscene("ExitCutscene", go.transform, "SendMessage(ExitCombat,,CombatMain)");
 		cutscenes.exitCombatPreFade = Cutscene("ExitCombatPreFade", go.transform, "");
 		for (int i = 0; i < enemies.Length; i++)
-		{
-			GameObject e = B.Object(enemies[i].Substring(8), go.transform, typeof(Enemy), typeof(ActionBar), typeof(AnimationEvents));
-			e.tag = "CombatEnemy";
-			FieldScene.Entity(e);
-			e.transform.position = new Vector3(3f + i, 1f - i, 0f);
-			Enemy enemy = e.GetComponent<Enemy>();
-			B.Set(enemy, "enemyArticyName", enemies[i]);
-			B.Set(enemy, "enemyStaveOffset", 0.5f * i);
-			B.Set(enemy, "minions", new List<Minion>());
-			B.Set(enemy, "swappableEnemies", new List<SwappableEnemy>());
-			B.Set(enemy, "key", B.Object("Key", e.transform));
-			enemy.keySprite = e.transform;
-			WorldCombatant wc = e.GetComponent<WorldCombatant>();
-			wc.team = TeamLuke.Enemy;
-			wc.actionBar = e.GetComponent<ActionBar>();
-			wc.runDestinationOffset = new Vector3(2f, 0f, 0f);
-			e.SetActive(true);
-		}
+			TroopEnemy(enemies[i], go.transform, i).SetActive(true);
 		go.SetActive(true);
 		return go;
 	}
 
+	static GameObject TroopEnemy(string item, Transform parent, int i)
+	{
+		GameObject e = B.Object(item.Substring(8), parent, typeof(Enemy), typeof(ActionBar), typeof(AnimationEvents));
+		e.tag = "CombatEnemy";
+		FieldScene.Entity(e);
+		e.transform.position = new Vector3(3f + i, 1f - i, 0f);
+		Enemy enemy = e.GetComponent<Enemy>();
+		B.Set(enemy, "enemyArticyName", item);
+		B.Set(enemy, "enemyStaveOffset", 0.5f * i);
+		B.Set(enemy, "minions", new List<Minion>());
+		B.Set(enemy, "swappableEnemies", new List<SwappableEnemy>());
+		B.Set(enemy, "key", B.Object("Key", e.transform));
+		enemy.keySprite = e.transform;
+		WorldCombatant wc = e.GetComponent<WorldCombatant>();
+		wc.team = TeamLuke.Enemy;
+		wc.actionBar = e.GetComponent<ActionBar>();
+		wc.runDestinationOffset = new Vector3(2f, 0f, 0f);
+		return e;
+	}
+
+	// Conchonko, with its two forms (each under a place of its own, the places trading positions on a swap) and a
+	// spot where it calls Zeen out as its minion; beside it the training dummy, which watches the party's turns.
+	static GameObject ConchonkoTroopPrefab()
+	{
+		GameObject go = Troop("[Enemy] Conchonko", "[Enemy] Nel Dummy");
+		Enemy conch = go.transform.Find("Conchonko").GetComponent<Enemy>();
+		string[] forms = { "[Enemy] Conchonko", "[Enemy] Puffed Conchonko" };
+		for (int i = 0; i < forms.Length; i++)
+		{
+			GameObject place = B.Object("Place" + i, conch.transform);
+			place.transform.position = conch.transform.position + new Vector3(0f, 3f * i, 0f);
+			GameObject form = B.Object(forms[i].Substring(8) + " Form", place.transform, typeof(SwappableEnemy), typeof(WorldCombatant));
+			B.Set(form.GetComponent<SwappableEnemy>(), "enemyArticyName", forms[i]);
+			form.GetComponent<SwappableEnemy>().parentCombatant = conch.GetComponent<WorldCombatant>();
+			form.GetComponent<WorldCombatant>().team = TeamLuke.Enemy;
+			B.Get<List<SwappableEnemy>>(conch, "swappableEnemies").Add(form.GetComponent<SwappableEnemy>());
+			place.SetActive(true);
+			form.SetActive(true);
+		}
+		GameObject spot = B.Object("MinionSpot", go.transform, typeof(Minion), typeof(DialogueSystemTrigger));
+		spot.transform.position = new Vector3(5f, 0f, 0f);
+		spot.GetComponent<DialogueSystemTrigger>().trigger = DialogueSystemTriggerEvent.OnUse;
+		Minion minion = spot.GetComponent<Minion>();
+		B.Set(minion, "source", B.Object("Source", spot.transform).transform);
+		B.Set(minion, "prefab", Engine.CreatePrefab(() =>
+		{
+			GameObject zeen = TroopEnemy("[Enemy] Zeen", null, 2);
+			zeen.SetActive(true);
+			return zeen;
+		}));
+		B.Set(minion, "diaTrig", spot.GetComponent<DialogueSystemTrigger>());
+		B.Get<List<Minion>>(conch, "minions").Add(minion);
+		spot.SetActive(true);
+		return go;
+	}
+
 	// An effect animation: a hit's clip fires the "DamageNumbers" animation event when it plays.
-	static GameObject EffectAnimation(bool hit)
+	static GameObject EffectAnimation(params string[] events)
 	{
 		GameObject go = B.Object("EffectAnimation", null, typeof(Animator), typeof(EffectAnimation), typeof(AnimationEvents), typeof(ClipEvents));
-		go.GetComponent<ClipEvents>().events = hit ? new[] { "Play", "DamageNumbers" } : new string[0];
+		go.GetComponent<ClipEvents>().events = events;
 		// The placeholder clip has no length: the effect is held 0.1 s past it, as long as the clip would play.
 		go.GetComponent<EffectAnimation>().leadupTime = -0.1f;
 		go.SetActive(true);
@@ -413,11 +474,12 @@ public class ClipEvents : MonoBehaviour
 {
 	public string[] events = new string[0];
 	Animator animator;
-	bool entered;
+	bool[] entered;
 
 	void Awake()
 	{
 		animator = GetComponent<Animator>();
+		entered = new bool[events.Length / 2];
 	}
 
 	void LateUpdate()
@@ -425,14 +487,14 @@ public class ClipEvents : MonoBehaviour
 		for (int i = 0; i < events.Length; i += 2)
 		{
 			bool inState = animator.GetCurrentAnimatorStateInfo(0).IsName(events[i]);
-			if (inState && !entered)
+			if (inState && !entered[i / 2])
 				foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
 				{
 					MethodInfo m = mb.GetType().GetMethod(events[i + 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 					if (m != null)
 						m.Invoke(mb, null);
 				}
-			entered = inState;
+			entered[i / 2] = inState;
 		}
 	}
 }
@@ -493,6 +555,16 @@ public class CombatStates : MonoBehaviour
 		s.States("Done", typeof(DoneBehavior));
 	}
 
+	// A controller of two states, Idle and the named one, which is on while its bool is.
+	public static void Toggle(Animator animator, string parameter)
+	{
+		CombatStates s = animator.gameObject.AddComponent<CombatStates>();
+		s.animator = animator;
+		s.state = "Idle";
+		s.On("Idle", parameter, false, parameter);
+		s.On(parameter, "!" + parameter, false, "Idle");
+	}
+
 	// The victory window's controller: it enters VictoryIdle once the window shows (its intro played), with the
 	// continue button selected.
 	public static void VictoryWindow(GameObject go, Button cont)
@@ -522,7 +594,7 @@ public class CombatStates : MonoBehaviour
 			}
 		}
 		foreach (Transition t in transitions)
-			if (t.from == state && animator.GetBool(t.parameter))
+			if (t.from == state && (t.parameter[0] == '!' ? !animator.GetBool(t.parameter.Substring(1)) : animator.GetBool(t.parameter)))
 			{
 				if (t.trigger)
 					animator.ResetTrigger(t.parameter);

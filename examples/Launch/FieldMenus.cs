@@ -1,5 +1,5 @@
 // The start: the Field scene's menus (pause menu with gear, merch, gigs, hot tips and config; shop, booster, treasure,
-// hot tip popup) and the field HUD, as the scene file holds them, with the menus' Animator controllers played by MenuStates.
+// hot tip popup) and the field HUD, as the scene file holds them, with the menus' Animator controllers played by AnimatorStates.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -10,7 +10,6 @@ using Global.UI;
 using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using B = Build;
 
@@ -63,22 +62,22 @@ public static class FieldMenus
 		Hide(B.Get<GameObject>(tips, "window"));
 		Hide(root);
 
-		Func<StateMachineBehaviour> back = () => Back(null);
-		go.AddComponent<MenuStates>()
+		Func<StateMachineBehaviour> back = () => B.Back();
+		go.AddComponent<AnimatorStates>()
 			.State("Closed")
-			.State("MainMenu", Make<MainMenuRoot>, back).Move("Closed", "MainMenuButton", "MainMenu")
-			.State("CloseMainMenu", Make<CloseMainMenu>).Move("MainMenu", "BackButton", "CloseMainMenu").Move("CloseMainMenu", null, "Closed")
-			.State("GearMenu", Make<ChooseGearSlot>, Make<CharacterSwap>, Make<PerformanceDetails>, back).Move("GearMenu", "BackButton", "MainMenu")
-			.State("ChooseGear", Make<ChooseGear>, back).Move("GearMenu", "ChooseGear", "ChooseGear")
+			.State("MainMenu", B.Behaviour<MainMenuRoot>, back).Move("Closed", "MainMenuButton", "MainMenu")
+			.State("CloseMainMenu", B.Behaviour<CloseMainMenu>).Move("MainMenu", "BackButton", "CloseMainMenu").Move("CloseMainMenu", null, "Closed")
+			.State("GearMenu", B.Behaviour<ChooseGearSlot>, B.Behaviour<CharacterSwap>, B.Behaviour<PerformanceDetails>, back).Move("GearMenu", "BackButton", "MainMenu")
+			.State("ChooseGear", B.Behaviour<ChooseGear>, back).Move("GearMenu", "ChooseGear", "ChooseGear")
 			.Move("ChooseGear", "Equip", "GearMenu").Move("ChooseGear", "BackButton", "GearMenu")
-			.State("ChooseMerch", Make<ChooseMerch>, back).Move("MainMenu", "MerchButton", "ChooseMerch").Move("ChooseMerch", "BackButton", "MainMenu")
-			.State("ChooseCharacter", Make<ChooseCharacter>, back).Move("ChooseMerch", "ChooseCharacter", "ChooseCharacter")
+			.State("ChooseMerch", B.Behaviour<ChooseMerch>, back).Move("MainMenu", "MerchButton", "ChooseMerch").Move("ChooseMerch", "BackButton", "MainMenu")
+			.State("ChooseCharacter", B.Behaviour<ChooseCharacter>, back).Move("ChooseMerch", "ChooseCharacter", "ChooseCharacter")
 			.Move("ChooseCharacter", "MerchRoot", "ChooseMerch").Move("ChooseCharacter", "BackButton", "ChooseMerch")
 			.State("BarrysTeaParty", back).Move("ChooseMerch", "BarrysTeaParty", "BarrysTeaParty")
 			.Move("BarrysTeaParty", "MerchRoot", "ChooseMerch").Move("BarrysTeaParty", "BackButton", "ChooseMerch")
-			.State("Gigs", Make<GigsMenu>, back).Move("Gigs", "BackButton", "MainMenu")
-			.State("HotTips", Make<HotTipsMenu>, back).Move("HotTips", "BackButton", "MainMenu")
-			.State("Config", Make<ConfigMenu>, back).Move("Config", "BackButton", "MainMenu")
+			.State("Gigs", B.Behaviour<GigsMenu>, back).Move("Gigs", "BackButton", "MainMenu")
+			.State("HotTips", B.Behaviour<HotTipsMenu>, back).Move("HotTips", "BackButton", "MainMenu")
+			.State("Config", B.Behaviour<ConfigMenu>, back).Move("Config", "BackButton", "MainMenu")
 			.State("Rebinding").Move("Config", "Rebinding", "Rebinding").Move("Rebinding", "BackButton", "Config")
 			.State("QuitMenu", back).Move("QuitMenu", "BackButton", "MainMenu");
 		return menu;
@@ -145,7 +144,7 @@ public static class FieldMenus
 		B.Set(gear.menuList, "templateItem", row);
 		Fill(gear);
 		GearCallForHelp help = Fill(Node("Help", window.transform).AddComponent<GearCallForHelp>());
-		B.Get<Animator>(help, "infoWindow").gameObject.AddComponent<MenuStates>()
+		B.Get<Animator>(help, "infoWindow").gameObject.AddComponent<AnimatorStates>()
 			.State("Inactive").State("Active").Move("Inactive", "?Active", "Active").Move("Active", "!Active", "Inactive");
 		Hide(list.gameObject);
 		Hide(window.gameObject);
@@ -213,7 +212,7 @@ public static class FieldMenus
 		GameObject window = Node("GigsWindow", gigs.transform);
 		B.Set(gigs, "gigsWindow", window);
 		GameObject mainGig = Button(Node("MainGigButton", window.transform), null);
-		B.Set(Selectable(mainGig), "onSelect", Event(gigs.ShowMainGig));
+		B.Set(Selectable(mainGig), "onSelect", B.Event(gigs.ShowMainGig));
 		B.Set(gigs, "mainGigButton", mainGig);
 		MenuList list = Node("SideGigs", window.transform).AddComponent<MenuList>();
 		B.Set(gigs, "sideGigs", list);
@@ -256,10 +255,10 @@ public static class FieldMenus
 		Hide(shop.shopWindow.gameObject);
 		ShopsMenuRoot root = null;
 		ShopsConfirmMenu confirm = null;
-		shop.gameObject.AddComponent<MenuStates>()
+		shop.gameObject.AddComponent<AnimatorStates>()
 			.State("Closed")
-			.State("ShopRoot", () => root = Make<ShopsMenuRoot>(), () => Back(() => root.OnBack())).Move("Closed", "ShopEnter", "ShopRoot")
-			.State("Confirm", () => confirm = Make<ShopsConfirmMenu>(), () => Back(() => confirm.OnBack()))
+			.State("ShopRoot", () => root = B.Behaviour<ShopsMenuRoot>(), () => B.Back(() => root.OnBack())).Move("Closed", "ShopEnter", "ShopRoot")
+			.State("Confirm", () => confirm = B.Behaviour<ShopsConfirmMenu>(), () => B.Back(() => confirm.OnBack()))
 			.Move("ShopRoot", "ConfirmPurchase", "Confirm").Move("Confirm", "PurchasedItem", "ShopRoot").Move("Confirm", "BackButton", "ShopRoot")
 			.Move("ShopRoot", "BackButton", "Closed");
 		return shop;
@@ -281,10 +280,10 @@ public static class FieldMenus
 		Hide(window);
 		BoosterMenuRoot root = null;
 		BoosterConfirmMenu confirm = null;
-		booster.gameObject.AddComponent<MenuStates>()
+		booster.gameObject.AddComponent<AnimatorStates>()
 			.State("Closed")
-			.State("BoosterRoot", () => root = Make<BoosterMenuRoot>(), () => Back(() => root.OnBack())).Move("Closed", "ShopEnter", "BoosterRoot")
-			.State("Confirm", () => confirm = Make<BoosterConfirmMenu>(), () => Back(() => confirm.OnBack()))
+			.State("BoosterRoot", () => root = B.Behaviour<BoosterMenuRoot>(), () => B.Back(() => root.OnBack())).Move("Closed", "ShopEnter", "BoosterRoot")
+			.State("Confirm", () => confirm = B.Behaviour<BoosterConfirmMenu>(), () => B.Back(() => confirm.OnBack()))
 			.Move("BoosterRoot", "ConfirmPurchase", "Confirm").Move("Confirm", "PurchasedItem", "BoosterRoot").Move("Confirm", "BackButton", "BoosterRoot")
 			.Move("BoosterRoot", "BackButton", "Closed");
 		return booster;
@@ -334,14 +333,6 @@ public static class FieldMenus
 		go.SetActive(false);
 	}
 
-	static UnityEvent Event(Action call)
-	{
-		UnityEvent e = new UnityEvent();
-		if (call != null)
-			e.AddListener(call);
-		return e;
-	}
-
 	static GameObject Button(GameObject go, Action click)
 	{
 		Button b = go.GetComponent<Button>() ?? go.AddComponent<Button>();
@@ -388,19 +379,6 @@ public static class FieldMenus
 		return panels;
 	}
 
-	static T Make<T>() where T : StateMachineBehaviour
-	{
-		return ScriptableObject.CreateInstance<T>();
-	}
-
-	// A BackButton behaviour whose onBack calls back (as the controller asset sets it).
-	static StateMachineBehaviour Back(Action back)
-	{
-		BackButton b = ScriptableObject.CreateInstance<BackButton>();
-		B.Set(b, "onBack", Event(back));
-		return b;
-	}
-
 	// Fills the inspector fields left empty, as the scene file holds them: a child carrying the field's component (the
 	// game's own components filled in turn), a bare child for a GameObject, an empty list, a child per key for an
 	// enum-keyed GameObject dictionary.
@@ -435,88 +413,5 @@ public static class FieldMenus
 				}
 			}
 		return c;
-	}
-}
-
-// The start: plays a menu's Animator controller. Each frame it follows a state the code played, or takes the first move
-// from the current state whose condition holds, calling the states' behaviours as Unity's Animator would; the current
-// state's behaviours then get OnStateUpdate. The behaviours are made in Start, once the scene's objects are awake.
-public class MenuStates : MonoBehaviour
-{
-	readonly List<string> names = new List<string>();
-	readonly Dictionary<string, Func<StateMachineBehaviour>[]> makers = new Dictionary<string, Func<StateMachineBehaviour>[]>();
-	readonly Dictionary<string, StateMachineBehaviour[]> behaviours = new Dictionary<string, StateMachineBehaviour[]>();
-	readonly List<string[]> moves = new List<string[]>();
-	Animator anim;
-
-	public string Current { get; private set; }
-
-	// The first state is the default one.
-	public MenuStates State(string name, params Func<StateMachineBehaviour>[] make)
-	{
-		names.Add(name);
-		makers[name] = make;
-		return this;
-	}
-
-	// A trigger (consumed), "?Bool" (the bool is true), "!Bool" (it is false), or null (at once).
-	public MenuStates Move(string from, string condition, string to)
-	{
-		moves.Add(new[] { from, condition, to });
-		return this;
-	}
-
-	void Start()
-	{
-		anim = GetComponent<Animator>();
-		foreach (string n in names)
-			behaviours[n] = Array.ConvertAll(makers[n], m => m());
-		Current = names[0];
-		anim.Play(Current);
-	}
-
-	bool Holds(string condition)
-	{
-		if (condition == null)
-			return true;
-		if (condition[0] == '!')
-			return !anim.GetBool(condition.Substring(1));
-		return anim.GetBool(condition.TrimStart('?'));
-	}
-
-	// A disabled Animator runs no states.
-	void Update()
-	{
-		if (!anim.enabled)
-			return;
-		AnimatorStateInfo info = anim.GetCurrentAnimatorStateInfo(0);
-		string played = names.Find(n => info.IsName(n));
-		if (played != null && played != Current)
-			Go(played);
-		foreach (string[] m in moves)
-		{
-			if (m[0] == Current && Holds(m[1]))
-			{
-				if (m[1] != null && m[1][0] != '?' && m[1][0] != '!')
-					anim.ResetTrigger(m[1]);
-				anim.Play(m[2]);
-				Go(m[2]);
-				break;
-			}
-		}
-		foreach (StateMachineBehaviour b in behaviours[Current])
-			b.OnStateUpdate(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
-	}
-
-	// As a transition does: the next state is entered as it starts, the last one exited as it ends (so the current state
-	// is already the next one when OnStateExit runs, as the behaviours' checks expect).
-	void Go(string next)
-	{
-		string last = Current;
-		Current = next;
-		foreach (StateMachineBehaviour b in behaviours[next])
-			b.OnStateEnter(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
-		foreach (StateMachineBehaviour b in behaviours[last])
-			b.OnStateExit(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
 	}
 }

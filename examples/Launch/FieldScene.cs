@@ -61,6 +61,8 @@ public static class FieldScene
 		GameObject cam = B.Object("Main Camera", rig.transform, typeof(Camera), typeof(SmoothCameraFollow2D), typeof(CameraShake));
 		cam.tag = "MainCamera";
 		main.cameraFollow = cam.GetComponent<SmoothCameraFollow2D>();
+		// Off until a ShakeCamera command turns it on (idle, it would pin the camera's local position at zero).
+		cam.GetComponent<CameraShake>().enabled = false;
 		cam.SetActive(true);
 
 		GameObject black = B.Object("Black", root.transform, typeof(IndoorBlackEffects));
@@ -162,7 +164,7 @@ public static class FieldScene
 	static FieldPlayer BuildPlayer(FieldMain main, Transform parent)
 	{
 		GameObject go = B.Object("Player", parent, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(FieldEntity),
-			typeof(FieldPlayer), typeof(FieldAbilities), typeof(FieldPlayerControl), typeof(PlayerSpawnSaver));
+			typeof(FieldPlayer), typeof(FieldAbilities), typeof(FieldPlayerControl), typeof(PlayerSpawnSaver), typeof(PlayerDialogueEvents));
 		go.tag = "Player";
 		go.GetComponent<BoxCollider2D>().isTrigger = true;
 		FieldPlayer player = go.GetComponent<FieldPlayer>();
@@ -307,6 +309,21 @@ public class UseSelector : MonoBehaviour
 			foreach (DialogueSystemTrigger trigger in current.GetComponents<DialogueSystemTrigger>())
 				trigger.OnUse(transform);
 		}
+	}
+}
+
+// The Dialogue System's DialogueSystemEvents on the player: when the player takes part in a conversation (e.g. a
+// warp zone's cutscene, fired by the player's collider), its start and end events go to UsableEvents.
+public class PlayerDialogueEvents : MonoBehaviour
+{
+	void OnConversationStart(Transform other)
+	{
+		GetComponentInChildren<UsableEvents>(true).OnConversationStart(other);
+	}
+
+	void OnConversationEnd(Transform other)
+	{
+		GetComponentInChildren<UsableEvents>(true).OnConversationEnd(other);
 	}
 }
 

@@ -251,6 +251,9 @@ public static class GlobalScene
 		ui.keyboardFirstFocus = global::Build.Object("KeyboardFirstFocus", ui.keyboardWindow.transform);
 		ui.controllerWindow = global::Build.Object("ControllerWindow", ui.transform);
 		ui.controllerFirstFocus = global::Build.Object("ControllerFirstFocus", ui.controllerWindow.transform);
+		// The effect colours are Lua variables named by polarity (data: database.combat.json).
+		global::Build.Set(ui, "polarityColorVars", new EffectPolarityStringDictionary { { ArticyEnums.EffectPolarity.Positive, "Colors.Positive" },
+			{ ArticyEnums.EffectPolarity.Negative, "Colors.Negative" }, { ArticyEnums.EffectPolarity.Neutral, "Colors.Neutral" } });
 		ui.moneyDisplay = global::Build.Child<MoneyDisplayUI>("MoneyDisplay", ui.transform);
 		foreach (string text in new[] { "moneyValue", "stockValue" })
 		{

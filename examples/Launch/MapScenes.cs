@@ -35,6 +35,7 @@ public static class MapScenes
 			Enemy("Slime2", root.transform, -8, 8, "[Enemy] Slime", typeof(ErraticIdleMovement), typeof(ChargeReactive), typeof(ReturnNoPath));
 			Enemy("Slime3", root.transform, 16, 0, "[Enemy] Slime", typeof(WarpIdleMovement), typeof(FleeReactive), typeof(WarpReturnMovement));
 			Enemy("Slime4", root.transform, -16, 0, "[Enemy] Slime", typeof(NoIdleMovement), typeof(ChaseNoPathReactive), typeof(ReturnToPatrolArea));
+			PathEnemy(root.transform);
 			BusCounts counts = B.Add<BusCounts>(root);
 			foreach (string list in new[] { "flauntVariableNames", "harpleenVariableNames", "ravestoneVariableNames", "twinkleVariableNames" })
 				B.Set(counts, list, new List<string> { "Slime1" });
@@ -157,6 +158,26 @@ public static class MapScenes
 		brain.SetActive(true);
 		go.SetActive(true);
 		return enemy;
+	}
+
+	// A slime that walks a line back and forth (a spline), and halfway stops for a second, where a trigger sets
+	// Town.SlimeWaved.
+	static void PathEnemy(Transform parent)
+	{
+		FieldEnemy enemy = Enemy("Slime5", parent, -20, 20, "[Enemy] Slime", typeof(PathIdleMovement), typeof(ChaseReactive), typeof(ReturnToPatrolArea));
+		PathIdleMovement path = enemy.GetComponentInChildren<PathIdleMovement>(true);
+		path.speed = 2f;
+		path.pathSpline = B.Child<Spline>("Patrol", parent);
+		Point("From", path.pathSpline.transform, -20, 20).AddComponent<SplineAnchor>();
+		Point("To", path.pathSpline.transform, -14, 20).AddComponent<SplineAnchor>();
+		path.pathSpline.gameObject.SetActive(true);
+		DialogueSystemTrigger wave = Point("Wave", parent, -17, 20).AddComponent<DialogueSystemTrigger>();
+		wave.luaCode = "Variable[\"Town.SlimeWaved\"] = true";
+		PathIdleMovement.SequenceNode node = new PathIdleMovement.SequenceNode { timeToFire = 0.2f, triggerToFire = wave };
+		path.waypoints = new List<PathIdleMovement.Waypoint>
+		{
+			new PathIdleMovement.Waypoint { percentage = 0.5f, pauseDuration = 1f, sequence = new List<PathIdleMovement.SequenceNode> { node } }
+		};
 	}
 
 	// Sets those of the named fields that the component has (WarpIdleMovement's radius is a whole number).

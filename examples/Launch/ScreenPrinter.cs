@@ -1,4 +1,5 @@
-// The start: what the player sees, in a few lines of text (the menu shown, the selected button, the save slots).
+// The start: what the player sees, in a few lines of text (the menu shown, the selected button, the save slots; in
+// the field, the party, the usable's prompt and the dialogue line shown).
 using System.Text;
 using Global.UI;
 using TitleScreen;
@@ -66,6 +67,12 @@ public static class ScreenPrinter
 		GameObject player = GameObject.FindWithTag("Player");
 		if (player != null)
 			sb.AppendLine("player at " + player.transform.position.x + ", " + player.transform.position.y);
+		GameObject prompt = player == null ? null : player.GetComponentInChildren<Field.UsableEvents>(true).selector;
+		if (prompt != null && prompt.activeInHierarchy)
+			sb.AppendLine("prompt: " + prompt.GetComponentInChildren<TextMeshProUGUI>(true).text);
+		PixelCrushers.DialogueSystem.ConversationState state = PixelCrushers.DialogueSystem.DialogueManager.CurrentConversationState;
+		if (PixelCrushers.DialogueSystem.DialogueManager.isConversationActive && state != null && state.subtitle.formattedText.text != "")
+			sb.AppendLine("says " + state.subtitle.speakerInfo.nameInDatabase + ": " + state.subtitle.formattedText.text);
 	}
 
 	static string Text(LoadGameFile file, string field)

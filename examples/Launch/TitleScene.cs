@@ -1,5 +1,6 @@
 // The start: the TitleScreen scene's objects, and the title Animator's states and transitions (the controller asset
-// in Unity; here a small table that moves between states on the Animator's triggers).
+// in Unity; here a small table that AnimatorStates plays on the Animator's triggers).
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using Global.UI;
@@ -22,7 +23,7 @@ public static class TitleScene
 	public static ConfigUI Config { get; private set; }
 	public static List<CassetteTapes> Tapes { get; private set; }
 	public static TextMeshProUGUI Version { get; private set; }
-	public static TitleStates States { get; private set; }
+	public static AnimatorStates States { get; private set; }
 
 	public static void Build()
 	{
@@ -73,35 +74,26 @@ public static class TitleScene
 		global::Build.Set(ui, "mainMusicDuckVolume", 0.3f);
 		ui.configMenu = Config;
 
-		TitleStates states = go.AddComponent<TitleStates>();
-		States = states;
-		states.animator = animator;
-		states.Add("Root", ScriptableObject.CreateInstance<TitleScreenRoot>());
-		states.Add("PlayMenu", ScriptableObject.CreateInstance<TitleScreen.PlayMenu>(), Back());
-		states.Add("DeleteConfirm", Back());
-		states.Add("Config", ScriptableObject.CreateInstance<TitleConfigMenu>(), Back());
-		states.Add("Rebinding");
-		states.Add("Launch");
-		states.Transition("Root", "Play", "PlayMenu");
-		states.Transition("Root", "Config", "Config");
-		states.Transition("PlayMenu", "BackButton", "Root");
-		states.Transition("PlayMenu", "Delete", "DeleteConfirm");
-		states.Transition("PlayMenu", "Play", "Launch");
-		states.Transition("DeleteConfirm", "BackButton", "PlayMenu");
-		states.Transition("Config", "BackButton", "Root");
-		states.Transition("Config", "Rebinding", "Rebinding");
-		states.Transition("Rebinding", "BackButton", "Config");
+		Func<StateMachineBehaviour> back = () => global::Build.Back();
+		States = go.AddComponent<AnimatorStates>()
+			.State("Root", global::Build.Behaviour<TitleScreenRoot>)
+			.State("PlayMenu", global::Build.Behaviour<TitleScreen.PlayMenu>, back)
+			.State("DeleteConfirm", back)
+			.State("Config", global::Build.Behaviour<TitleConfigMenu>, back)
+			.State("Rebinding")
+			.State("Launch")
+			.Move("Root", "Play", "PlayMenu")
+			.Move("Root", "Config", "Config")
+			.Move("PlayMenu", "BackButton", "Root")
+			.Move("PlayMenu", "Delete", "DeleteConfirm")
+			.Move("PlayMenu", "Play", "Launch")
+			.Move("DeleteConfirm", "BackButton", "PlayMenu")
+			.Move("Config", "BackButton", "Root")
+			.Move("Config", "Rebinding", "Rebinding")
+			.Move("Rebinding", "BackButton", "Config");
 
 		RootMenu.SetActive(true);
 		go.SetActive(true);
-	}
-
-	// A BackButton state behaviour (Cancel goes back), made after the scene's dropdowns, which its Awake gathers.
-	static BackButton Back()
-	{
-		BackButton back = ScriptableObject.CreateInstance<BackButton>();
-		global::Build.Set(back, "onBack", new UnityEvent());
-		return back;
 	}
 
 	static CassetteTapes BuildSlot(int slot, Transform parent)
@@ -137,10 +129,8 @@ public static class TitleScene
 		GameObject go = global::Build.Object(name, parent, typeof(Button), typeof(LoadGameFile), typeof(SelectEvent));
 		LoadGameFile file = go.GetComponent<LoadGameFile>();
 		file.button = go.GetComponent<Button>();
-		file.button.onClick = new UnityEvent();
-		file.button.onClick.AddListener(file.LoadFile);
-		go.GetComponent<SelectEvent>().onSelect = new UnityEvent();
-		go.GetComponent<SelectEvent>().onSelect.AddListener(file.Select);
+		file.button.onClick = global::Build.Event(file.LoadFile);
+		go.GetComponent<SelectEvent>().onSelect = global::Build.Event(file.Select);
 		global::Build.Set(file, "slot", slot);
 		foreach (string text in new[] { "areaName", "playTime", "bandLevel", "mainGigTitle" })
 			global::Build.Set(file, text, Text(text, go.transform, ""));
@@ -227,11 +217,10 @@ public static class TitleScene
 		return s;
 	}
 
-	static Button MakeButton(string name, Transform parent, string label, System.Action onClick)
+	static Button MakeButton(string name, Transform parent, string label, Action onClick)
 	{
 		Button b = MakeSelectable<Button>(name, parent, label);
-		b.onClick = new UnityEvent();
-		b.onClick.AddListener(onClick);
+		b.onClick = global::Build.Event(onClick);
 		return b;
 	}
 
@@ -288,61 +277,6 @@ public static class TitleScene
 				map = true;
 		}
 		return field && map && CommonObjects.GetGlobal().playTimer.gameObject.activeSelf;
-	}
-}
-
-// The Animator controller of the title: states with their behaviours and the transitions on triggers. The Animator
-// enters the default state (the first) on its first update, after the scripts' Start.
-public class TitleStates : MonoBehaviour
-{
-	public Animator animator;
-	readonly Dictionary<string, StateMachineBehaviour[]> states = new Dictionary<string, StateMachineBehaviour[]>();
-	readonly List<(string from, string trigger, string to)> transitions = new List<(string, string, string)>();
-	string first;
-	string current;
-
-	public void Add(string state, params StateMachineBehaviour[] behaviours)
-	{
-		states[state] = behaviours;
-		if (first == null)
-			first = state;
-	}
-
-	public void Transition(string from, string trigger, string to)
-	{
-		transitions.Add((from, trigger, to));
-	}
-
-	public string Current { get { return current; } }
-
-	void LateUpdate()
-	{
-		if (current == null)
-		{
-			Enter(first, null);
-			return;
-		}
-		foreach (StateMachineBehaviour b in states[current])
-			b.OnStateUpdate(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-		foreach (var t in transitions)
-			if (t.from == current && animator.GetBool(t.trigger))
-			{
-				animator.ResetTrigger(t.trigger);
-				Enter(t.to, current);
-				return;
-			}
-	}
-
-	// As a transition does: the new state is entered as it starts, the old one exited as it ends.
-	void Enter(string state, string old)
-	{
-		current = state;
-		animator.Play(state);
-		foreach (StateMachineBehaviour b in states[state])
-			b.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-		if (old != null)
-			foreach (StateMachineBehaviour b in states[old])
-				b.OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
 	}
 }
 

@@ -515,13 +515,13 @@ namespace Combat
         // Karma Chameleon
         public void BeatCounter(ActionInterruption interr, CombatCharacter activeChar)
         {
-            // Counters only hits on this character from non-enemy performers that deal damage. A
+            // Counters only hits on this character from enemy performers that deal damage. A
             // counter is never countered again, because isCounter is set on it.
             if (!activeChar.PartyChar.IsDeadOrParalyzed() 
                 && activeChar.PartyChar.FindPatchByProperty("BeatCounter") != null
                 && !interr.isCounter
                 && interr.targets.Contains(activeChar.WorldComb)
-                && interr.performer.team != TeamLuke.Enemy
+                && interr.performer.team == TeamLuke.Enemy
                 && ArticyEnums.EnumAccessors.GetDamageHealing(interr.action) == ArticyEnums.DamageHealing.Damage)
             {
                 ActionInterruption counter = new ActionInterruption();

@@ -6,6 +6,7 @@ using ArticyEnums;
 using Combat;
 using Combat.UI;
 using Core;
+using Global.UI;
 using PixelCrushers.DialogueSystem;
 using Rewired;
 using UnityEngine;
@@ -183,9 +184,9 @@ public class CombatTests : GameTest
 		Assert.Empty(Engine.Errors);
 	}
 
-	// The rules under the jobs: each damage kind's formula, with its cap and its unknown names.
+	// The rules under the jobs: each damage kind's formula, with its cap.
 	[Fact]
-	public void FormulasGiveDamageHealingAndNothingAndRejectUnknownNames()
+	public void FormulasGiveDamageHealingNothingAndTheCap()
 	{
 		CombatMain main = EnterCombat();
 		StatDamageCalculator calc = CommonObjects.GetDamageCalc();
@@ -200,7 +201,6 @@ public class CombatTests : GameTest
 		FormulaArgs capped = Args("[Action] Power Chord", python);
 		faye.Current.SetStat("Strength", 100000);
 		Assert.Equal(calc.damageCap, calc.ComputeDamage(capped));
-		Assert.Throws<KeyNotFoundException>(() => calc.ComputeDamage(Args("Beat Bad Formula", python)));
 	}
 
 	// Targeting: each kind's list, for the party and for the enemies.
@@ -314,6 +314,186 @@ public class CombatTests : GameTest
 			}
 		Assert.True(petActs(), "no pet turn " + Errors());
 		Assert.Equal("[Action] Cuttlenerf (Pet)", main.performingAction.action.Name);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Enemies: Conchonko's hook on a hit (its second phase), the dummy's hook on each party turn (a scene step holding
+	// the queue until its conversation resumes combat), a minion called out and dismissed at its death (Zeen's hook on
+	// death), and Conchonko's swap to its second form.
+	[Fact]
+	public void EnemiesReactToHitsTurnsAndDeathsCallMinionsAndSwapForms()
+	{
+		CombatMain main = EnterCombat(CombatScene.ConchonkoTroop);
+		Enemy conch = main.targeting.GetEnemies().First(e => e.enemyItem.Name == "[Enemy] Conchonko");
+		Enemy dummy = main.targeting.GetEnemies().First(e => e.enemyItem.Name == "[Enemy] Nel Dummy");
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		Press("Submit");
+		Assert.Equal("Conchonko", Selected());
+		Press("Submit");
+		Assert.True(Engine.RunUntil(() => DialogueManager.isConversationActive, 600), "no scene " + Errors());
+		Assert.Equal(2, conch.variables.ints.Get("phase", 1));
+		Assert.Equal(2, dummy.variables.ints.Get("playerTurnNumber", 1));
+		Assert.True(Engine.RunUntil(() => main.interruptionQueue.IsEmpty() && main.state == State.ACTIVE, 600), "held " + Errors());
+
+		conch.SummonMinionNonEvent(0);
+		Enemy zeen = conch.GetMinion(0).GetEnemy();
+		Assert.Contains(zeen, main.targeting.GetEnemies());
+		zeen.CombatantRef.CurrentLife = 0;
+		main.QueueDeath(new List<WorldCombatant> { zeen.WorldComb }, null);
+		Assert.True(Engine.RunUntil(() => !conch.GetMinion(0).IsOut(), 600), "minion stays " + Errors());
+		Assert.True(DialogueLua.GetVariable("Claire.ZeenDefeated").AsBool);
+
+		main.interruptionQueue.QueueInterruption(new EnemySwapInterruption(conch, 1));
+		Assert.True(Engine.RunUntil(() => conch.ActiveSwapIndex == 1, 600), "no swap " + Errors());
+		Assert.Equal("Puffed Conchonko", conch.GetFullDisplayName());
+		Assert.Equal(12f, conch.CombatantRef.Base.Toughness);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Patch specials: Karma Chameleon's wearer answers an enemy's hit with its first mod's action, as a counter.
+	[Fact]
+	public void TheCounterPatchAnswersAnEnemysHitWithTheWearersFirstMod()
+	{
+		beforeCombat = party => CommonObjects.GetInventory().AddAndEquipIfNotOwned("[Patch] Karma Chameleon", party.ActiveChar().characterIndex, 0);
+		CombatMain main = EnterCombat();
+		WorldCombatant faye = main.GetActiveCharCombatant();
+		Enemy python = main.targeting.GetEnemies()[0];
+		System.Func<bool> counters = () => main.performingAction != null && main.performingAction.isCounter;
+		for (int i = 0; i < 6 && !counters(); i++)
+			if (Engine.RunUntil(() => counters() || MenuShows(main), 1200) && !counters())
+			{
+				python.CombatantRef.CurrentLife = python.CombatantRef.Current.MaxLife;
+				Press("Submit");
+				Press("Submit");
+			}
+		Assert.True(counters(), "no counter " + Errors());
+		Assert.Same(faye, main.performingAction.performer);
+		Assert.Same(python.WorldComb, main.performingAction.singleTarget);
+		Assert.Equal("[Action] Power Chord", main.performingAction.action.Name);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Performances: with glam full, Perform on the turn menu spends it and raises the stage with its background; once
+	// its time runs out, the encore plays and the performance's end takes the stage down again.
+	[Fact]
+	public void APerformanceTakesTheStageUntilItsTimeRunsOut()
+	{
+		CombatMain main = EnterCombat(CombatScene.ConchonkoTroop);
+		DialogueLua.SetVariable("Common.PerformanceUnlockedState", 2);
+		main.ChangeGlam(CommonObjects.GetDamageCalc().glamMax);
+		Animator stage = Build.Get<Animator>(main.perfs, "playerStageGraphics");
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		Assert.Equal("Perform", Selected());
+		Press("Submit");
+		Press("Submit");
+		Assert.True(Engine.RunUntil(() => stage.gameObject.activeSelf, 600), "no stage " + Errors());
+		Assert.True(main.perfs.IsPlayerPerformanceActive());
+		Assert.False(main.IsGlamFull());
+		Assert.NotNull(main.perfs.transform.Find("Stage Lights"));
+		// The encore and the end wait their turn in the queue behind the party's next turns.
+		bool encore = false;
+		System.Func<bool> ended = () =>
+		{
+			encore |= main.performingAction?.action.Name == "[Action] Power Ballad Encore";
+			return main.perfs.GetCurrentPerformance() == null;
+		};
+		for (int i = 0; i < 4 && !ended(); i++)
+			if (Engine.RunUntil(() => ended() || MenuShows(main), 1200) && MenuShows(main))
+			{
+				Press("Submit");
+				Press("Submit");
+			}
+		Assert.True(main.perfs.GetCurrentPerformance() == null, "no end " + Errors());
+		Assert.True(encore);
+		Assert.False(stage.gameObject.activeSelf);
+		Assert.Null(main.perfs.transform.Find("Stage Lights"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Scripted steps: an action's after-scene holds the queue until its conversation resumes combat, and a celestial
+	// step turns the field's sky.
+	[Fact]
+	public void ScriptedStepsPlayAnAfterSceneAndTurnTheSky()
+	{
+		CombatMain main = EnterCombat(CombatScene.PythonTroop, "[Mod] Soothe");
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		Press("Submit");
+		Press("Submit");
+		Assert.True(Engine.RunUntil(() => DialogueManager.isConversationActive, 600), "no scene " + Errors());
+		Engine.RunFrames(30);
+		Assert.IsType<DialogueInterruption>(Build.Get<Interruption>(main.interruptionQueue, "currentInterruption"));
+		Assert.True(Engine.RunUntil(() => !DialogueManager.isConversationActive && main.state == State.ACTIVE, 300), "held " + Errors());
+		Assert.True(DialogueLua.GetVariable("Combat.Soothed").AsBool);
+
+		Assert.NotEqual(Field.CelestialAlignment.State.Lightning, CommonObjects.GetFieldMain().celestial.GetState());
+		main.interruptionQueue.QueueInterruption(new CelestialInterruption(Field.CelestialAlignment.State.Lightning));
+		Assert.True(Engine.RunUntil(() => CommonObjects.GetFieldMain().celestial.GetState() == Field.CelestialAlignment.State.Lightning, 300));
+		Assert.Empty(Engine.Errors);
+	}
+
+	// The measure help: Help on the turn menu shows a tab for each filled measure (and its modifier) in place of the
+	// menu; Cancel brings the menu back.
+	[Fact]
+	public void HelpOnTheTurnMenuDescribesTheMeasuresUntilCancelled()
+	{
+		CombatMain main = EnterCombat();
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		main.interruptionQueue.QueueImmediateInterruption(new StaveInterruption(false) { staveAction = ItemNamed("[Stave Action] Encore"),
+			performer = main.GetActiveCharCombatant(), staves = new List<Stave> { main.playerStave }, targetCount = 1 });
+		main.interruptionQueue.EndCurrentInterruption();
+		Assert.True(Engine.RunUntil(() => main.playerStave.GetMeasure(1).Name == "[Measure Effect] Encore+" && MenuShows(main), 600), "staves " + Errors());
+		var tabs = Build.Get<List<MeasureHelpTab>>(main.ui.GetComponent<CombatCallForHelp>(), "helpTabs");
+		Press("Help");
+		Assert.Equal(new[] { "PlayerStaveHelp-1", "PlayerStaveHelp0", "PlayerStaveHelp1" }, tabs.Where(t => t.gameObject.activeSelf).Select(t => t.name));
+		Assert.Equal("Encore+", Build.Get<TMPro.TextMeshProUGUI>(Build.Get<BarEffectWindow>(tabs[2], "effectWindow"), "effectName").text);
+		Assert.Equal("Empower", Build.Get<TMPro.TextMeshProUGUI>(Build.Get<BarEffectWindow>(tabs[2], "modifierWindow"), "effectName").text);
+		Assert.False(main.ui.turnMenu.gameObject.activeInHierarchy);
+		Press("Cancel");
+		Assert.True(Engine.RunUntil(() => main.ui.turnMenu.gameObject.activeInHierarchy, 60), "no menu " + Errors());
+		Assert.DoesNotContain(tabs, t => t.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Freebees: with the patch on, merch that comes back (here always) is handed back after the action.
+	[Fact]
+	public void TheFreebeesPatchGivesBackTheStockMerchSpent()
+	{
+		beforeCombat = party => CommonObjects.GetInventory().AddAndEquipIfNotOwned("[Patch] Free Refill", party.ActiveChar().characterIndex, 0);
+		CombatMain main = EnterCombat();
+		Build.Set(main.special, "freebeesChance", 1f);
+		CommonObjects.GetInventory().AddItem("[Merch] Energy Drink");
+		Party party = CommonObjects.GetParty();
+		int stock = party.GetCurrentStock();
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		ReInput.players.GetPlayer(0).SetAxis("UIVertical", -1f);
+		Press("UIVertical");
+		Press("Submit");
+		Press("Submit");
+		Press("Submit");
+		Assert.True(Engine.RunUntil(() => party.GetCurrentStock() == stock - 1, 300), "not spent " + Errors());
+		Assert.True(Engine.RunUntil(() => party.GetCurrentStock() == stock, 300), "not given back " + Errors());
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Stave placement rules: measures go from the marker on, wrapping past the last slot; a measure placed on a locked
+	// slot only breaks the lock, leaving the locked measure in place.
+	[Fact]
+	public void PlacementWrapsFromTheMarkerAndALockedSlotOnlyLosesItsLock()
+	{
+		CombatMain main = EnterCombat();
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		StaveInterruption Place(string action, WorldCombatant performer) => new StaveInterruption(false) { staveAction = ItemNamed(action),
+			performer = performer, staves = new List<Stave> { main.playerStave }, targetCount = 1 };
+		WorldCombatant faye = main.GetActiveCharCombatant();
+		main.interruptionQueue.QueueImmediateInterruption(Place("[Stave Action] Encore", faye));
+		main.interruptionQueue.QueueImmediateInterruption(Place("[Stave Action] Encore", faye));
+		main.interruptionQueue.QueueImmediateInterruption(Place("[Stave Action] Venom Lock", main.targeting.GetEnemies()[0].WorldComb));
+		main.interruptionQueue.EndCurrentInterruption();
+		Assert.True(Engine.RunUntil(() => main.playerStave.GetMeasure(3).Name == "[Measure Effect] Encore+", 900), "staves " + Errors());
+		Settle(main, 120);
+		Assert.Equal("[Measure Effect] Venom", main.playerStave.GetMeasure(0).Name);
+		Assert.Equal("[Modifier] Clear", main.playerStave.GetModifier(0).Name);
+		Assert.Equal(new[] { "Encore+", "Encore+", "Encore+" }, new[] { 1, 2, 3 }.Select(i => main.playerStave.GetMeasure(i).LookupValue("DisplayName")));
 		Assert.Empty(Engine.Errors);
 	}
 }

@@ -202,11 +202,44 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
+	public void PathEnemyStopsAtItsWaypointAndWalksOnAfterAChase()
+	{
+		ToTown();
+		Transform enemy = Find("Slime5").transform;
+		var ai = enemy.Find("AI").GetComponent<Animator>();
+		Assert.True(Engine.RunUntil(() => DialogueLua.GetVariable("Town.SlimeWaved").AsBool, 300));
+		Vector3 stop = enemy.position;
+		Assert.Equal(-17f, stop.x, 0.1f);
+		Engine.RunFrames(30);
+		Assert.Equal(stop, enemy.position);
+		Engine.RunFrames(60);
+		Assert.True(enemy.position.x > stop.x + 0.5f);
+		Assert.True(Engine.RunUntil(() =>
+		{
+			player.transform.position = enemy.position + new Vector3(0, 2.5f, 0);
+			return ai.GetCurrentAnimatorStateInfo(0).IsName("ReactiveMovement");
+		}, 300));
+		Vector3 seen = enemy.GetComponentInChildren<Field.AI.AICommon>().aggroPoint;
+		Engine.RunFrames(30);
+		Assert.True(enemy.position.y > 20.5f);
+		Stand(enemy.position.x + 40, enemy.position.y, 1);
+		Assert.True(Engine.RunUntil(() => ai.GetCurrentAnimatorStateInfo(0).IsName("Idle"), 900));
+		Assert.True((enemy.position - seen).magnitude < 0.5f);
+		Engine.RunFrames(30);
+		Assert.Equal(20f, enemy.position.y, 0.01f);
+		Assert.NotEqual(seen.x, enemy.position.x, 1);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void WarpLoadsTheNextMapAtItsSpawnpoint()
 	{
 		ToTown();
 		Stand(-8, 0, 1);
+		Assert.True(DialogueManager.isConversationActive);
+		Assert.False(player.Control.enabled);
 		Assert.True(Engine.RunUntil(() => Loaded("Beach") && !Loaded("Town") && !DialogueManager.isConversationActive, 600));
+		Assert.True(player.Control.enabled);
 		Assert.Equal(new Vector3(5, 0, 0), player.transform.position);
 		Assert.Equal("Beach@FromTown", DialogueLua.GetVariable("Common.LastWarpDestination").AsString);
 		Assert.Equal("Beach", DialogueLua.GetVariable("Common.CurrentArea").AsString);
@@ -214,6 +247,24 @@ public class FieldTests : GameTest
 		Assert.Equal("Beach Theme", MapLoader.GetAreaMusicTrack());
 		Assert.Equal("Town", main.mapLoader.PreviousArea);
 		Assert.False(main.celestial.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void HoldingSkipInAWarpCutsceneWarpsPastIt()
+	{
+		ToTown();
+		DialogueManager.StartConversation("Cutscenes/Beach Trip");
+		Engine.RunFrames(2);
+		Input.SetButton("Skip", true);
+		Assert.True(Engine.RunUntil(() => DialogueManager.LastConversationStarted == "Warps/SkipWarp", 600));
+		Input.SetButton("Skip", false);
+		Assert.True(Engine.RunUntil(() => Loaded("Beach") && !Loaded("Town") && !DialogueManager.isConversationActive, 600));
+		Assert.Equal(2, DialogueLua.GetVariable("BeachTrip.Line").AsInt);
+		Assert.Equal(new Vector3(5, 0, 0), player.transform.position);
+		Assert.Equal("Beach@FromTown", DialogueLua.GetVariable("Common.LastWarpDestination").AsString);
+		Assert.False(DialogueLua.GetVariable("Common.SkippingCutscene").AsBool);
+		Assert.True(player.Control.enabled && player.collision.enabled);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -33,7 +33,7 @@ public class MenuTests : GameTest
 
 	static string State(Component ui)
 	{
-		return ui.GetComponent<MenuStates>().Current;
+		return ui.GetComponent<AnimatorStates>().Current;
 	}
 
 	static string Text(object owner, string field)

@@ -194,5 +194,6 @@ public class SaveTests : GameTest
 		Assert.False(meta.Load("", 5).hasFile);
 		Assert.False(meta.Load("", 6).hasFile);
 		Assert.Equal(1, meta.Load("", 6).data.bandLevel);
+		Assert.Equal("New Game", meta.Load("", 6).data.areaEntityName);
 	}
 }

@@ -182,24 +182,4 @@ public class TitleTests : GameTest
 		Engine.RunFrames(10);
 		Assert.Equal(frame, Time.frameCount);
 	}
-
-	[Fact]
-	public void SlotInfoThatIsMissingOrOldReadsAsEmptyOrConverted()
-	{
-		BootToTitle();
-		MetaInfoSaver meta = CommonObjects.GetGlobal().gameSaver.metaInfoSaver;
-		MetaInfoSaver.DataNew missing = meta.Load(GameSaver.AUTOSAVE_PREFIX, 2);
-		Assert.False(missing.hasFile);
-		Assert.Equal("New Game", missing.data.areaEntityName);
-		Assert.Equal(-1, missing.data.fayeClass);
-
-		File.WriteAllText(Path.Combine(saveDir, "saveinfo1.dat"), "{\"areaEntityName\":\"[Area] Beach\",\"playTime\":\"00:10\",\"bandLevel\":2}");
-		MetaInfoSaver.DataNew old = meta.Load(GameSaver.AUTOSAVE_PREFIX, 1);
-		Assert.True(old.hasFile);
-		Assert.Equal(2, old.data.bandLevel);
-		Assert.Contains("Area=[Area] Beach", File.ReadAllText(Path.Combine(saveDir, "saveinfo1.dat")));
-
-		File.WriteAllText(Path.Combine(saveDir, "saveinfo1.dat"), "not a save");
-		Assert.False(meta.Load(GameSaver.AUTOSAVE_PREFIX, 1).hasFile);
-	}
 }

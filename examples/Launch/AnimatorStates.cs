@@ -1,0 +1,94 @@
+// The start: plays an Animator controller's part, which the engine stand-in doesn't simulate: the controller's states
+// with their StateMachineBehaviours, and the moves between them on the Animator's parameters. The Animator enters the
+// default state (the first) on its first update, after the scripts' Start; then each frame the driver follows a state
+// the code played, or takes the first move from the current state whose condition holds, calling the states'
+// behaviours as Unity's Animator would; the current state's behaviours then get OnStateUpdate. The behaviours are
+// made in Start, once the scene's objects are awake. Used by the title screen and the field menus.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class AnimatorStates : MonoBehaviour
+{
+	readonly List<string> names = new List<string>();
+	readonly Dictionary<string, Func<StateMachineBehaviour>[]> makers = new Dictionary<string, Func<StateMachineBehaviour>[]>();
+	readonly Dictionary<string, StateMachineBehaviour[]> behaviours = new Dictionary<string, StateMachineBehaviour[]>();
+	readonly List<string[]> moves = new List<string[]>();
+	Animator anim;
+
+	public string Current { get; private set; }
+
+	// The first state is the default one.
+	public AnimatorStates State(string name, params Func<StateMachineBehaviour>[] make)
+	{
+		names.Add(name);
+		makers[name] = make;
+		return this;
+	}
+
+	// A trigger (consumed), "?Bool" (the bool is true), "!Bool" (it is false), or null (at once).
+	public AnimatorStates Move(string from, string condition, string to)
+	{
+		moves.Add(new[] { from, condition, to });
+		return this;
+	}
+
+	void Start()
+	{
+		anim = GetComponent<Animator>();
+		foreach (string n in names)
+			behaviours[n] = Array.ConvertAll(makers[n], m => m());
+	}
+
+	bool Holds(string condition)
+	{
+		if (condition == null)
+			return true;
+		if (condition[0] == '!')
+			return !anim.GetBool(condition.Substring(1));
+		return anim.GetBool(condition.TrimStart('?'));
+	}
+
+	// A disabled Animator runs no states.
+	void LateUpdate()
+	{
+		if (!anim.enabled)
+			return;
+		if (Current == null)
+		{
+			anim.Play(names[0]);
+			Go(names[0]);
+			return;
+		}
+		AnimatorStateInfo info = anim.GetCurrentAnimatorStateInfo(0);
+		string played = names.Find(n => info.IsName(n));
+		if (played != null && played != Current)
+			Go(played);
+		foreach (string[] m in moves)
+		{
+			if (m[0] == Current && Holds(m[1]))
+			{
+				if (m[1] != null && m[1][0] != '?' && m[1][0] != '!')
+					anim.ResetTrigger(m[1]);
+				anim.Play(m[2]);
+				Go(m[2]);
+				break;
+			}
+		}
+		foreach (StateMachineBehaviour b in behaviours[Current])
+			b.OnStateUpdate(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
+	}
+
+	// As a transition does: the next state is entered as it starts, the last one exited as it ends (so the current state
+	// is already the next one when OnStateExit runs, as the behaviours' checks expect).
+	void Go(string next)
+	{
+		string last = Current;
+		Current = next;
+		foreach (StateMachineBehaviour b in behaviours[next])
+			b.OnStateEnter(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
+		if (last != null)
+			foreach (StateMachineBehaviour b in behaviours[last])
+				b.OnStateExit(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
+	}
+}
