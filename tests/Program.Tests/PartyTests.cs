@@ -147,6 +147,8 @@ public class PartyTests : GameTest
 		Inventory.AddItem("Beat Snare");
 		faye.Equip(0, ItemNamed("Beat Snare"));
 		Assert.Equal("Well-toned", faye.GetClassName());
+		faye.Equip(0, Inventory.EmptySlotItem);
+		Assert.True(Inventory.IsEmpty(faye.EquippedMods[0]));
 		faye.CombatantRef.CurrentLife = 41;
 		faye.Equip(1, ItemNamed("Beat Snare"));
 		Assert.Equal("Tuner", faye.GetClassName());
