@@ -1,9 +1,9 @@
 // The start: plays an Animator controller's part, which the engine stand-in doesn't simulate: the controller's states
 // with their StateMachineBehaviours, and the moves between them on the Animator's parameters. The Animator enters the
 // default state (the first) on its first update, after the scripts' Start; then each frame the driver follows a state
-// the code played, or takes the first move from the current state whose condition holds, calling the states'
+// the code played, or takes the first move from the current state whose conditions all hold, calling the states'
 // behaviours as Unity's Animator would; the current state's behaviours then get OnStateUpdate. The behaviours are
-// made in Start, once the scene's objects are awake. Used by the title screen and the field menus.
+// made in Start, once the scene's objects are awake. Used by the title screen, the field menus and combat.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -26,7 +26,8 @@ public class AnimatorStates : MonoBehaviour
 		return this;
 	}
 
-	// A trigger (consumed), "?Bool" (the bool is true), "!Bool" (it is false), or null (at once).
+	// Conditions, space-separated, all of which must hold: a trigger (consumed), "?Bool" (the bool is true), "!Bool" (it
+	// is false); or null (at once). A null to only consumes the triggers and stays.
 	public AnimatorStates Move(string from, string condition, string to)
 	{
 		moves.Add(new[] { from, condition, to });
@@ -44,9 +45,10 @@ public class AnimatorStates : MonoBehaviour
 	{
 		if (condition == null)
 			return true;
-		if (condition[0] == '!')
-			return !anim.GetBool(condition.Substring(1));
-		return anim.GetBool(condition.TrimStart('?'));
+		foreach (string c in condition.Split(' '))
+			if (c[0] == '!' ? anim.GetBool(c.Substring(1)) : !anim.GetBool(c.TrimStart('?')))
+				return false;
+		return true;
 	}
 
 	// A disabled Animator runs no states.
@@ -68,8 +70,12 @@ public class AnimatorStates : MonoBehaviour
 		{
 			if (m[0] == Current && Holds(m[1]))
 			{
-				if (m[1] != null && m[1][0] != '?' && m[1][0] != '!')
-					anim.ResetTrigger(m[1]);
+				if (m[1] != null)
+					foreach (string c in m[1].Split(' '))
+						if (c[0] != '?' && c[0] != '!')
+							anim.ResetTrigger(c);
+				if (m[2] == null)
+					break;
 				anim.Play(m[2]);
 				Go(m[2]);
 				break;

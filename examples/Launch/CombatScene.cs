@@ -67,7 +67,7 @@ public static class CombatScene
 		B.Set(perfs, "perfReviveActionName", "[Action] Revive");
 		EffectAnims effects = root.GetComponent<EffectAnims>();
 		B.Set(effects, "main", main);
-		CombatStates.TurnMenu(root);
+		TurnMenuStates(root);
 		main.playerStave = playerStave;
 		main.enemyStave = enemyStave;
 		root.SetActive(true);
@@ -187,7 +187,37 @@ public static class CombatScene
 				tabs.Add(tab);
 			}
 		B.Set(help, "helpTabs", tabs);
-		CombatStates.Toggle(B.Get<Animator>(help, "helpDarken"), "Active");
+		B.Get<Animator>(help, "helpDarken").gameObject.AddComponent<AnimatorStates>()
+			.State("Idle").State("Active").Move("Idle", "?Active", "Active").Move("Active", "!Active", "Idle");
+	}
+
+	// The turn menu's controller on the CombatMain object; a move from several states is a move from each.
+	static void TurnMenuStates(GameObject go)
+	{
+		AnimatorStates s = go.AddComponent<AnimatorStates>()
+			.State("Waiting").State("PlayerTurn", B.Behaviour<PlayerTurnBehavior>).State("MerchMenu", B.Behaviour<MerchMenuBehavior>)
+			.State("MixMenu", B.Behaviour<MixMenuBehavior>).State("Targeting", B.Behaviour<TargetingBehavior>)
+			.State("Queueing", B.Behaviour<QueueingBehavior>).State("Done", B.Behaviour<DoneBehavior>);
+		void On(string from, string condition, string to)
+		{
+			foreach (string f in from.Split(','))
+				s.Move(f, condition, to);
+		}
+		const string menus = "PlayerTurn,MerchMenu,MixMenu,Targeting";
+		On("Waiting", "?ActionBarFull", "PlayerTurn");
+		On("Waiting,Queueing", "Swap", null);
+		On(menus, "Swap", "PlayerTurn");
+		On("PlayerTurn", "?MerchMenu", "MerchMenu");
+		On("PlayerTurn", "?MixMenu", "MixMenu");
+		On("PlayerTurn,MerchMenu,MixMenu", "Targeting", "Targeting");
+		On("MerchMenu,MixMenu", "BackButton", "PlayerTurn");
+		On("Targeting", "Queueing", "Queueing");
+		On("Targeting", "MixAnother", "MixMenu");
+		On("Targeting", "BackButton ?MixMenu", "MixMenu");
+		On("Targeting", "BackButton ?MerchMenu", "MerchMenu");
+		On("Targeting", "BackButton", "PlayerTurn");
+		On("Queueing,Waiting", "Restart", "Waiting");
+		On("Waiting,Queueing," + menus, "Done", "Done");
 	}
 
 	static Slider Slider(string name, Transform parent)
@@ -270,7 +300,14 @@ public static class CombatScene
 		foreach (Transform child in bar.transform)
 			if (child.name != "levelUpMessage")
 				child.gameObject.SetActive(true);
-		CombatStates.VictoryWindow(window.gameObject, cont);
+		// The window's controller: it enters VictoryIdle once the window shows (its intro played), with the continue
+		// button selected.
+		window.gameObject.AddComponent<Animator>();
+		window.gameObject.AddComponent<AnimatorStates>()
+			.State("Intro")
+			.State("VictoryIdle", () => { SelectOnEnter s = B.Behaviour<SelectOnEnter>(); s.target = cont.gameObject; return s; },
+				B.Behaviour<VictoryIdleBehavior>)
+			.Move("Intro", null, "VictoryIdle");
 	}
 
 	// The game-over screen: two buttons (retry from the slot, quit to title) whose click cutscene performs the choice.
@@ -499,134 +536,13 @@ public class ClipEvents : MonoBehaviour
 	}
 }
 
-// Plays an Animator controller's part: its states, the transitions between them (on a trigger, which the transition
-// consumes, or a bool), and the StateMachineBehaviours of each state, entered and left as Unity's Animator would.
-public class CombatStates : MonoBehaviour
+// Selects its target as its state is entered (the victory window's continue button).
+public class SelectOnEnter : StateMachineBehaviour
 {
-	class Transition
-	{
-		public string from, to, parameter;
-		public bool trigger;
-	}
+	public GameObject target;
 
-	readonly List<Transition> transitions = new List<Transition>();
-	readonly Dictionary<string, Type[]> stateTypes = new Dictionary<string, Type[]>();
-	readonly Dictionary<string, StateMachineBehaviour[]> behaviours = new Dictionary<string, StateMachineBehaviour[]>();
-	public Animator animator;
-	public string state;
-	public Func<string> enterWhen;
-	bool started;
-
-	void On(string from, string parameter, bool trigger, string to)
+	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		foreach (string f in from.Split(','))
-			transitions.Add(new Transition { from = f, to = to, parameter = parameter, trigger = trigger });
-	}
-
-	void States(string name, params Type[] types)
-	{
-		stateTypes[name] = types;
-	}
-
-	// The turn menu's controller on the CombatMain object.
-	public static void TurnMenu(GameObject go)
-	{
-		CombatStates s = go.AddComponent<CombatStates>();
-		s.animator = go.GetComponent<Animator>();
-		s.state = "Waiting";
-		const string menus = "PlayerTurn,MerchMenu,MixMenu,Targeting";
-		s.On("Waiting", "ActionBarFull", false, "PlayerTurn");
-		s.On("Waiting,Queueing", "Swap", true, null);
-		s.On(menus, "Swap", true, "PlayerTurn");
-		s.On("PlayerTurn", "MerchMenu", false, "MerchMenu");
-		s.On("PlayerTurn", "MixMenu", false, "MixMenu");
-		s.On("PlayerTurn,MerchMenu,MixMenu", "Targeting", true, "Targeting");
-		s.On("MerchMenu,MixMenu", "BackButton", true, "PlayerTurn");
-		s.On("Targeting", "Queueing", true, "Queueing");
-		s.On("Targeting", "MixAnother", true, "MixMenu");
-		s.On("Targeting", "BackButton", true, "Back");
-		s.On("Queueing,Waiting", "Restart", true, "Waiting");
-		s.On("Waiting,Queueing," + menus, "Done", true, "Done");
-		s.States("PlayerTurn", typeof(PlayerTurnBehavior));
-		s.States("MerchMenu", typeof(MerchMenuBehavior));
-		s.States("MixMenu", typeof(MixMenuBehavior));
-		s.States("Targeting", typeof(TargetingBehavior));
-		s.States("Queueing", typeof(QueueingBehavior));
-		s.States("Done", typeof(DoneBehavior));
-	}
-
-	// A controller of two states, Idle and the named one, which is on while its bool is.
-	public static void Toggle(Animator animator, string parameter)
-	{
-		CombatStates s = animator.gameObject.AddComponent<CombatStates>();
-		s.animator = animator;
-		s.state = "Idle";
-		s.On("Idle", parameter, false, parameter);
-		s.On(parameter, "!" + parameter, false, "Idle");
-	}
-
-	// The victory window's controller: it enters VictoryIdle once the window shows (its intro played), with the
-	// continue button selected.
-	public static void VictoryWindow(GameObject go, Button cont)
-	{
-		go.AddComponent<Animator>();
-		CombatStates s = go.AddComponent<CombatStates>();
-		s.animator = go.GetComponent<Animator>();
-		s.state = "Intro";
-		s.enterWhen = () => { UIHelper.SelectObject(cont.gameObject); return "VictoryIdle"; };
-		s.States("VictoryIdle", typeof(VictoryIdleBehavior));
-	}
-
-	void LateUpdate()
-	{
-		if (!started)
-		{
-			started = true;
-			// The behaviours find CombatMain when they are created, as the controller's are when the animator starts.
-			if (behaviours.Count == 0)
-				foreach (KeyValuePair<string, Type[]> st in stateTypes)
-					behaviours[st.Key] = Array.ConvertAll(st.Value, t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t));
-			animator.Play(state);
-			if (enterWhen != null)
-			{
-				Enter(enterWhen());
-				return;
-			}
-		}
-		foreach (Transition t in transitions)
-			if (t.from == state && (t.parameter[0] == '!' ? !animator.GetBool(t.parameter.Substring(1)) : animator.GetBool(t.parameter)))
-			{
-				if (t.trigger)
-					animator.ResetTrigger(t.parameter);
-				if (t.to == null)
-					return;
-				string to = t.to;
-				if (to == "Back")
-					to = animator.GetBool("MixMenu") ? "MixMenu" : animator.GetBool("MerchMenu") ? "MerchMenu" : "PlayerTurn";
-				Enter(to);
-				return;
-			}
-		StateMachineBehaviour[] current;
-		if (behaviours.TryGetValue(state, out current))
-			foreach (StateMachineBehaviour b in current)
-				b.OnStateUpdate(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-	}
-
-	void Enter(string to)
-	{
-		StateMachineBehaviour[] current;
-		if (behaviours.TryGetValue(state, out current))
-			foreach (StateMachineBehaviour b in current)
-				b.OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-		state = to;
-		animator.Play(to, 0, 0f);
-		if (behaviours.TryGetValue(state, out current))
-			foreach (StateMachineBehaviour b in current)
-				b.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-	}
-
-	void OnEnable()
-	{
-		started = false;
+		UIHelper.SelectObject(target);
 	}
 }

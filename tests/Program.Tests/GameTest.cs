@@ -1,6 +1,7 @@
 // The base of the tests: a reset engine, a fresh save folder and the start's scene builders installed.
 using System;
 using System.IO;
+using System.Reflection;
 using Rewired;
 using UnityEngine;
 using Xunit;
@@ -13,6 +14,8 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Engine.Reset();
+		// saveEnded is static: drop the handlers of the GameSavers of earlier tests (the game has one for good).
+		typeof(PixelCrushers.SaveSystem).GetField("saveEnded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		saveDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(saveDir);
 		Application.SetPersistentDataPath(saveDir);

@@ -2,7 +2,6 @@
 // Global scene.
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Core;
 using Global;
 using PixelCrushers;
@@ -17,12 +16,6 @@ public class SaveTests : GameTest
 	static Party Party { get { return CommonObjects.GetParty(); } }
 	static Inventory Inventory { get { return CommonObjects.GetInventory(); } }
 	static GameSaver Saver { get { return CommonObjects.GetGlobal().gameSaver; } }
-
-	public SaveTests()
-	{
-		// saveEnded is static: drop the handlers of the GameSavers of earlier tests (the game has one for good).
-		typeof(SaveSystem).GetField("saveEnded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-	}
 
 	static List<string> LoadedScenes()
 	{
