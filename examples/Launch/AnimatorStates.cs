@@ -85,16 +85,16 @@ public class AnimatorStates : MonoBehaviour
 			b.OnStateUpdate(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
 	}
 
-	// As a transition does: the next state is entered as it starts, the last one exited as it ends (so the current state
-	// is already the next one when OnStateExit runs, as the behaviours' checks expect).
+	// As a transition without duration does: the last state is exited and the next one entered in the same update, with
+	// the Animator already in the next state (as the behaviours' checks in OnStateExit expect).
 	void Go(string next)
 	{
 		string last = Current;
 		Current = next;
-		foreach (StateMachineBehaviour b in behaviours[next])
-			b.OnStateEnter(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
 		if (last != null)
 			foreach (StateMachineBehaviour b in behaviours[last])
 				b.OnStateExit(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
+		foreach (StateMachineBehaviour b in behaviours[next])
+			b.OnStateEnter(anim, anim.GetCurrentAnimatorStateInfo(0), 0);
 	}
 }
