@@ -3,7 +3,8 @@
 // default state (the first) on its first update, after the scripts' Start; then each frame the driver follows a state
 // the code played, or takes the first move from the current state whose conditions all hold, calling the states'
 // behaviours as Unity's Animator would; the current state's behaviours then get OnStateUpdate. The behaviours are
-// made in Start, once the scene's objects are awake. Used by the title screen, the field menus and combat.
+// made in Start, once the scene's objects are awake. Used by the title screen, the field menus, combat and the field
+// enemies' AI.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,6 @@
-// The start: the map scenes ("Town" and "Beach"), each under one root tagged MapRoot; and the parts of two engine
-// assets their objects hold in the scene (the field enemies' AI Animator controller, the Dialogue System trigger's
-// OnTriggerEnter event).
+// The start: the map scenes ("Town" and "Beach"), each under one root tagged MapRoot, with the field enemies' AI
+// Animator controller played by AnimatorStates; and the part of an engine asset their objects hold in the scene (the
+// Dialogue System trigger's OnTriggerEnter event).
 using System.Collections.Generic;
 using Field;
 using Field.AI;
@@ -143,7 +143,7 @@ public static class MapScenes
 		encounter.GetComponent<TriggerOnEnter>().acceptedTag = "PlayerEnemyBounding";
 		encounter.SetActive(true);
 
-		GameObject brain = B.Object("AI", go.transform, typeof(Animator), typeof(AICommon), typeof(EnemyAggro), ai[0], ai[1], ai[2], typeof(AIController));
+		GameObject brain = B.Object("AI", go.transform, typeof(Animator), typeof(AICommon), typeof(EnemyAggro), ai[0], ai[1], ai[2]);
 		brain.GetComponent<AICommon>().parentEntity = entity;
 		EnemyAggro aggro = brain.GetComponent<EnemyAggro>();
 		aggro.radius = 3f;
@@ -155,9 +155,39 @@ public static class MapScenes
 			("chargeTime", 0.5f), ("pauseTime", 0.5f));
 		Tune(brain.GetComponent(ai[2]), ("pauseTime", 0.5f), ("movementSpeed", 2f), ("invisibleTime", 0.3f));
 		B.Set(enemy, "AIAnimator", brain.GetComponent<Animator>());
+		AIController(brain);
 		brain.SetActive(true);
 		go.SetActive(true);
 		return enemy;
+	}
+
+	// The field enemies' AI Animator controller, played by AnimatorStates: Idle (patrol, watch) → AggroPause ("!") →
+	// ReactiveMovement (chase) → ReturnPause → ReturnToPatrol → Idle.
+	static void AIController(GameObject brain)
+	{
+		brain.AddComponent<AnimatorStates>()
+			.State("Idle", B.Behaviour<IdleBehavior>, B.Behaviour<EnemyAggroBehavior>)
+			.State("IdlePause", () => Delay("IdlePauseTimeMin", "IdlePauseTimeMax"), B.Behaviour<EnemyAggroBehavior>)
+			.State("AggroPause", B.Behaviour<AggroExclamation>, () => Delay("AggroPauseTime", "AggroPauseTime"))
+			.State("ReactiveMovement", B.Behaviour<ReactiveBehavior>)
+			.State("ReactivePause", () => Delay("AggroPauseTime", "AggroPauseTime"))
+			.State("ReturnPause", () => Delay("ReturnPauseTime", "ReturnPauseTime"))
+			.State("ReturnToPatrol", B.Behaviour<ReturnToPatrolBehavior>)
+			.Move("Idle", "Pause", "IdlePause").Move("Idle", "Aggro", "AggroPause")
+			.Move("IdlePause", "Continue", "Idle").Move("IdlePause", "Aggro", "AggroPause")
+			.Move("AggroPause", "Continue", "ReactiveMovement")
+			.Move("ReactiveMovement", "Pause", "ReactivePause").Move("ReactiveMovement", "OutsideChaseRadius", "ReturnPause")
+			.Move("ReactivePause", "Continue", "ReactiveMovement").Move("ReactivePause", "OutsideChaseRadius", "ReturnPause")
+			.Move("ReturnPause", "Continue", "ReturnToPatrol")
+			.Move("ReturnToPatrol", "ReturnDone", "Idle");
+	}
+
+	static MovementDelay Delay(string min, string max)
+	{
+		MovementDelay delay = ScriptableObject.CreateInstance<MovementDelay>();
+		B.Set(delay, "pauseFloatMin", min);
+		B.Set(delay, "pauseFloatMax", max);
+		return delay;
 	}
 
 	// A slime that walks a line back and forth (a spline), and halfway stops for a second, where a trigger sets
@@ -299,101 +329,6 @@ public static class MapScenes
 			B.Set(platform, "point" + end + "SortingLayer", end == "A" ? "Objects" : "Foreground");
 		}
 		go.SetActive(true);
-	}
-}
-
-// The field enemies' AI Animator controller: its states with their StateMachineBehaviours and the trigger
-// transitions between them, played as Unity's Animator plays the controller asset (enter, update each frame, exit).
-public class AIController : MonoBehaviour
-{
-	public class State
-	{
-		public string name;
-		public StateMachineBehaviour[] behaviours;
-	}
-
-	public List<State> states;
-	// (from, trigger, to)
-	public List<(string, string, string)> transitions;
-
-	Animator animator;
-	State current;
-
-	void Awake()
-	{
-		animator = GetComponent<Animator>();
-		if (states == null)
-			Standard();
-	}
-
-	void Start()
-	{
-		Enter(states[0]);
-	}
-
-	void Update()
-	{
-		if (!animator.enabled)
-			return;
-		foreach ((string from, string trigger, string to) in transitions)
-		{
-			if (from == current.name && animator.GetBool(trigger))
-			{
-				animator.ResetTrigger(trigger);
-				foreach (StateMachineBehaviour b in current.behaviours)
-					b.OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-				Enter(states.Find(s => s.name == to));
-				break;
-			}
-		}
-		foreach (StateMachineBehaviour b in current.behaviours)
-			b.OnStateUpdate(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-	}
-
-	void Enter(State state)
-	{
-		current = state;
-		animator.Play(state.name);
-		foreach (StateMachineBehaviour b in state.behaviours)
-			b.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-	}
-
-	// Idle (patrol, watch) → AggroPause ("!") → ReactiveMovement (chase) → ReturnPause → ReturnToPatrol → Idle.
-	void Standard()
-	{
-		states = new List<State>
-		{
-			Make("Idle", ScriptableObject.CreateInstance<IdleBehavior>(), ScriptableObject.CreateInstance<EnemyAggroBehavior>()),
-			Make("IdlePause", Delay("IdlePauseTimeMin", "IdlePauseTimeMax"), ScriptableObject.CreateInstance<EnemyAggroBehavior>()),
-			Make("AggroPause", ScriptableObject.CreateInstance<AggroExclamation>(), Delay("AggroPauseTime", "AggroPauseTime")),
-			Make("ReactiveMovement", ScriptableObject.CreateInstance<ReactiveBehavior>()),
-			Make("ReactivePause", Delay("AggroPauseTime", "AggroPauseTime")),
-			Make("ReturnPause", Delay("ReturnPauseTime", "ReturnPauseTime")),
-			Make("ReturnToPatrol", ScriptableObject.CreateInstance<ReturnToPatrolBehavior>()),
-		};
-		transitions = new List<(string, string, string)>
-		{
-			("Idle", "Pause", "IdlePause"), ("Idle", "Aggro", "AggroPause"),
-			("IdlePause", "Continue", "Idle"), ("IdlePause", "Aggro", "AggroPause"),
-			("AggroPause", "Continue", "ReactiveMovement"),
-			("ReactiveMovement", "Pause", "ReactivePause"), ("ReactiveMovement", "OutsideChaseRadius", "ReturnPause"),
-			("ReactivePause", "Continue", "ReactiveMovement"), ("ReactivePause", "OutsideChaseRadius", "ReturnPause"),
-			("ReturnPause", "Continue", "ReturnToPatrol"),
-			("ReturnToPatrol", "ReturnDone", "Idle"),
-		};
-	}
-
-	static State Make(string name, params StateMachineBehaviour[] behaviours)
-	{
-		return new State { name = name, behaviours = behaviours };
-	}
-
-	static MovementDelay Delay(string min, string max)
-	{
-		MovementDelay delay = ScriptableObject.CreateInstance<MovementDelay>();
-		B.Set(delay, "pauseFloatMin", min);
-		B.Set(delay, "pauseFloatMax", max);
-		return delay;
 	}
 }
 
