@@ -67,7 +67,6 @@ namespace PixelCrushers.DialogueSystem
 		public CharacterInfo listenerInfo;
 		public FormattedText formattedText;
 		public string sequence;
-		public DialogueEntry dialogueEntry;
 	}
 
 	public class Response
@@ -132,8 +131,7 @@ namespace PixelCrushers.DialogueSystem
 					speakerInfo = GetCharacterInfo(entry.ActorID, Participant(entry.ActorID, actor, conversant)),
 					listenerInfo = GetCharacterInfo(entry.ConversantID, Participant(entry.ConversantID, actor, conversant)),
 					formattedText = new FormattedText { text = FormattedText.ParseCode(entry.DialogueText) },
-					sequence = entry.Sequence,
-					dialogueEntry = entry
+					sequence = entry.Sequence
 				}
 			};
 			var npc = new List<Response>();

@@ -143,8 +143,6 @@ namespace PixelCrushers.DialogueSystem
 	[Serializable]
 	public class Link
 	{
-		public int originConversationID;
-		public int originDialogueID;
 		public int destinationConversationID;
 		public int destinationDialogueID;
 	}
@@ -250,7 +248,7 @@ namespace PixelCrushers.DialogueSystem
 						entry.conversationID = conversation.id;
 						foreach (var l in Array(en, "links"))
 						{
-							var link = new Link { originConversationID = conversation.id, originDialogueID = entry.id, destinationConversationID = conversation.id };
+							var link = new Link { destinationConversationID = conversation.id };
 							if (l.ValueKind == JsonValueKind.Number) link.destinationDialogueID = l.GetInt32();
 							else
 							{

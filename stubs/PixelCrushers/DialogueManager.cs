@@ -44,7 +44,6 @@ namespace PixelCrushers.DialogueSystem
 		public ConversationController conversationController { get; private set; }
 		// Settable: the game's SetLastConversationByArticyID sets it.
 		public string lastConversationStarted { get; set; }
-		public int lastConversationID { get; set; }
 
 		public bool isConversationActive { get { return conversationController != null && conversationController.isActive; } }
 		public ConversationState currentConversationState { get { return isConversationActive ? conversationController.currentState : null; } }
@@ -96,7 +95,6 @@ namespace PixelCrushers.DialogueSystem
 			}
 			if (isConversationActive) StopConversation();
 			lastConversationStarted = title;
-			lastConversationID = conversation.id;
 			conversationModel = new ConversationModel(masterDatabase, conversation);
 			conversationController = new ConversationController(this, conversationModel, actor, conversant);
 			conversationController.Start();

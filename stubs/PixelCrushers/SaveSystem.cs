@@ -27,11 +27,6 @@ namespace PixelCrushers
 			string data;
 			return records.TryGetValue(key, out data) ? data : null;
 		}
-
-		public void RemoveData(string key)
-		{
-			records.Remove(key);
-		}
 	}
 
 	// Records its component's state to a string and applies it back; registered with the SaveSystem while enabled.
@@ -48,7 +43,6 @@ namespace PixelCrushers
 		public abstract string RecordData();
 		public abstract void ApplyData(string s);
 
-		public virtual void OnBeforeSceneChange() { }
 		public virtual void OnRestartGame() { }
 
 		public virtual void OnEnable()
@@ -246,10 +240,6 @@ namespace PixelCrushers
 
 		public static void BeforeSceneChange()
 		{
-			foreach (var saver in savers.ToArray())
-			{
-				saver.OnBeforeSceneChange();
-			}
 		}
 
 		// Clears the saved game data and tells the savers (the Dialogue System's saver resets the variables).

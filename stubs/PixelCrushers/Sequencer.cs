@@ -33,7 +33,6 @@ namespace PixelCrushers.DialogueSystem
 		static readonly Dictionary<string, Type> commandTypes = new Dictionary<string, Type>();
 
 		// Read by the SequencerCommand constructor, so the parameters are in place before Awake runs.
-		internal static Sequencer s_awakeSequencer;
 		internal static string[] s_awakeArgs;
 		internal static Transform s_awakeSpeaker;
 		internal static Transform s_awakeListener;
@@ -230,7 +229,6 @@ namespace PixelCrushers.DialogueSystem
 				Debug.LogWarning("Dialogue System: Can't find any built-in sequencer command " + q.name + "() or a sequencer command component named SequencerCommand" + q.name + "()");
 				return;
 			}
-			s_awakeSequencer = this;
 			s_awakeArgs = q.args;
 			s_awakeSpeaker = speaker;
 			s_awakeListener = listener;
@@ -241,7 +239,6 @@ namespace PixelCrushers.DialogueSystem
 			}
 			finally
 			{
-				s_awakeSequencer = null;
 				s_awakeArgs = null;
 				s_awakeSpeaker = null;
 				s_awakeListener = null;

@@ -8,7 +8,6 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
 {
 	public abstract class SequencerCommand : MonoBehaviour
 	{
-		protected Sequencer sequencer;
 		protected Transform speaker;
 		protected Transform listener;
 		protected string[] parameters;
@@ -17,7 +16,6 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
 
 		protected SequencerCommand()
 		{
-			sequencer = Sequencer.s_awakeSequencer;
 			parameters = Sequencer.s_awakeArgs ?? new string[0];
 			speaker = Sequencer.s_awakeSpeaker;
 			listener = Sequencer.s_awakeListener;

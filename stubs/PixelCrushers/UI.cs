@@ -17,12 +17,6 @@ namespace PixelCrushers.DialogueSystem
 			if (typewriter != null) typewriter.PlayText(text);
 			else subtitleText.text = text;
 		}
-
-		// What the panel's continue button calls.
-		public void OnContinue()
-		{
-			if (DialogueManager.ConversationController != null) DialogueManager.ConversationController.OnContinue();
-		}
 	}
 
 	// Types the text's characters over time, one character sound each.

@@ -146,12 +146,6 @@ namespace Rewired
 			{
 				readonly List<ActionElementMap> all = new List<ActionElementMap>();
 
-				// Stand-in only: binds an element of a controller to an action, as the input manager's maps do.
-				public void AddElementMap(ActionElementMap map)
-				{
-					all.Add(map);
-				}
-
 				public ActionElementMap GetFirstElementMapWithAction(ControllerType controllerType, int controllerId, string actionName, bool skipDisabledMaps)
 				{
 					return all.Find(m => m.controllerType == controllerType && m.controllerId == controllerId && m.actionName == actionName);

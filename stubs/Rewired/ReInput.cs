@@ -31,17 +31,6 @@ namespace Rewired
 			remove { disconnected -= value; }
 		}
 
-		// Stand-in only: a controller is plugged in (connected true) or pulled out, as the device would report it.
-		public static void SetControllerConnected(Controller controller, bool isConnected)
-		{
-			Ensure();
-			ControllerStatusChangedEventArgs args = new ControllerStatusChangedEventArgs(controller);
-			if (isConnected)
-				connected?.Invoke(args);
-			else
-				disconnected?.Invoke(args);
-		}
-
 		static void Ensure()
 		{
 			if (manager != null)

@@ -17,9 +17,6 @@ namespace UnityEngine.AddressableAssets
 		static readonly Dictionary<(string, Type), object> loaded = new Dictionary<(string, Type), object>();
 		static Dictionary<string, List<string>> labels;
 
-		// Stand-in only: the catalog file; by default src/Data/catalog.json found above the running program.
-		public static string CatalogPath { get; set; }
-
 		// Stand-in only: the prefab with this key is built by builder (as a prefab asset, see Engine.CreatePrefab).
 		public static void RegisterPrefab(string key, Func<GameObject> builder)
 		{
@@ -175,7 +172,7 @@ namespace UnityEngine.AddressableAssets
 			if (labels != null)
 				return labels;
 			labels = new Dictionary<string, List<string>>();
-			string path = CatalogPath ?? FindCatalog();
+			string path = FindCatalog();
 			if (path == null || !File.Exists(path))
 				return labels;
 			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path)))

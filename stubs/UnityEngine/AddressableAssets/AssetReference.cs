@@ -21,7 +21,6 @@ namespace UnityEngine.AddressableAssets
 			m_AssetGUID = guid;
 		}
 
-		public virtual object RuntimeKey { get { return m_AssetGUID; } }
 		public virtual string AssetGUID { get { return m_AssetGUID; } }
 
 		public Object Asset { get { return result == null ? null : result() as Object; } }

@@ -45,15 +45,6 @@ namespace UnityEngine
 		public Transform transform { get { return transformComponent; } }
 		public GameObject gameObject { get { return this; } }
 
-		public Scene scene
-		{
-			get
-			{
-				GameObject root = transform.root.gameObject;
-				return new Scene(root.sceneData);
-			}
-		}
-
 		public bool activeSelf { get { return activeSelfFlag; } }
 
 		public bool activeInHierarchy
@@ -111,12 +102,6 @@ namespace UnityEngine
 				if (!c.destroyed && type.IsInstanceOfType(c))
 					return c;
 			return null;
-		}
-
-		public bool TryGetComponent<T>(out T component)
-		{
-			component = GetComponent<T>();
-			return component != null;
 		}
 
 		public T[] GetComponents<T>()

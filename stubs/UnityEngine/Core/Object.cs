@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		string objectName;
 		internal bool destroyed;
-		internal bool destroyQueued;
 
 		public virtual string name
 		{

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get { return unscaledDelta; } }
 		public static float time { get { return inFixedStep ? (float)fixedNow : (float)timeNow; } }
 		public static float unscaledTime { get { return (float)unscaledNow; } }
-		public static float realtimeSinceStartup { get { return (float)unscaledNow; } }
 		public static double realtimeSinceStartupAsDouble { get { return unscaledNow; } }
 		public static int frameCount { get { return frames; } }
 	}

@@ -56,12 +56,6 @@ namespace UnityEngine
 			set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 localScale
 		{
 			get { return scale; }
@@ -173,11 +167,6 @@ namespace UnityEngine
 				t = next;
 			}
 			return t;
-		}
-
-		public int GetSiblingIndex()
-		{
-			return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
 		}
 
 		public void SetSiblingIndex(int index)

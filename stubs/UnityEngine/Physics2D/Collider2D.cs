@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger;
-		public Vector2 offset;
 
 		internal virtual Vector2 LocalSize { get { return Vector2.zero; } }
 
@@ -15,7 +14,7 @@ namespace UnityEngine
 				Vector3 s = transform.lossyScale;
 				Vector3 p = transform.position;
 				Vector2 size = LocalSize;
-				Vector3 center = new Vector3(p.x + offset.x * s.x, p.y + offset.y * s.y, 0f);
+				Vector3 center = new Vector3(p.x, p.y, 0f);
 				return new Bounds(center, new Vector3(System.Math.Abs(size.x * s.x), System.Math.Abs(size.y * s.y), 0f));
 			}
 		}

@@ -50,7 +50,6 @@ namespace UnityEngine.SceneManagement
 		internal static SceneData DontDestroyScene = new SceneData { name = "DontDestroyOnLoad", loaded = true, handle = -1 };
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene> sceneUnloaded;
 
 		static SceneManager()
 		{
@@ -62,7 +61,6 @@ namespace UnityEngine.SceneManagement
 		internal static void ResetState()
 		{
 			sceneLoaded = null;
-			sceneUnloaded = null;
 			scenes.Clear();
 			pending.Clear();
 			building = null;
@@ -74,7 +72,6 @@ namespace UnityEngine.SceneManagement
 		public static int sceneCount { get { return scenes.Count; } }
 
 		public static Scene GetSceneAt(int index) { return new Scene(scenes[index]); }
-		public static Scene GetActiveScene() { return new Scene(active); }
 
 		public static Scene GetSceneByName(string name)
 		{
@@ -82,16 +79,6 @@ namespace UnityEngine.SceneManagement
 				if (s.name == name)
 					return new Scene(s);
 			return new Scene(null);
-		}
-
-		public static void LoadScene(string sceneName)
-		{
-			LoadSceneAsync(sceneName, LoadSceneMode.Single);
-		}
-
-		public static void LoadScene(string sceneName, LoadSceneMode mode)
-		{
-			LoadSceneAsync(sceneName, mode);
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName)
@@ -177,7 +164,6 @@ namespace UnityEngine.SceneManagement
 			scenes.Remove(data);
 			if (active == data)
 				active = scenes.Count > 0 ? scenes[0] : null;
-			sceneUnloaded?.Invoke(new Scene(data));
 		}
 	}
 }
