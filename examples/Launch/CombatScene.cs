@@ -24,6 +24,7 @@ public static class CombatScene
 	public const string PythonTroop = "Troops/Slimes";
 	public const string ShrubTroop = "Troops/Shrubs";
 	public const string ConchonkoTroop = "Troops/Conchonko";
+	public const string BigPythonTroop = "Troops/Big Python";
 	public const string Background = "Backgrounds/Town";
 
 	public static void Build()
@@ -359,6 +360,7 @@ public static class CombatScene
 		Addressables.RegisterPrefab(PythonTroop, () => Troop("[Enemy] Python"));
 		Addressables.RegisterPrefab(ShrubTroop, () => Troop("[Enemy] Shrubbusher", "[Enemy] Shrubbusher"));
 		Addressables.RegisterPrefab(ConchonkoTroop, ConchonkoTroopPrefab);
+		Addressables.RegisterPrefab(BigPythonTroop, () => Troop("[Enemy] Big Python"));
 		Addressables.RegisterPrefab(Background, () => B.Object(Background));
 		Addressables.RegisterPrefab("Effect Hit", () => EffectAnimation("Play", "DamageNumbers"));
 		// A performance's clip first raises the stage, then hits.

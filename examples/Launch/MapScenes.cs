@@ -47,6 +47,7 @@ public static class MapScenes
 			LayerChange stairs = Zone<LayerChange>("Stairs", root.transform, 10, -10).GetComponent<LayerChange>();
 			B.Set(stairs, "layer", "Foreground");
 			B.Set(stairs, "sortingLayer", "Foreground");
+			BandStops(root.transform);
 		}
 		else
 		{
@@ -188,6 +189,36 @@ public static class MapScenes
 		B.Set(delay, "pauseFloatMin", min);
 		B.Set(delay, "pauseFloatMax", max);
 		return delay;
+	}
+
+	// Where the band comes together (issue 17): Ian and Briff, who join; Sal's shop and the beat booster; the tape deck
+	// that saves; two treasures (a beat and money); the shrubs (two of a kind, a beat drop) and a python too strong to
+	// beat yet.
+	static void BandStops(Transform parent)
+	{
+		Npc("Ian", parent, -6, -6, "Town/Ian");
+		Npc("Briff", parent, -9, -6, "Town/Briff");
+		Npc("Sal", parent, 3, -6, "Town/Sal");
+		Prop("MODPOD666-X", parent, 6, -6, "Town/MODPOD");
+		Prop("Tape Deck", parent, -3, -6, "Town/Tape Deck");
+		Prop("Chest", parent, 9, -6, "Town/Beat Chest");
+		Prop("Tip Jar", parent, 12, -6, "Town/Tip Jar");
+		foreach ((string name, float x, string troop) in new[] { ("Shrubs", 4f, CombatScene.ShrubTroop), ("BigPython", -4f, CombatScene.BigPythonTroop) })
+		{
+			FieldEnemy enemy = Enemy(name, parent, x, -16, "[Enemy] Slime", typeof(NoIdleMovement), typeof(ChaseNoPathReactive), typeof(ReturnToPatrolArea));
+			enemy.GetComponentInChildren<FieldEnemyEncounter>(true).troopData.troopData[0].troopAddr = new AssetReferenceGameObject(troop);
+		}
+	}
+
+	// A thing the player uses (a chest, a machine): its conversation runs on use.
+	static void Prop(string name, Transform parent, float x, float y, string conversation)
+	{
+		GameObject go = B.Object(name, parent, typeof(BoxCollider2D), typeof(Usable), typeof(DialogueSystemTrigger));
+		go.transform.position = new Vector3(x, y, 0);
+		go.GetComponent<BoxCollider2D>().isTrigger = true;
+		go.GetComponent<Usable>().overrideName = name;
+		go.GetComponent<DialogueSystemTrigger>().conversation = conversation;
+		go.SetActive(true);
 	}
 
 	// A slime that walks a line back and forth (a spline), and halfway stops for a second, where a trigger sets
