@@ -156,12 +156,14 @@ public class CombatTests : GameTest
 	[Fact]
 	public void AFallenPartyGetsTheGameOverScreenWhoseTitleButtonQuitsToTitle()
 	{
-		CombatMain main = EnterCombat();
-		Assert.True(Engine.RunUntil(() => main.state == State.ACTIVE, 120));
-		foreach (var c in main.targeting.GetPresentChars())
-			c.PartyChar.CombatantRef.CurrentLife = 0;
-		main.QueueDeath(main.targeting.GetPresentChars().Select(c => c.WorldComb).ToList(), null);
+		CombatMain main = EnterCombat(CombatScene.BigPythonTroop);
 		GameObject over = main.ui.transform.Find("GameOverUI").gameObject;
+		for (int turn = 0; turn < 10 && !over.activeInHierarchy; turn++)
+			if (Engine.RunUntil(() => MenuShows(main) || over.activeInHierarchy, 2000) && MenuShows(main))
+			{
+				Press("Submit");
+				Press("Submit");
+			}
 		Assert.True(Engine.RunUntil(() => over.activeInHierarchy, 600), "no game over " + Errors());
 		over.transform.Find("Title").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		Assert.True(Engine.RunUntil(TitleScene.Shown, 600), "no title " + Errors());
@@ -378,8 +380,13 @@ public class CombatTests : GameTest
 	[Fact]
 	public void APerformanceTakesTheStageUntilItsTimeRunsOut()
 	{
+		// Briff's joining unlocks performances.
+		beforeCombat = party =>
+		{
+			Use("Briff");
+			Engine.RunUntil(() => !DialogueManager.isConversationActive, 300);
+		};
 		CombatMain main = EnterCombat(CombatScene.ConchonkoTroop);
-		DialogueLua.SetVariable("Common.PerformanceUnlockedState", 2);
 		main.ChangeGlam(CommonObjects.GetDamageCalc().glamMax);
 		Animator stage = Build.Get<Animator>(main.perfs, "playerStageGraphics");
 		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());

@@ -161,6 +161,21 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
+	public void IanAndBriffJoinTheBandWhenTalkedToAndPerformancesUnlock()
+	{
+		ToTown();
+		Core.Party party = CommonObjects.GetParty();
+		foreach (string name in new[] { "Ian", "Briff", "Ian" })
+		{
+			Use(name);
+			Assert.True(Engine.RunUntil(() => !DialogueManager.isConversationActive, 300));
+		}
+		Assert.Equal(new[] { "Faye", "Ian", "Briff" }, party.Chars.Select(c => c.name));
+		Assert.True(party.IsPerformanceUnlocked() && party.IsGlamUnlocked());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void EnemyPatrolsAggroesChasesAndReturns()
 	{
 		ToTown();

@@ -45,6 +45,14 @@ public abstract class GameTest : IDisposable
 		Engine.RunFrames(frames);
 	}
 
+	// Stands the player beside the named usable of the Town map, presses Interact and runs frames.
+	protected static void Use(string name)
+	{
+		GameObject.FindWithTag("Player").transform.position = GameObject.Find("Town/" + name).transform.position - new Vector3(0.5f, 0f, 0f);
+		Engine.RunFrames(5);
+		Press("Interact", 0f, 10);
+	}
+
 	public void Dispose()
 	{
 		Engine.Reset();

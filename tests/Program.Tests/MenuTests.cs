@@ -215,11 +215,10 @@ public class MenuTests : GameTest
 	{
 		StartNewGameToField();
 		Party.money = 200;
-		DialogueManager.PlaySequence("ShowShop([Shop] Corner Store); SetVariable(Menus.ShopExited, true)@Message(ExitShop)");
-		Engine.RunFrames(3);
+		Use("Sal");
 		ShopsMenuUI shop = Main.shopUI;
 		Assert.Equal("ShopRoot", State(shop));
-		Assert.Equal(4, shop.shopMenuList.transform.childCount);
+		Assert.Equal(6, shop.shopMenuList.transform.childCount);
 		Assert.Equal("Welcome in!", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);
 		Click(Row(shop.shopMenuList, 2));
 		Assert.Equal("You're a little short.", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);
@@ -243,7 +242,7 @@ public class MenuTests : GameTest
 		Press("Cancel");
 		Assert.Equal("Closed", State(shop));
 		Assert.False(shop.shopWindow.gameObject.activeSelf);
-		Assert.True(DialogueLua.GetVariable("Menus.ShopExited").AsBool);
+		Assert.True(Engine.RunUntil(() => !DialogueManager.isConversationActive, 60), "Sal's line did not end on ExitShop");
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -251,10 +250,11 @@ public class MenuTests : GameTest
 	public void BoosterUpgradesABeatForItsPrice()
 	{
 		StartNewGameToField();
-		Inventory.AddItem("[Beat] Clap Track");
+		Use("Chest");
+		Click(Build.Get<StealFocus>(Main.treasureUI, "continueButton").gameObject);
+		Engine.RunUntil(() => !DialogueManager.isConversationActive, 60);
 		Party.money = 200;
-		Main.boosterUI.Show();
-		Engine.RunFrames(3);
+		Use("MODPOD666-X");
 		Assert.Equal("BoosterRoot", State(Main.boosterUI));
 		MenuList list = Build.Get<MenuList>(Main.boosterUI, "shopMenuList");
 		Click(list.GetFirstMenuItem());
@@ -273,16 +273,21 @@ public class MenuTests : GameTest
 	{
 		StartNewGameToField();
 		int money = Party.money;
-		DialogueManager.PlaySequence("ShowTreasure([Treasure] Sock Chest); SetVariable(Menus.TreasureExited, true)@Message(ExitTreasure)");
-		Engine.RunFrames(3);
+		GameObject continueButton = Build.Get<StealFocus>(Main.treasureUI, "continueButton").gameObject;
+		Use("Chest");
 		Assert.True(Main.treasureUI.window.activeSelf);
-		Assert.Equal("Lucky Sock", Main.treasureUI.itemWindow.gearName.text);
-		Assert.True(Inventory.HasItem("[Patch] Lucky Sock"));
-		Click(Build.Get<StealFocus>(Main.treasureUI, "continueButton").gameObject);
+		Assert.Equal("Clap Track", Main.treasureUI.itemWindow.gearName.text);
+		Assert.True(Inventory.HasItem("[Beat] Clap Track"));
+		Click(continueButton);
 		Assert.False(Main.treasureUI.window.activeSelf);
-		Assert.True(DialogueLua.GetVariable("Menus.TreasureExited").AsBool);
-		Sequence("ShowTreasure([Treasure] Bops Pouch)");
-		Assert.Equal(money + 75, Party.money);
+		Assert.True(Engine.RunUntil(() => !DialogueManager.isConversationActive, 60), "the chest's line did not end on ExitTreasure");
+		Use("Tip Jar");
+		Assert.Equal(money + 600, Party.money);
+		Click(continueButton);
+		Engine.RunUntil(() => !DialogueManager.isConversationActive, 60);
+		// An opened chest stays empty.
+		Use("Chest");
+		Assert.False(Main.treasureUI.window.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 

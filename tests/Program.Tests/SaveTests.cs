@@ -121,16 +121,22 @@ public class SaveTests : GameTest
 	public void RestartAndLoadGameAtSlotLoadsTheNewestFile()
 	{
 		StartNewGameToField();
+		// The tape deck saves by hand; the warp to the beach autosaves once the beach is loaded.
 		Party.ChangeMoney(77);
-		Saver.SaveGame();
+		Use("Tape Deck");
+		Assert.True(File.Exists(Path.Combine(saveDir, "saevasave0.dat")));
+		Assert.True(Engine.RunUntil(() => !DialogueManager.isConversationActive, 300));
 		Party.ChangeMoney(11);
-		Saver.SaveGameManual();
+		CommonObjects.GetFieldPlayer().transform.position = GameObject.Find("Town/ToBeach").transform.position;
+		Assert.True(Engine.RunUntil(() => LoadedScenes().Contains("Beach") && !DialogueManager.isConversationActive, 900), "no warp");
+		Assert.True(File.Exists(Path.Combine(saveDir, "save0.dat")));
+		Assert.Equal("[Area] Beach", Saver.metaInfoSaver.Load(GameSaver.AUTOSAVE_PREFIX, 0).data.areaEntityName);
 		Party.ChangeMoney(100);
 		ListenForMapDone();
 		Saver.RestartAndLoadGameAtSlot(Saver.slot);
 		Assert.True(MapDone(), "MapDoneLoading was not sent");
 		Assert.Equal(88, Party.money);
-		Assert.Contains("Town", LoadedScenes());
+		Assert.Contains("Beach", LoadedScenes());
 		Assert.Empty(Engine.Errors);
 	}
 
