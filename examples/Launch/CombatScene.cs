@@ -87,7 +87,8 @@ public static class CombatScene
 			FieldScene.Entity(ch);
 			WorldCombatant wc = ch.GetComponent<WorldCombatant>();
 			wc.team = TeamLuke.Player;
-			wc.actionBar = ch.GetComponent<ActionBar>();
+			// The party shares one action bar (the first slot's): whoever is swapped in acts on it.
+			wc.actionBar = i == 0 ? ch.GetComponent<ActionBar>() : main.chars[0].GetComponent<WorldCombatant>().actionBar;
 			wc.selfStave = main.playerStave;
 			wc.runDestinationOffset = new Vector3(2f, 0f, 0f);
 			Fill(ch, 1);

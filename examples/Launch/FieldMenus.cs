@@ -29,6 +29,8 @@ public static class FieldMenus
 		main.boosterUI = Booster(ui, audio);
 		main.treasureUI = Fill(Object<TreasureUI>("TreasureUI", ui));
 		Button(B.Get<StealFocus>(main.treasureUI, "continueButton").gameObject, main.treasureUI.Hide);
+		// The continue button takes the focus when TreasureUI switches it back on, a second after the window shows.
+		B.Set(B.Get<StealFocus>(main.treasureUI, "continueButton"), "onEnable", true);
 		Hide(main.treasureUI.window);
 		Hud(main, ui);
 		foreach (Component c in new Component[] { main.mainMenuUI, main.shopUI, main.boosterUI, main.treasureUI })

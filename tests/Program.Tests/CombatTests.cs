@@ -158,7 +158,7 @@ public class CombatTests : GameTest
 	{
 		CombatMain main = EnterCombat(CombatScene.BigPythonTroop);
 		GameObject over = main.ui.transform.Find("GameOverUI").gameObject;
-		for (int turn = 0; turn < 10 && !over.activeInHierarchy; turn++)
+		for (int turn = 0; turn < 30 && !over.activeInHierarchy; turn++)
 			if (Engine.RunUntil(() => MenuShows(main) || over.activeInHierarchy, 2000) && MenuShows(main))
 			{
 				Press("Submit");
