@@ -1,6 +1,7 @@
 // Stands in for Rewired.Integration.UnityUI.RewiredStandaloneInputModule, the UI input module on the
 // EventSystem object: it keeps the pointer flags that the game sets, and each frame turns player 0's
-// UI actions into the EventSystem's move, submit and cancel on the selected object.
+// UI actions into the EventSystem's move, submit and cancel on the selected object, and a mouse click (while
+// mouse input is allowed) into a pointer click on the object clicked.
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -17,19 +18,34 @@ namespace Rewired.Integration.UnityUI
 		public string submitButton = "Submit";
 		public string cancelButton = "Cancel";
 
+		private GameObject clickTarget;
+		private string clickValue;
+
+		// Stand-in only: the mouse clicks target in the next frame; value is where on a slider, or which option of
+		// a dropdown.
+		public void Click(GameObject target, string value)
+		{
+			clickTarget = target;
+			clickValue = value;
+		}
+
 		void Update()
 		{
 			if (EventSystem.current == null || EventSystem.current.gameObject != gameObject)
 				return;
 			Player player = ReInput.players.GetPlayer(0);
-			if (player.GetButtonDown(horizontalAxis))
+			// An axis at 0 is no move.
+			if (player.GetButtonDown(horizontalAxis) && player.GetAxisRaw(horizontalAxis) != 0f)
 				EventSystem.SendMove(player.GetAxisRaw(horizontalAxis) < 0f ? MoveDirection.Left : MoveDirection.Right);
-			if (player.GetButtonDown(verticalAxis))
+			if (player.GetButtonDown(verticalAxis) && player.GetAxisRaw(verticalAxis) != 0f)
 				EventSystem.SendMove(player.GetAxisRaw(verticalAxis) < 0f ? MoveDirection.Down : MoveDirection.Up);
 			if (player.GetButtonDown(submitButton))
 				EventSystem.SendSubmit();
 			if (player.GetButtonDown(cancelButton))
 				EventSystem.SendCancel();
+			if (clickTarget != null && allowMouseInput)
+				EventSystem.SendPointerClick(clickTarget, clickValue);
+			clickTarget = null;
 		}
 	}
 }

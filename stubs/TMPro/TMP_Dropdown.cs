@@ -1,6 +1,7 @@
 // Stands in for TMPro.TMP_Dropdown: options, the chosen value with its change event, and the caption that shows
 // it. A submit opens the list (IsExpanded), up/down then move the highlight, a second submit picks it and a
-// cancel closes the list, which stays expanded while it fades out (0.15 s).
+// cancel closes the list, which stays expanded while it fades out (0.15 s). A click opens the list, or with an
+// option (its text or index) picks it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -107,6 +108,18 @@ namespace TMPro
 			yield return new WaitForSecondsRealtime(0.15f);
 			if (!open)
 				IsExpanded = false;
+		}
+
+		internal override void Click(string input)
+		{
+			int index = input == null ? -1 : options.FindIndex(o => o.text == input);
+			if (input == null)
+				Submit();
+			else if (isActiveAndEnabled && interactable && (index >= 0 || int.TryParse(input, out index)))
+			{
+				value = index;
+				Cancel();
+			}
 		}
 
 		internal override void Move(EventSystem es, MoveDirection dir)

@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.EventSystems.EventSystem: the current selection, select/deselect events, and the
-// navigation, submit and cancel that an input module would send to the selected object.
+// Stands in for UnityEngine.EventSystems.EventSystem: the current selection, select/deselect events, the
+// navigation, submit and cancel that an input module would send to the selected object, and a pointer click.
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -104,6 +104,21 @@ namespace UnityEngine.EventSystems
 				return;
 			foreach (Selectable s in Receivers<Selectable>(es.selected))
 				s.Cancel();
+		}
+	
+		// Stand-in only: a mouse click on go, as the input module sends it: the press selects an interactable
+		// selectable, the click acts on it (value: where on a slider, which option of a dropdown).
+		public static void SendPointerClick(GameObject go, string value)
+		{
+			EventSystem es = current;
+			if (es == null)
+				return;
+			foreach (Selectable s in Receivers<Selectable>(go))
+			{
+				if (s.interactable)
+					es.SetSelectedGameObject(go);
+				s.Click(value);
+			}
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.UI.Selectable and Navigation: interactable, and explicit navigation that
-// EventSystem.SendMove follows; the Submit, Cancel and Move reactions of the Selectable kinds.
+// EventSystem.SendMove follows; the Submit, Cancel, Move and Click reactions of the Selectable kinds.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -57,6 +57,12 @@ namespace UnityEngine.UI
 
 		internal virtual void Cancel()
 		{
+		}
+
+		// A pointer click acts as a submit on the kinds that take no value.
+		internal virtual void Click(string value)
+		{
+			Submit();
 		}
 	}
 }

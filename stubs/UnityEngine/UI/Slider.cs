@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.UI.Slider (left to right, from 0): value clamped to maxValue, its change event, and
-// left/right moves that step it by a tenth when no neighbour is set that way.
+// left/right moves that step it by a tenth when no neighbour is set that way, and a click that sets it.
+using System.Globalization;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -52,6 +53,13 @@ namespace UnityEngine.UI
 				Set(current + (dir == MoveDirection.Left ? -0.1f : 0.1f) * max, true);
 			else
 				base.Move(es, dir);
+		}
+	
+		// The pointer puts the handle at the value clicked.
+		internal override void Click(string input)
+		{
+			if (input != null && isActiveAndEnabled && interactable)
+				value = float.Parse(input, CultureInfo.InvariantCulture);
 		}
 	}
 }
