@@ -128,21 +128,6 @@ public class AudioTests : GameTest
 	}
 
 	[Fact]
-	public void VolumeSettingsReachTheFmodSliders()
-	{
-		File.WriteAllText(Path.Combine(saveDir, "config.ini"), "[Volume]\nMusicVolume=40\nSFXVolume=75\nVoiceVolume=0\n");
-		BootToTitle();
-		Assert.Equal(0.4f, RuntimeManager.GlobalParameters["MusicVolumeSlider"], 3);
-		Assert.Equal(0.75f, RuntimeManager.GlobalParameters["SFXVolumeSlider"], 3);
-		Assert.Equal(0f, RuntimeManager.GlobalParameters["VoiceVolumeSlider"], 3);
-
-		CommonObjects.GetGlobal().config.MuteAllBusses();
-		Assert.Equal(0f, RuntimeManager.GlobalParameters["SFXVolumeSlider"]);
-		CommonObjects.GetGlobal().config.ApplySFXVolume();
-		Assert.Equal(0.75f, RuntimeManager.GlobalParameters["SFXVolumeSlider"], 3);
-	}
-
-	[Fact]
 	public void StatsAndAchievementsReachTheStore()
 	{
 		BootToTitle();

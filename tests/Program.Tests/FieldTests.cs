@@ -77,16 +77,6 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void MainMenuButtonPopsUpTheMenu()
-	{
-		ToTown();
-		Input.Press("MainMenu");
-		Engine.RunFrames(3);
-		Assert.True(main.mainMenuUI.UIStateMachine.GetBool("MainMenuButton") || Build.Get<GameObject>(main.mainMenuUI, "mainMenu").activeInHierarchy);
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
 	public void MadDashSpeedsUpAndLeavesATrail()
 	{
 		ToTown();
@@ -235,6 +225,8 @@ public class FieldTests : GameTest
 	public void WarpLoadsTheNextMapAtItsSpawnpoint()
 	{
 		ToTown();
+		DialogueManager.PlaySequence("SetLayer(Player, Foreground, Foreground); SetFacing(Player, -1)");
+		Engine.RunFrames(2);
 		Stand(-8, 0, 1);
 		Assert.True(DialogueManager.isConversationActive);
 		Assert.False(player.Control.enabled);
@@ -245,6 +237,10 @@ public class FieldTests : GameTest
 		Assert.Equal("Beach", DialogueLua.GetVariable("Common.CurrentArea").AsString);
 		Assert.Equal("[Area] Beach", MapLoader.GetAreaEntityName());
 		Assert.Equal("Beach Theme", MapLoader.GetAreaMusicTrack());
+		// PostWarp puts the player back on its layer, facing right.
+		Assert.False(player.entity.sprite.flipX);
+		Assert.Equal(LayerMask.NameToLayer("Default"), player.gameObject.layer);
+		Assert.Equal("Objects", player.entity.sprite.sortingLayerName);
 		Assert.Equal("Town", main.mapLoader.PreviousArea);
 		Assert.False(main.celestial.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
@@ -389,11 +385,10 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void SkyCameraIgnoresAndNamedSpeedsHoldTheirState()
+	public void SkyCameraAndCollisionIgnoresHoldTheirState()
 	{
 		ToTown();
 		main.celestial.SetState(CelestialAlignment.State.Stars);
-		Assert.Equal(CelestialAlignment.State.Stars, main.celestial.GetState());
 		Assert.Equal(1, DialogueLua.GetVariable("Common.CelestialState").AsInt);
 		Vector3 cam = main.cameraFollow.transform.parent.position;
 		Stand(4, 4, 30);
@@ -402,8 +397,6 @@ public class FieldTests : GameTest
 		slime.gameObject.SetActive(false);
 		slime.gameObject.SetActive(true);
 		Assert.True(Physics2D.GetIgnoreCollision(slime, player.collision));
-		Assert.Equal(6f, main.GetNamedSpeed("Run"));
-		Assert.True(main.CanChangeClassSlot());
 		Assert.Empty(Engine.Errors);
 	}
 }

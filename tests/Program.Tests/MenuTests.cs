@@ -325,6 +325,8 @@ public class MenuTests : GameTest
 		Global.UI.MoneyDisplayUI money = CommonObjects.GetGlobalUI().moneyDisplay;
 		Assert.True(money.gameObject.activeInHierarchy);
 		Assert.Equal(Party.GetMoneyText().ToString(), Text(money, "moneyValue"));
+		Sequence("ShowMeTheMoney(false)");
+		Assert.False(money.gameObject.activeSelf);
 		CommonObjects.GetGlobal().saveMessage.ShowSaveMessage();
 		GameObject notice = Build.Get<GameObject>(CommonObjects.GetGlobal().saveMessage, "autosaveMessageObject");
 		Assert.True(notice.activeSelf);

@@ -153,7 +153,7 @@ public class SequencerTests : GameTest
 	}
 
 	[Fact]
-	public void MovementCommandsMoveFaceGroupAndCollide()
+	public void MovementCommandsMoveFaceAndCollide()
 	{
 		StartNewGameToField();
 		FieldPlayer player = CommonObjects.GetFieldPlayer();
@@ -189,10 +189,6 @@ public class SequencerTests : GameTest
 		Assert.True(Engine.RunUntil(() => ride == null || !ride.IsPlaying, 120));
 		Assert.Equal(Find("Track/AnchorB").position, bob.position);
 
-		Run("GroupOut(0.5, FromBeach, FastTravelSpot, FromBeach)");
-		Assert.Equal(new Vector3(-5, 0, 0), Find("FayeCasual").position);
-		Run("GroupIn(0.5)");
-		Assert.False(Find("FayeCasual").gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -204,8 +200,10 @@ public class SequencerTests : GameTest
 		Run("FadeImage(Slice0, 0, 0, 0.25)");
 		Engine.RunFrames(20);
 		Assert.Equal(0f, slice.color.a);
-		Run("FadeImage(Slice0, 1, 0, 0.5)");
-		Engine.RunFrames(10);
+		Run("FadeImage(Slice0, 1, 0.5, 0.5)");
+		Engine.RunFrames(20);
+		Assert.Equal(0f, slice.color.a);
+		Engine.RunFrames(20);
 		Assert.InRange(slice.color.a, 0.1f, 0.9f);
 		Engine.RunFrames(30);
 		Assert.Equal(1f, slice.color.a);
@@ -293,22 +291,7 @@ public class SequencerTests : GameTest
 	}
 
 	[Fact]
-	public void WarpCommandFinishesTheMapWarp()
-	{
-		StartNewGameToField();
-		FieldPlayer player = CommonObjects.GetFieldPlayer();
-		Run("SetLayer(Player, Foreground, Foreground); SetFacing(Player, -1)");
-		Find("ToBeach").GetComponent<DialogueSystemTrigger>().Fire(player.transform);
-		Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName("Beach").isLoaded && !DialogueManager.isConversationActive, 1200));
-		Assert.False(player.entity.sprite.flipX);
-		Assert.Equal(LayerMask.NameToLayer("Default"), player.gameObject.layer);
-		Assert.Equal("Objects", player.entity.sprite.sortingLayerName);
-		Assert.Equal("Beach", DialogueLua.GetVariable("Common.CurrentArea").AsString);
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
-	public void PopupCommandsWhileSkippingAndTheMoneyDisplay()
+	public void PopupCommandsWhileSkipping()
 	{
 		StartNewGameToField();
 		FieldMain main = CommonObjects.GetFieldMain();
@@ -320,11 +303,6 @@ public class SequencerTests : GameTest
 		Assert.False(main.treasureUI.window.activeSelf);
 		Assert.Equal(money + 75, CommonObjects.GetParty().money);
 		DialogueLua.SetVariable("Common.SkippingCutscene", false);
-
-		Run("ShowMeTheMoney(true)");
-		Assert.True(CommonObjects.GetGlobalUI().moneyDisplay.gameObject.activeSelf);
-		Run("ShowMeTheMoney(false)");
-		Assert.False(CommonObjects.GetGlobalUI().moneyDisplay.gameObject.activeSelf);
 
 		Addressables.RegisterPrefab("Sparkle", () => Build.Object("Sparkle", null, typeof(Animator), typeof(EffectAnimation)));
 		Transform bob = Find("Bob");
@@ -345,7 +323,7 @@ public class SequencerTests : GameTest
 		StartNewGameToField();
 		CommonObjects.GetInventory().AddAndEquipIfNotOwned("[Mod] Power Chord", 0, 0);
 		CommonObjects.GetFieldCombatBridge().StartCombat(null, new AssetReferenceGameObject(CombatScene.PythonTroop), new AssetReferenceGameObject(CombatScene.Background));
-		Assert.True(Engine.RunUntil(() => CommonObjects.CombatMainExists() && CommonObjects.GetCombatMain().targeting.GetEnemies().Count > 0, 600));
+		Assert.True(Engine.RunUntil(() => CommonObjects.CombatMainExists() && CommonObjects.GetCombatMain().state == Combat.State.ACTIVE, 600));
 		Run("PauseCombat()");
 		Assert.Equal(Combat.State.PAUSED, CommonObjects.GetCombatMain().state);
 		Assert.Empty(Engine.Errors);

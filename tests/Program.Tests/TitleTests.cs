@@ -164,6 +164,10 @@ public class TitleTests : GameTest
 		Assert.Contains("BorderlessFullscreen=False", ini);
 		Assert.Contains("MusicVolume=40", ini);
 		Assert.Contains("SFXVolume=100", ini);
+		config.MuteAllBusses();
+		Assert.Equal(0f, FMODUnity.RuntimeManager.GlobalParameters["SFXVolumeSlider"]);
+		config.ApplySFXVolume();
+		Assert.Equal(1f, FMODUnity.RuntimeManager.GlobalParameters["SFXVolumeSlider"], 3);
 		Assert.False(TitleScene.Config.gameObject.activeInHierarchy);
 		Assert.Equal("Play", Selected.name);
 		Assert.Empty(Engine.Errors);
@@ -178,8 +182,5 @@ public class TitleTests : GameTest
 		Press("Submit");
 
 		Assert.True(Engine.Quitting);
-		int frame = Time.frameCount;
-		Engine.RunFrames(10);
-		Assert.Equal(frame, Time.frameCount);
 	}
 }

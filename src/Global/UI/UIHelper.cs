@@ -43,8 +43,8 @@ namespace Global.UI{
             }
         }
 
-        public static void FadeImage(Image image, float from, float to, float time){
-            Tween.Value(from, to, (newVal) => SetImageAlpha(image, newVal), time, 0);
+        public static void FadeImage(Image image, float from, float to, float time, float delay = 0){
+            Tween.Value(from, to, (newVal) => SetImageAlpha(image, newVal), time, delay);
         }
 
         //set active helper function for objects

@@ -115,6 +115,8 @@ namespace UnityEngine
 			SceneManager.ResetState();
 			AddressableAssets.Addressables.ResetState();
 			Physics2D.ResetState();
+			Input.Reset();
+			Screen.Reset();
 		}
 
 		internal static void InstallContext()

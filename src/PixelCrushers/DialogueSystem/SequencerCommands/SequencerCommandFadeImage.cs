@@ -27,7 +27,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
                 // parsed by MathHelper.ToColor before the alpha is applied.
                 if (!string.IsNullOrEmpty(colorString))
                     UIHelper.SetImageColor(image, MathHelper.ToColor(colorString));
-                UIHelper.FadeImage(image, image.color.a, targetAlpha, durationSeconds);
+                UIHelper.FadeImage(image, image.color.a, targetAlpha, durationSeconds, delaySeconds);
             }
             Stop();
         }
