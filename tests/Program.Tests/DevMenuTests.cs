@@ -18,7 +18,15 @@ public class DevMenuTests : GameTest
 		return t.GetComponent<T>();
 	}
 
-	static void Click(string path)
+	// A mouse click on the menu's object through the input module, with a slider's value or a dropdown's option.
+	static void Click(string path, string value = null)
+	{
+		CommonObjects.GetInputModule().Click(Part<Selectable>(path).gameObject, value);
+		Engine.RunFrames(1);
+	}
+
+	// A button's handler called directly: in combat the field, and the menu in it, is inactive.
+	static void Handler(string path)
 	{
 		Part<Button>(path).onClick.Invoke();
 	}
@@ -66,7 +74,7 @@ public class DevMenuTests : GameTest
 
 		Click("Inventory/UnlockPerformances");
 		Assert.Equal(2, DialogueLua.GetVariable("Common.PerformanceUnlockedState").AsInt);
-		Part<Toggle>("Checkboxes/AllowEscape").isOn = true;
+		Click("Checkboxes/AllowEscape");
 		Assert.True(party.AllowEscapeOverride);
 		Assert.Empty(Engine.Errors);
 	}
@@ -80,17 +88,17 @@ public class DevMenuTests : GameTest
 		Click("Party/Party2/Button");
 		Assert.Equal(new[] { "Faye", "Ian" }, party.Chars.Select(c => c.CodeName));
 
-		Part<Slider>("Bops").value = 1234;
+		Click("Bops", "1234");
 		Assert.Equal(1234, party.money);
 		Assert.Equal("1234", Part<TextMeshProUGUI>("Bops/Label").text);
-		Part<Slider>("MaxStock").value = 9;
-		Part<Slider>("Stock").value = 7;
+		Click("MaxStock", "9");
+		Click("Stock", "7");
 		Assert.Equal(9, party.stockMaximum);
 		Assert.Equal(7, party.stock);
 
 		Click("Values/FallenOne");
 		Assert.All(party.Chars, c => Assert.Equal(1f, c.CombatantRef.CurrentLife));
-		Part<Slider>("Level").value = 5;
+		Click("Level", "5");
 		Assert.Equal(5, party.level);
 		Assert.All(party.Chars, c => Assert.Equal(c.CombatantRef.Current.MaxLife, c.CombatantRef.CurrentLife));
 		Assert.Empty(Engine.Errors);
@@ -101,7 +109,7 @@ public class DevMenuTests : GameTest
 	{
 		StartNewGameToField();
 		Open();
-		Part<Toggle>("QuickSave/2").isOn = true;
+		Click("QuickSave/2");
 		Assert.Equal(2, DevMenu.DevQuickSaveButton.Slot);
 		CommonObjects.GetParty().money = 321;
 		Click("QuickSave/Save/Button");
@@ -133,12 +141,9 @@ public class DevMenuTests : GameTest
 		StartNewGameToField();
 		Open();
 		Click("QuickWarps/AddNewWarps");
-		TMP_Dropdown areas = Part<TMP_Dropdown>("QuickWarps/Areas");
 		TMP_Dropdown exits = Part<TMP_Dropdown>("QuickWarps/Exits");
-		int beach = areas.options.FindIndex(o => o.text == "Beach");
-		Assert.True(beach >= 0);
-		areas.value = beach;
-		exits.value = exits.options.FindIndex(o => o.text == "FromTown");
+		Click("QuickWarps/Areas", "Beach");
+		Click("QuickWarps/Exits", "FromTown");
 		Assert.Equal("FromTown", exits.captionText.text);
 		Click("QuickWarps/Warp");
 		Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("Beach").isLoaded && !DialogueManager.isConversationActive, 1200));
@@ -164,16 +169,16 @@ public class DevMenuTests : GameTest
 		Assert.Equal(35, DialogueManager.MasterDatabase.GetItem("[Enemy] Python").LookupInt("Speed"));
 		Assert.True(Engine.RunUntil(() => CommonObjects.CombatMainExists() && CommonObjects.GetCombatMain().targeting.GetEnemies().Count > 0, 1200));
 
-		Click("Values/FallenOneEnemy");
+		Handler("Values/FallenOneEnemy");
 		Assert.All(CommonObjects.GetCombatMain().targeting.GetEnemies(), e => Assert.Equal(1f, e.CombatantRef.CurrentLife));
-		Click("Values/HundredPercentBeatDrop");
+		Handler("Values/HundredPercentBeatDrop");
 		Assert.Equal(100, DialogueManager.MasterDatabase.GetItem("[Enemy] Python").LookupInt("BeatDropChance"));
-		Click("Values/FullGlam");
+		Handler("Values/FullGlam");
 		Assert.Equal(CommonObjects.GetDamageCalc().glamMax, Build.Get<int>(CommonObjects.GetCombatMain(), "glam"));
 
 		CommonObjects.GetGlobal().gamestoreManager.ActiveGamestore.PopAchievement("ACH_DOORS");
 		Assert.NotEmpty(Galaxy.Api.GalaxyInstance.Achievements);
-		Click("LaunchCombat/ResetAchievements");
+		Handler("LaunchCombat/ResetAchievements");
 		Assert.Empty(Galaxy.Api.GalaxyInstance.Achievements);
 		Assert.Empty(Engine.Errors);
 	}
