@@ -2,8 +2,8 @@
 // sees, then reads input from standard input, one a line: an action name (e.g. "Submit" or "UIVertical -1") that
 // it presses on Rewired's player 0, "key BackQuote" (a keyboard key), "hold Skip" / "release Skip" (an action
 // held over the lines between), "click DevMenu/AddAllInventory" (a mouse click on a UI object, with a value for
-// a slider or a dropdown: "click Bops 5000"). It runs frames after each line and prints again. End of input (or
-// the game quitting) ends it.
+// a slider or a dropdown: "click Bops 5000"), "wait" (no input). It runs frames after each line and prints
+// again. End of input (or the game quitting) ends it.
 using System;
 using System.Globalization;
 using System.IO;
@@ -47,7 +47,7 @@ public static class Program
 				CommonObjects.GetInputModule().Click(target.gameObject, parts.Length > 2 ? string.Join(" ", parts, 2, parts.Length - 2) : null);
 			else if (parts[0] == "key" || parts[0] == "click")
 				note = "(no " + line.Trim() + ")";
-			else
+			else if (parts[0] != "wait")
 			{
 				if (parts.Length > 1)
 					player.SetAxis(parts[0], float.Parse(parts[1], CultureInfo.InvariantCulture));
