@@ -5,6 +5,7 @@ using System.Reflection;
 using Global.UI;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.UI;
 
 public static class Build
 {
@@ -55,6 +56,27 @@ public static class Build
 		BackButton b = ScriptableObject.CreateInstance<BackButton>();
 		Set(b, "onBack", Event(back));
 		return b;
+	}
+
+	// Explicit navigation through the list, as the scene sets it: up/down, or left/right when across.
+	public static void Chain(bool across, params Selectable[] list)
+	{
+		for (int i = 0; i < list.Length; i++)
+		{
+			Navigation nav = list[i].navigation;
+			Selectable last = i > 0 ? list[i - 1] : null, next = i < list.Length - 1 ? list[i + 1] : null;
+			if (across)
+			{
+				nav.selectOnLeft = last;
+				nav.selectOnRight = next;
+			}
+			else
+			{
+				nav.selectOnUp = last;
+				nav.selectOnDown = next;
+			}
+			list[i].navigation = nav;
+		}
 	}
 
 	// Sets a field (public or private, declared on the type or a base type) as a scene file would.

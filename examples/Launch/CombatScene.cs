@@ -177,16 +177,20 @@ public static class CombatScene
 	static void HelpTabs(CombatCallForHelp help, CombatMain main)
 	{
 		List<MeasureHelpTab> tabs = new List<MeasureHelpTab>();
+		List<Selectable> row = new List<Selectable>();
 		foreach (Stave stave in new[] { main.playerStave, main.enemyStave })
 			for (int i = -1; i < 4; i++)
 			{
 				MeasureHelpTab tab = B.Child<MeasureHelpTab>(stave.name + "Help" + i, help.transform);
+				row.Add(tab.gameObject.AddComponent<Selectable>());
 				Fill(tab.gameObject, 2);
 				B.Set(tab, "measureIndex", i);
 				B.Set(tab, "stave", stave);
 				tabs.Add(tab);
 			}
 		B.Set(help, "helpTabs", tabs);
+		// The tabs side by side, the player's stave then the enemy's.
+		B.Chain(true, row.ToArray());
 		B.Get<Animator>(help, "helpDarken").gameObject.AddComponent<AnimatorStates>()
 			.State("Idle").State("Active").Move("Idle", "?Active", "Active").Move("Active", "!Active", "Idle");
 	}
@@ -194,9 +198,15 @@ public static class CombatScene
 	// The turn menu's controller on the CombatMain object; a move from several states is a move from each.
 	static void TurnMenuStates(GameObject go)
 	{
+		// Cancel in a menu below the turn menu goes back (BackButton) and calls the state's OnBack.
+		MerchMenuBehavior merch = null;
+		MixMenuBehavior mix = null;
+		TargetingBehavior targeting = null;
 		AnimatorStates s = go.AddComponent<AnimatorStates>()
-			.State("Waiting").State("PlayerTurn", B.Behaviour<PlayerTurnBehavior>).State("MerchMenu", B.Behaviour<MerchMenuBehavior>)
-			.State("MixMenu", B.Behaviour<MixMenuBehavior>).State("Targeting", B.Behaviour<TargetingBehavior>)
+			.State("Waiting").State("PlayerTurn", B.Behaviour<PlayerTurnBehavior>)
+			.State("MerchMenu", () => merch = B.Behaviour<MerchMenuBehavior>(), () => B.Back(() => merch.OnBack()))
+			.State("MixMenu", () => mix = B.Behaviour<MixMenuBehavior>(), () => B.Back(() => mix.OnBack()))
+			.State("Targeting", () => targeting = B.Behaviour<TargetingBehavior>(), () => B.Back(() => targeting.OnBack()))
 			.State("Queueing", B.Behaviour<QueueingBehavior>).State("Done", B.Behaviour<DoneBehavior>);
 		void On(string from, string condition, string to)
 		{
@@ -316,14 +326,18 @@ public static class CombatScene
 		GameObject go = B.Object("GameOverUI", parent, typeof(GameOverUI));
 		GameOverUI over = go.GetComponent<GameOverUI>();
 		B.Set(over, "clickCutscene", Cutscene("ClickCutscene", go.transform, "SendMessage(PerformButtonAction,,GameOverUI)"));
+		Button[] buttons = new Button[2];
 		for (int i = 0; i < 2; i++)
 		{
 			int action = i;
-			Button button = B.Child<Button>(i == 0 ? "Retry" : "Title", go.transform);
+			Button button = buttons[i] = B.Child<Button>(i == 0 ? "Retry" : "Title", go.transform);
 			button.onClick = new UnityEvent();
 			button.onClick.AddListener(() => over.OnClick(action));
 			button.gameObject.SetActive(true);
 		}
+		// Retry takes the focus as the screen shows.
+		B.Set(buttons[0].gameObject.AddComponent<StealFocus>(), "onEnable", true);
+		B.Chain(false, buttons);
 	}
 
 	static ExitToTitle ExitToTitle()

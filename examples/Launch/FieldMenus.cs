@@ -24,11 +24,13 @@ public static class FieldMenus
 
 		main.mainMenuUI = MainMenu(ui, audio);
 		main.hotTipsUI = Fill(Object<HotTipsUI>("HotTipsPopup", ui));
-		Button(B.Get<StealFocus>(main.hotTipsUI, "continueButton").gameObject, main.hotTipsUI.Hide);
+		Continue(B.Get<StealFocus>(main.hotTipsUI, "continueButton"), main.hotTipsUI.Hide);
 		main.shopUI = Shop(ui, audio);
 		main.boosterUI = Booster(ui, audio);
 		main.treasureUI = Fill(Object<TreasureUI>("TreasureUI", ui));
-		Button(B.Get<StealFocus>(main.treasureUI, "continueButton").gameObject, main.treasureUI.Hide);
+		StealFocus treasureContinue = B.Get<StealFocus>(main.treasureUI, "continueButton");
+		treasureContinue.transform.SetParent(main.treasureUI.window.transform, false);
+		Continue(treasureContinue, main.treasureUI.Hide);
 		Hide(main.treasureUI.window);
 		Hud(main, ui);
 		foreach (Component c in new Component[] { main.mainMenuUI, main.shopUI, main.boosterUI, main.treasureUI })
@@ -50,10 +52,21 @@ public static class FieldMenus
 		Button(Node("GigsButton", root.transform), () => anim.Play("Gigs"));
 		Button(Node("HotTipsButton", root.transform), () => anim.Play("HotTips"));
 		Button(Node("ConfigButton", root.transform), () => anim.Play("Config"));
-		Button(Node("QuitButton", root.transform), menu.ShowQuitMenu);
+		Button(Node("QuitButton", root.transform), () => { anim.Play("QuitMenu"); menu.ShowQuitMenu(); });
+		// The buttons top to bottom; each remembers itself as the cursor to come back to while the menu is open.
+		foreach (Button b in root.GetComponentsInChildren<Button>(true))
+		{
+			GameObject button = b.gameObject;
+			b.onClick.AddListener(() => menu.CursorMemory = button);
+		}
+		B.Chain(false, root.GetComponentsInChildren<Button>(true));
+		// The quit confirm over the menu: its button quits to the title (Cancel goes back).
+		GameObject quit = Node("QuitConfirm", root.transform);
+		B.Set(menu, "quitConfirmContainer", quit);
+		B.Set(menu, "quitButton", Button(Node("QuitToTitle", quit.transform), () => CommonObjects.GetGlobal().gameSaver.QuitToTitle()));
+		Hide(quit);
 		menu.configMenu = Config(go.transform, anim);
 		Fill(menu);
-		Hide(B.Get<GameObject>(menu, "quitConfirmContainer"));
 		Gear(go.GetComponent<GearUI>());
 		Merch(go.GetComponent<MerchUI>());
 		Gigs(go.GetComponent<GigsUI>());
@@ -78,7 +91,7 @@ public static class FieldMenus
 			.State("Gigs", B.Behaviour<GigsMenu>, back).Move("Gigs", "BackButton", "MainMenu")
 			.State("HotTips", B.Behaviour<HotTipsMenu>, back).Move("HotTips", "BackButton", "MainMenu")
 			.State("Config", B.Behaviour<ConfigMenu>, back).Move("Config", "BackButton", "MainMenu")
-			.State("Rebinding").Move("Config", "Rebinding", "Rebinding").Move("Rebinding", "BackButton", "Config")
+			.State("Rebinding", () => B.Back(() => CommonObjects.GetGlobalUI().CloseBindingWindow())).Move("Config", "Rebinding", "Rebinding").Move("Rebinding", "BackButton", "Config")
 			.State("QuitMenu", back).Move("QuitMenu", "BackButton", "MainMenu");
 		return menu;
 	}
@@ -99,6 +112,8 @@ public static class FieldMenus
 		B.Get<Slider>(config, "voiceVolume").onValueChanged.AddListener(config.SetVoiceVolume);
 		Button(B.Get<GameObject>(config, "keyboardButton"), config.ClickKeyboardRebind);
 		Button(B.Get<GameObject>(config, "controllerButton"), config.ClickControllerRebind);
+		// The options top to bottom, in their fields' order.
+		B.Chain(false, config.GetComponentsInChildren<Selectable>(true));
 		Hide(config.gameObject);
 		return config;
 	}
@@ -118,6 +133,13 @@ public static class FieldMenus
 			p.inventoryType = EquippableInventoryType.Patches;
 			patches.Add(p);
 		}
+		// The slots top to bottom, the patches over the mods; GearUI links the open patches as it shows.
+		List<GearSlotButton> column = new List<GearSlotButton>(patches);
+		column.AddRange(mods);
+		B.Chain(false, column.ConvertAll(s => s.GetComponent<Button>()).ToArray());
+		Navigation down = patches[0].GetComponent<Button>().navigation;
+		down.selectOnDown = mods[0].GetComponent<Button>();
+		patches[0].GetComponent<Button>().navigation = down;
 		B.Set(gear, "modSlots", mods);
 		B.Set(gear, "patchSlots", patches);
 		B.Set(gear, "samplerSlotLabels", new List<TextMeshProUGUI> { Node("AuxLabelA", window.transform).AddComponent<TextMeshProUGUI>(), Node("AuxLabelB", window.transform).AddComponent<TextMeshProUGUI>() });
@@ -196,6 +218,9 @@ public static class FieldMenus
 		var panels = Panels(window.transform, "MerchCharPanel", 3);
 		foreach (CharacterPanel p in panels)
 			Button(p.gameObject, p.MerchClickChar);
+		Button[] row = panels.ConvertAll(p => p.GetComponent<Button>()).ToArray();
+		B.Chain(true, row);
+		B.Chain(false, row);
 		B.Set(merch, "chooseCharPanels", panels);
 		MenuList list = Node("MerchList", window.transform).AddComponent<MenuList>();
 		B.Set(merch, "merchList", list);
@@ -339,6 +364,13 @@ public static class FieldMenus
 		if (click != null)
 			b.onClick.AddListener(click);
 		return go;
+	}
+
+	// A popup's continue button: it takes the focus once enabled, and closes the popup.
+	static void Continue(StealFocus focus, Action close)
+	{
+		B.Set(focus, "onEnable", true);
+		Button(focus.gameObject, close);
 	}
 
 	static SelectableItem Selectable(GameObject go)

@@ -42,7 +42,7 @@ public static class TitleScene
 		Button play = MakeButton("Play", RootMenu.transform, "Play", () => animator.SetTrigger("Play"));
 		Button options = MakeButton("Options", RootMenu.transform, "Options", () => animator.SetTrigger("Config"));
 		Button quit = MakeButton("Quit", RootMenu.transform, "Quit", quitter.QuitGame);
-		Chain(play, options, quit);
+		global::Build.Chain(false, play, options, quit);
 		GameObject version = global::Build.Object("Version", RootMenu.transform, typeof(TextMeshProUGUI), typeof(VersionNumberText));
 		Version = version.GetComponent<TextMeshProUGUI>();
 		global::Build.Set(version.GetComponent<VersionNumberText>(), "versionText", Version);
@@ -80,7 +80,7 @@ public static class TitleScene
 			.State("PlayMenu", global::Build.Behaviour<TitleScreen.PlayMenu>, back)
 			.State("DeleteConfirm", back)
 			.State("Config", global::Build.Behaviour<TitleConfigMenu>, back)
-			.State("Rebinding")
+			.State("Rebinding", () => global::Build.Back(() => CommonObjects.GetGlobalUI().CloseBindingWindow()))
 			.State("Launch")
 			.Move("Root", "Play", "PlayMenu")
 			.Move("Root", "Config", "Config")
@@ -116,7 +116,7 @@ public static class TitleScene
 		GameObject confirm = global::Build.Object("DeleteConfirmation", go.transform);
 		Button no = MakeButton("No", confirm.transform, "No", tapes.Back);
 		Button yes = MakeButton("Yes", confirm.transform, "Yes", tapes.DeleteFile);
-		Chain(no, yes);
+		global::Build.Chain(false, no, yes);
 		global::Build.Set(tapes, "deleteConfirmation", confirm);
 		global::Build.Set(tapes, "deleteFirstOption", no.gameObject);
 		global::Build.Set(tapes, "udArrow", global::Build.Object("UDArrow", go.transform));
@@ -178,7 +178,7 @@ public static class TitleScene
 		Slider voice = MakeSelectable<Slider>("VoiceVolume", go.transform);
 		Button keyboard = MakeButton("Keyboard", go.transform, "Keyboard", config.ClickKeyboardRebind);
 		Button controller = MakeButton("Controller", go.transform, "Controller", config.ClickControllerRebind);
-		Chain(fullscreen, resolution, quality, vSync, music, sfx, voice, keyboard, controller);
+		global::Build.Chain(false, fullscreen, resolution, quality, vSync, music, sfx, voice, keyboard, controller);
 		fullscreen.onValueChanged.AddListener(config.EnableFullscreen);
 		resolution.onValueChanged.AddListener(config.ApplyResolution);
 		quality.onValueChanged.AddListener(config.ApplyQuality);
@@ -222,18 +222,6 @@ public static class TitleScene
 		Button b = MakeSelectable<Button>(name, parent, label);
 		b.onClick = global::Build.Event(onClick);
 		return b;
-	}
-
-	// Explicit up/down navigation through the list, as the scene sets it.
-	static void Chain(params Selectable[] list)
-	{
-		for (int i = 0; i < list.Length; i++)
-		{
-			Navigation nav = list[i].navigation;
-			nav.selectOnUp = i > 0 ? list[i - 1] : null;
-			nav.selectOnDown = i < list.Length - 1 ? list[i + 1] : null;
-			list[i].navigation = nav;
-		}
 	}
 
 	// The title menu shows: the root menu is up with a button selected.
