@@ -163,7 +163,10 @@ public class CombatTests : GameTest
 		main.QueueDeath(main.targeting.GetPresentChars().Select(c => c.WorldComb).ToList(), null);
 		GameObject over = main.ui.transform.Find("GameOverUI").gameObject;
 		Assert.True(Engine.RunUntil(() => over.activeInHierarchy, 600), "no game over " + Errors());
-		over.transform.Find("Title").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Assert.Same(over.transform.Find("Retry").gameObject, EventSystem.current.currentSelectedGameObject);
+		ReInput.players.GetPlayer(0).SetAxis("UIVertical", -1f);
+		Press("UIVertical");
+		Press("Submit");
 		Assert.True(Engine.RunUntil(TitleScene.Shown, 600), "no title " + Errors());
 		Assert.Empty(Engine.Errors);
 	}
@@ -274,6 +277,15 @@ public class CombatTests : GameTest
 		Press("UIVertical");
 		Assert.Equal("Merch", Selected());
 		Press("Submit");
+		Assert.Equal("Energy Drink", Selected());
+		// Cancel backs out of the merch menu, and out of the targeting back to it.
+		Press("Cancel");
+		Assert.Equal("PlayerTurn", main.GetComponent<AnimatorStates>().Current);
+		Press("UIVertical");
+		Press("Submit");
+		Press("Submit");
+		Assert.Equal("Targeting", main.GetComponent<AnimatorStates>().Current);
+		Press("Cancel");
 		Assert.Equal("Energy Drink", Selected());
 		float life = faye.CurrentLife;
 		Press("Submit");
@@ -445,6 +457,9 @@ public class CombatTests : GameTest
 		var tabs = Build.Get<List<MeasureHelpTab>>(main.ui.GetComponent<CombatCallForHelp>(), "helpTabs");
 		Press("Help");
 		Assert.Equal(new[] { "PlayerStaveHelp-1", "PlayerStaveHelp0", "PlayerStaveHelp1" }, tabs.Where(t => t.gameObject.activeSelf).Select(t => t.name));
+		ReInput.players.GetPlayer(0).SetAxis("UIHorizontal", 1f);
+		Press("UIHorizontal");
+		Assert.Same(tabs[1].gameObject, EventSystem.current.currentSelectedGameObject);
 		Assert.Equal("Encore+", Build.Get<TMPro.TextMeshProUGUI>(Build.Get<BarEffectWindow>(tabs[2], "effectWindow"), "effectName").text);
 		Assert.Equal("Empower", Build.Get<TMPro.TextMeshProUGUI>(Build.Get<BarEffectWindow>(tabs[2], "modifierWindow"), "effectName").text);
 		Assert.False(main.ui.turnMenu.gameObject.activeInHierarchy);

@@ -41,6 +41,15 @@ public class MenuTests : GameTest
 		return Build.Get<TextMeshProUGUI>(owner, field).text;
 	}
 
+	static GameObject Selected { get { return UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject; } }
+
+	// A UI move on the selected object (UIVertical -1 is down).
+	static void Move(string axis, float sign, int times = 1)
+	{
+		for (int i = 0; i < times; i++)
+			GameTest.Press(axis, sign, 3);
+	}
+
 	static GameObject Row(MenuList list, int i)
 	{
 		return list.GetMenuItem(i);
@@ -92,8 +101,9 @@ public class MenuTests : GameTest
 		Click(Build.Get<GameObject>(Menu, "firstItem"));
 		Assert.Equal("GearMenu", State(Menu));
 		GearSlotButton slot = Build.Get<List<GearSlotButton>>(Menu.gear, "patchSlots")[0];
-		UIHelper.SelectObject(slot.gameObject);
-		Click(slot.gameObject);
+		Move("UIVertical", 1f);
+		Assert.Same(slot.gameObject, Selected);
+		Press("Submit");
 		Assert.Equal("ChooseGear", State(Menu));
 		GameObject row = Menu.gear.menuList.GetFirstMenuItem();
 		Assert.Equal("Sweatband", row.GetComponentInChildren<TextMeshProUGUI>(true).text);
@@ -104,8 +114,9 @@ public class MenuTests : GameTest
 		Assert.Equal("[Patch] Sweatband", Party.Chars[0].EquippedPatches[0].Name);
 		Inventory.AddItem("[Mod] Mic Drop");
 		GearSlotButton modSlot = Build.Get<List<GearSlotButton>>(Menu.gear, "modSlots")[0];
-		UIHelper.SelectObject(modSlot.gameObject);
-		Click(modSlot.gameObject);
+		Move("UIVertical", -1f);
+		Assert.Same(modSlot.gameObject, Selected);
+		Press("Submit");
 		for (int i = 0; Menu.gear.menuList.GetMenuItem(i) != null; i++)
 			if (Menu.gear.menuList.GetMenuItem(i).GetComponentInChildren<TextMeshProUGUI>(true).text == "Mic Drop")
 				Click(Menu.gear.menuList.GetMenuItem(i));
@@ -167,7 +178,7 @@ public class MenuTests : GameTest
 		Assert.True(Row(list, 0).transform.Find("Discovered").gameObject.activeSelf);
 		Assert.Equal("Lost Cat", Row(list, 0).GetComponentInChildren<TextMeshProUGUI>(true).text);
 		Assert.Equal("???", Row(list, 1).GetComponentInChildren<TextMeshProUGUI>(true).text);
-		UIHelper.SelectObject(Row(list, 0));
+		Assert.Same(Row(list, 0), Selected);
 		Assert.Equal("Bring the cat home.", Text(Menu.gigs, "gigDescription"));
 		Assert.Equal(2, Build.Get<Transform>(Menu.gigs, "rewardsParentBG").childCount);
 		Assert.True(Build.Get<GameObject>(Menu.gigs, "rewardsLockedIcon").activeSelf);
@@ -184,7 +195,9 @@ public class MenuTests : GameTest
 		Assert.Equal("Hold to dash.", Text(Main.hotTipsUI, "description"));
 		Assert.True(DialogueLua.GetVariable("HotTips.Dashing").AsBool);
 		Assert.Equal("HotTipDashing", Build.Get<UnityEngine.Video.VideoPlayer>(Main.hotTipsUI, "videoPlayer").clip.name);
-		Click(Build.Get<StealFocus>(Main.hotTipsUI, "continueButton").gameObject);
+		Engine.RunFrames(60);
+		Assert.Same(Build.Get<StealFocus>(Main.hotTipsUI, "continueButton").gameObject, Selected);
+		Press("Submit");
 		Assert.False(Main.hotTipsUI.gameObject.activeSelf);
 		Press("MainMenu");
 		Click(Menu.transform.Find("MainMenu/HotTipsButton").gameObject);
@@ -205,8 +218,34 @@ public class MenuTests : GameTest
 		Build.Get<Slider>(Menu.configMenu, "musicVolume").value = 30;
 		Assert.Equal(30, CommonObjects.GetGlobal().config.musicVolume);
 		Assert.Contains("MusicVolume=30", File.ReadAllText(Path.Combine(Application.persistentDataPath, "config.ini")));
+		// The keyboard rebinding window, last but one option, takes the focus; Cancel closes it back to the options.
+		Move("UIVertical", -1f, 7);
+		Press("Submit");
+		GlobalUI global = CommonObjects.GetGlobalUI();
+		Assert.Same(global.keyboardFirstFocus, Selected);
+		Press("Cancel");
+		Assert.False(global.keyboardWindow.activeSelf);
+		Assert.Equal("Config", State(Menu));
+		Assert.Same(Build.Get<GameObject>(Menu.configMenu, "keyboardButton"), Selected);
 		Press("Cancel");
 		Assert.Equal("MainMenu", State(Menu));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheMainMenusQuitConfirmsThenQuitsToTitle()
+	{
+		OpenMenu();
+		Move("UIVertical", -1f, 5);
+		Press("Submit");
+		Assert.Equal("QuitMenu", State(Menu));
+		Assert.Same(Build.Get<GameObject>(Menu, "quitButton"), Selected);
+		Press("Cancel");
+		Assert.Equal("MainMenu", State(Menu));
+		Assert.False(Build.Get<GameObject>(Menu, "quitConfirmContainer").activeSelf);
+		Press("Submit");
+		Press("Submit");
+		Assert.True(Engine.RunUntil(TitleScene.Shown, 600), "no title");
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -223,12 +262,12 @@ public class MenuTests : GameTest
 		Assert.Equal("Welcome in!", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);
 		Click(Row(shop.shopMenuList, 2));
 		Assert.Equal("You're a little short.", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);
-		UIHelper.SelectObject(Row(shop.shopMenuList, 3));
+		Move("UIVertical", -1f, 3);
 		Assert.Equal("Mic Drop", shop.itemWindow.gearName.text);
 		Assert.Equal("Icon Mic Drop", shop.itemWindow.gearIcon.sprite.name);
 		Assert.Equal("Feedback", Text(shop.itemWindow.barWindow, "effectName"));
 		Assert.True(Build.Get<GameObject>(shop.itemWindow, "eligibleCharContainer").activeSelf);
-		UIHelper.SelectObject(Row(shop.shopMenuList, 0));
+		Move("UIVertical", 1f, 3);
 		Assert.Equal("Sweatband", shop.itemWindow.gearName.text);
 		Assert.False(shop.itemWindow.barWindow.gameObject.activeSelf);
 		Click(Row(shop.shopMenuList, 0));
@@ -278,7 +317,9 @@ public class MenuTests : GameTest
 		Assert.True(Main.treasureUI.window.activeSelf);
 		Assert.Equal("Lucky Sock", Main.treasureUI.itemWindow.gearName.text);
 		Assert.True(Inventory.HasItem("[Patch] Lucky Sock"));
-		Click(Build.Get<StealFocus>(Main.treasureUI, "continueButton").gameObject);
+		Engine.RunFrames(60);
+		Assert.Same(Build.Get<StealFocus>(Main.treasureUI, "continueButton").gameObject, Selected);
+		Press("Submit");
 		Assert.False(Main.treasureUI.window.activeSelf);
 		Assert.True(DialogueLua.GetVariable("Menus.TreasureExited").AsBool);
 		Sequence("ShowTreasure([Treasure] Bops Pouch)");
