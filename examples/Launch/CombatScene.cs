@@ -377,10 +377,12 @@ public static class CombatScene
 		CombatCutscenes cutscenes = go.GetComponent<CombatCutscenes>();
 		troop.cutscenes = cutscenes;
 		cutscenes.victoryCutscene = Cutscene("VictoryCutscene", go.transform, "SendMessage(ShowVictoryWindow,,CombatMain)@0.5");
-		cutscenes.runCutscene = Cutscene("RunCutscene", go.transform, "SendMessage(ExitCombat,,CombatMain)@0.5");
+		cutscenes.runCutscene = Cutscene("RunCutscene", go.transform, "SendMessage(ExitCombat,,CombatMain)@0.5; SetActive(ExitCombatPreFade,true)@0.5");
 		cutscenes.gameOverCutscene = Cutscene("GameOverCutscene", go.transform, "SetActive(GameOverUI,true)@0.5");
-		cutscenes.exitCutscene = Cutscene("ExitCutscene", go.transform, "SendMessage(ExitCombat,,CombatMain)");
-		cutscenes.exitCombatPreFade = Cutscene("ExitCombatPreFade", go.transform, "");
+		// Back in the field, the exit plays the troop's pre-fade cutscene (the bridge's copy under the field), which
+		// starts the player's post-combat blink.
+		cutscenes.exitCutscene = Cutscene("ExitCutscene", go.transform, "SendMessage(ExitCombat,,CombatMain); SetActive(ExitCombatPreFade,true)");
+		cutscenes.exitCombatPreFade = Engine.CreatePrefab(() => Cutscene("ExitCombatPreFade", null, "SendMessage(ActivatePostCombat,,Player)"));
 		for (int i = 0; i < enemies.Length; i++)
 			TroopEnemy(enemies[i], go.transform, i).SetActive(true);
 		go.SetActive(true);

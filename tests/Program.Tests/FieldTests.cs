@@ -275,17 +275,19 @@ public class FieldTests : GameTest
 		Assert.False(main.fieldRoot.gameObject.activeSelf);
 		Assert.False(Find("Slime1") != null);
 		Engine.RunFrames(60);
-		main.bridge.CurrentTroop.invincibilityAfterBattle = true;
-		main.bridge.ExitCombat(ExitState.VICTORY);
+		// The victory window's continue plays the troop's exit cutscene.
+		main.bridge.CurrentTroop.cutscenes.exitCutscene.SetActive(true);
 		Engine.RunFrames(5);
 		Assert.False(Loaded("Combat"));
 		Assert.True(main.fieldRoot.gameObject.activeSelf);
 		Assert.False(enemy.gameObject.activeSelf);
 		Assert.True(DialogueLua.GetVariable("FieldEnemy.Slime1").AsBool);
 		Assert.Equal(0, Lua.Run("return FlaunthaunterCount()").AsInt);
-		player.abilities.ActivatePostCombat();
-		Engine.RunFrames(2);
 		Assert.True(player.Invisible);
+		Assert.True(Engine.RunUntil(() => !player.Invisible, 300));
+		Transform next = Find("Slime2").transform;
+		Stand(next.position.x, next.position.y, 1);
+		Assert.True(Engine.RunUntil(() => Loaded("Combat"), 300));
 		Assert.Empty(Engine.Errors);
 	}
 
