@@ -68,9 +68,13 @@ public static class FieldScene
 		GameObject black = B.Object("Black", root.transform, typeof(IndoorBlackEffects));
 		black.tag = "Black";
 		IndoorBlackEffects effects = black.GetComponent<IndoorBlackEffects>();
+		// As IndoorBlackEffects.ResetValues leaves them: the outer and second inner overlays clear, the first off.
 		B.Set(effects, "outer", Sprite("Outer", black.transform));
+		B.Get<SpriteRenderer>(effects, "outer").color = new Color(1f, 1f, 1f, 0f);
 		effects.inner0 = Sprite("Inner0", black.transform);
+		effects.inner0.gameObject.SetActive(false);
 		effects.inner1 = Sprite("Inner1", black.transform);
+		effects.inner1.color = new Color(1f, 1f, 1f, 0f);
 		black.SetActive(true);
 
 		B.Set(main.bridge, "fieldRoot", root);
@@ -114,7 +118,9 @@ public static class FieldScene
 		main.fieldAbilitiesUI = B.Child<FieldAbilitiesUI>("FieldAbilities", UIRoot);
 		GameObject cooldown = B.Object("Cooldown", main.fieldAbilitiesUI.transform);
 		B.Set(main.fieldAbilitiesUI, "parentObject", cooldown);
-		B.Set(main.fieldAbilitiesUI, "cooldownTimer", B.Child<Slider>("Slider", cooldown.transform));
+		Slider slider = B.Child<Slider>("Slider", cooldown.transform);
+		slider.maxValue = 100f;
+		B.Set(main.fieldAbilitiesUI, "cooldownTimer", slider);
 		main.fieldAbilitiesUI.nameContainer = B.Child<Animator>("AbilityName", main.fieldAbilitiesUI.transform);
 		main.fieldAbilitiesUI.nameText = B.Child<TextMeshProUGUI>("Text", main.fieldAbilitiesUI.nameContainer.transform);
 		ActivateTree(main.fieldAbilitiesUI.gameObject);

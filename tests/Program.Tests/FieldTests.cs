@@ -242,6 +242,7 @@ public class FieldTests : GameTest
 		Assert.Equal(LayerMask.NameToLayer("Default"), player.gameObject.layer);
 		Assert.Equal("Objects", player.entity.sprite.sortingLayerName);
 		Assert.Equal("Town", main.mapLoader.PreviousArea);
+		Assert.Null(DialogueManager.MasterDatabase.GetActor("Bob", true).portrait.sprite);
 		Assert.False(main.celestial.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
