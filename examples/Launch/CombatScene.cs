@@ -94,8 +94,10 @@ public static class CombatScene
 			slot.SetActive(true);
 		}
 
-		// The intro: once the party and the troop have run in, the battle starts.
-		GameObject intro = Cutscene("IntroCutscene", null, "SendMessage(Resume,,CombatMain)@0.75");
+		// The intro: the encounter's sound and battle music (Encounter.* variables); once the party and the troop have run
+		// in, the battle starts.
+		GameObject intro = Cutscene("IntroCutscene", null, "PlayFMOD([var=Encounter.Sfx]); PlayMusic([var=Encounter.MusicPlayer], [var=Encounter.MusicTrack]); "
+			+ "SendMessage(Resume,,CombatMain)@0.75");
 		intro.GetComponent<DialogueSystemTrigger>().trigger = DialogueSystemTriggerEvent.OnStart;
 		intro.SetActive(true);
 		main.ui = CombatUI(main);
@@ -376,10 +378,13 @@ public static class CombatScene
 		Troop troop = go.GetComponent<Troop>();
 		CombatCutscenes cutscenes = go.GetComponent<CombatCutscenes>();
 		troop.cutscenes = cutscenes;
-		cutscenes.victoryCutscene = Cutscene("VictoryCutscene", go.transform, "SendMessage(ShowVictoryWindow,,CombatMain)@0.5");
-		cutscenes.runCutscene = Cutscene("RunCutscene", go.transform, "SendMessage(ExitCombat,,CombatMain)@0.5");
+		// Leaving stops the battle music and resumes the area's.
+		const string backToField = "SendMessage(StopMusic,,[var=Encounter.MusicPlayer]); SendMessage(ResumeMusic,,MainMusicPlayer); ";
+		cutscenes.victoryCutscene = Cutscene("VictoryCutscene", go.transform, "PlayMusic([var=Encounter.MusicPlayer], [var=Encounter.MusicVictory]); "
+			+ "SendMessage(ShowVictoryWindow,,CombatMain)@0.5");
+		cutscenes.runCutscene = Cutscene("RunCutscene", go.transform, backToField + "SendMessage(ExitCombat,,CombatMain)@0.5");
 		cutscenes.gameOverCutscene = Cutscene("GameOverCutscene", go.transform, "SetActive(GameOverUI,true)@0.5");
-		cutscenes.exitCutscene = Cutscene("ExitCutscene", go.transform, "SendMessage(ExitCombat,,CombatMain)");
+		cutscenes.exitCutscene = Cutscene("ExitCutscene", go.transform, backToField + "SendMessage(ExitCombat,,CombatMain)");
 		cutscenes.exitCombatPreFade = Cutscene("ExitCombatPreFade", go.transform, "");
 		for (int i = 0; i < enemies.Length; i++)
 			TroopEnemy(enemies[i], go.transform, i).SetActive(true);

@@ -235,12 +235,17 @@ public static class GlobalScene
 	{
 		FMODNicknameDatabase db = ScriptableObject.CreateInstance<FMODNicknameDatabase>();
 		db.soundEvents = new StringStringDictionary();
-		foreach (string nick in new[] { "TapeUI", "BackButton", "Select", "Submit", "Menu", "Confirm", "Cancel", "Fail", "Equip", "Purchase", "BeatBoost", "MerchUse" })
+		foreach (string nick in new[] { "TapeUI", "BackButton", "Select", "Submit", "Menu", "Confirm", "Cancel", "Fail", "Equip", "Purchase", "BeatBoost", "MerchUse",
+			"ConfirmUI", "ErrorUI" })
 			db.soundEvents[nick] = "event:/UI/" + nick;
-		foreach (string nick in new[] { "BlankTape", "TitleTheme" })
+		foreach (string nick in new[] { "BlankTape", "TitleTheme", "Town Theme", "Beach Theme", "Battle", "Victory", "Power Ballad" })
 			db.soundEvents[nick] = "event:/Music/" + nick;
-		foreach (string nick in new[] { "MadDash", "Slink", "SlinkFail", "Aggro" })
+		foreach (string nick in new[] { "MadDash", "Slink", "SlinkFail", "Aggro", "SnowRoll" })
 			db.soundEvents[nick] = "event:/Field/" + nick;
+		foreach (string nick in new[] { "Encounter", "PlayerTurn", "LevelUp", "Venom Tune" })
+			db.soundEvents[nick] = "event:/Combat/" + nick;
+		// The voices that the typewriter plays for an actor's FMODNickname.
+		db.soundEvents["Sal"] = "event:/Voice/Sal";
 		return db;
 	}
 

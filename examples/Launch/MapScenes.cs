@@ -27,6 +27,10 @@ public static class MapScenes
 		CelestialEnabler sky = B.Child<CelestialEnabler>("Sky", root.transform);
 		B.Set(sky, "enableCelestialSky", name == "Town");
 		sky.gameObject.SetActive(true);
+		// The area's music (its Music.<area> variable), which the map plays on the main music player as it starts.
+		GameObject music = CombatScene.Cutscene("AreaMusic", root.transform, "PlayMusic(MainMusicPlayer, [var=Music." + name + "])");
+		music.GetComponent<DialogueSystemTrigger>().trigger = DialogueSystemTriggerEvent.OnStart;
+		music.SetActive(true);
 		if (name == "Town")
 		{
 			Warp("ToBeach", root.transform, -8, 0, "Beach", "FromTown");
@@ -139,7 +143,7 @@ public static class MapScenes
 		B.Set(fight, "musicTrack", "Battle");
 		B.Set(fight, "victoryTrack", "Victory");
 		B.Set(fight, "encounterSoundEffect", "Encounter");
-		encounter.GetComponent<DialogueSystemTrigger>().sequence = "SendMessage(PrimeEncounter,,listener); SendMessage(StartCombat,,listener)";
+		encounter.GetComponent<DialogueSystemTrigger>().sequence = "SendMessage(PrimeEncounter,,listener); SendMessage(PauseMusic,,MainMusicPlayer); SendMessage(StartCombat,,listener)";
 		encounter.GetComponent<TriggerOnEnter>().acceptedTag = "PlayerEnemyBounding";
 		encounter.SetActive(true);
 

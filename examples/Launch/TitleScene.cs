@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Global.UI;
 using Launch;
+using PixelCrushers.DialogueSystem;
 using TitleScreen;
 using TMPro;
 using UnityEngine;
@@ -62,6 +63,10 @@ public static class TitleScene
 			}
 
 		Config = BuildConfig(go.transform, animator);
+		// The title's music, which the scene plays on the main music player as it starts.
+		GameObject music = CombatScene.Cutscene("TitleMusic", go.transform, "PlayMusic(MainMusicPlayer, TitleTheme)");
+		music.GetComponent<DialogueSystemTrigger>().trigger = DialogueSystemTriggerEvent.OnStart;
+		music.SetActive(true);
 
 		GameObject cutscene = global::Build.Object("LaunchCutscene", go.transform);
 		cutscene.AddComponent<LaunchCutscene>().title = ui;
@@ -291,7 +296,8 @@ public class SelectEvent : MonoBehaviour, ISelectHandler
 	}
 }
 
-// The launch cutscene (a timeline in the scene): once shown it plays, and its end calls TitleScreenUI.LoadGame.
+// The launch cutscene (a timeline in the scene): once shown it plays, fading out and stopping the play menu's tape
+// music, and its end calls TitleScreenUI.LoadGame.
 public class LaunchCutscene : MonoBehaviour
 {
 	public TitleScreenUI title;
@@ -304,6 +310,7 @@ public class LaunchCutscene : MonoBehaviour
 
 	IEnumerator Play()
 	{
+		CommonObjects.GetGlobal().titleMusicPlayer.FadeParameter("MusicVolume", -1f, 0f, length, "stop");
 		yield return new WaitForSeconds(length);
 		title.LoadGame();
 	}
