@@ -290,7 +290,8 @@ public class MenuTests : GameTest
 	{
 		StartNewGameToField();
 		Use("Chest");
-		Click(Build.Get<StealFocus>(Main.treasureUI, "continueButton").gameObject);
+		Engine.RunFrames(60);
+		Press("Submit");
 		Engine.RunUntil(() => !DialogueManager.isConversationActive, 60);
 		Party.money = 200;
 		Use("MODPOD666-X");
@@ -324,7 +325,8 @@ public class MenuTests : GameTest
 		Assert.True(Engine.RunUntil(() => !DialogueManager.isConversationActive, 60), "the chest's line did not end on ExitTreasure");
 		Use("Tip Jar");
 		Assert.Equal(money + 600, Party.money);
-		Click(continueButton);
+		Engine.RunFrames(60);
+		Press("Submit");
 		Engine.RunUntil(() => !DialogueManager.isConversationActive, 60);
 		// An opened chest stays empty.
 		Use("Chest");
