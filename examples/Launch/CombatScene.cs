@@ -184,6 +184,10 @@ public static class CombatScene
 				Fill(tab.gameObject, 2);
 				B.Set(tab, "measureIndex", i);
 				B.Set(tab, "stave", stave);
+				// The measure's window shows on the tab, the modifier's in its bottom part.
+				B.Get<BarEffectWindow>(tab, "modifierWindow").transform.SetParent(B.Get<GameObject>(tab, "bottomContainer").transform, false);
+				B.Get<BarEffectWindow>(tab, "effectWindow").gameObject.SetActive(true);
+				B.Get<BarEffectWindow>(tab, "modifierWindow").gameObject.SetActive(true);
 				tabs.Add(tab);
 			}
 		B.Set(help, "helpTabs", tabs);
@@ -236,8 +240,10 @@ public static class CombatScene
 		Fill(template, 1);
 		B.Child<TextMeshProUGUI>("Text", template.transform).gameObject.SetActive(true);
 		DamageHealing2DDictionary colors = new DamageHealing2DDictionary();
+		// Damage white (hype blue), healing green (hype cyan), as the numbers are drawn.
 		foreach (DamageHealing dh in Enum.GetValues(typeof(DamageHealing)))
-			colors[dh] = new FormulaApplicationColorDictionary { { FormulaApplication.Life, Color.white }, { FormulaApplication.Hype, Color.white } };
+			colors[dh] = new FormulaApplicationColorDictionary { { FormulaApplication.Life, dh == DamageHealing.Healing ? new Color(0.4f, 1f, 0.4f) : Color.white },
+				{ FormulaApplication.Hype, dh == DamageHealing.Healing ? new Color(0.4f, 1f, 1f) : new Color(0.6f, 0.6f, 1f) } };
 		B.Set(template.GetComponent<DamageNumber>(), "colors", colors);
 		B.Set(template.GetComponent<DamageNumber>(), "duration", 0.5f);
 		if (template.GetComponent<StaveDamageNumber>() != null)
@@ -496,6 +502,9 @@ public static class CombatScene
 				{
 					Component child = B.Object(f.Name, c.transform, f.FieldType).GetComponent(f.FieldType);
 					f.SetValue(c, child);
+					// Texts, images and bars show; windows and effects (animators, GameObjects) start hidden.
+					if (child is TextMeshProUGUI || child is Image || child is Slider || child is LiveNumberBar)
+						child.gameObject.SetActive(true);
 					if (child is MonoBehaviour)
 						FillFields(child, depth - 1);
 					foreach (Transform grand in child.transform)

@@ -251,6 +251,9 @@ public static class FieldMenus
 		B.Set(shop.shopMenuList, "templateItem", Template<ShopMenuItem>(shop.shopWindow.transform, "OnClick"));
 		shop.purchaseButton = Button(Node("PurchaseButton", shop.transform), shop.PurchaseCurrentItem);
 		Fill(shop);
+		// The confirm window holds the item's name, price and icon and the purchase button.
+		foreach (Component part in new Component[] { shop.confirmItemName, shop.confirmItemPrice, shop.confirmItemIcon, shop.purchaseButton.transform })
+			part.transform.SetParent(shop.confirmContainer.transform, false);
 		Hide(shop.confirmContainer);
 		Hide(shop.shopWindow.gameObject);
 		ShopsMenuRoot root = null;
@@ -276,6 +279,9 @@ public static class FieldMenus
 		B.Set(booster, "shopMenuList", list);
 		B.Set(booster, "confirmButton", Button(Node("BoostButton", booster.transform), booster.BoostCurrentItem));
 		Fill(booster);
+		foreach (Component part in new Component[] { B.Get<TextMeshProUGUI>(booster, "confirmItemName"), B.Get<TextMeshProUGUI>(booster, "confirmItemPrice"),
+			B.Get<Image>(booster, "confirmItemIcon"), B.Get<GameObject>(booster, "confirmButton").transform })
+			part.transform.SetParent(B.Get<GameObject>(booster, "confirmContainer").transform, false);
 		Hide(B.Get<GameObject>(booster, "confirmContainer"));
 		Hide(window);
 		BoosterMenuRoot root = null;

@@ -1,0 +1,83 @@
+// The start's screen in combat: the party's panels (the active one marked), glam, the action bars (the enemies' with
+// their portrait and life status), both staves, the turn menu or its absence, the measure help, the victory window
+// and the game-over screen.
+using System.Collections.Generic;
+using System.Text;
+using Combat;
+using Combat.UI;
+using Global.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class ScreenPrinter
+{
+	static void PrintCombat(StringBuilder sb, CombatMain main)
+	{
+		CombatUI ui = main.ui;
+		if (ui == null || !ui.gameObject.activeInHierarchy)
+			return;
+		foreach (CharacterPanel panel in ui.charPanels)
+			if (Shown(panel))
+			{
+				List<string> texts = new List<string>();
+				Walk(panel.transform, texts, texts, true, false);
+				sb.AppendLine((panel.GetComponent<Animator>().GetBool("Selected") ? "* " : "  ") + string.Join("  ", texts));
+			}
+		if (Shown(ui.glamBar) && !ui.glamBar.GetComponent<Animator>().GetBool("Hidden"))
+			sb.AppendLine("glam " + Get<TMPro.TextMeshProUGUI>(ui.glamBar, "numText").text);
+		sb.Append("bars: ").Append(Bar(ui.playerActionBar, "player"));
+		if (main.pets != null && Shown(main.pets.currentPet))
+			sb.Append("  " + main.pets.currentPet.articyItem.LookupValue("DisplayName") + " ").Append(Bar(ui.petActionBar, "pet"));
+		if (ui.enemyActionBarParent != null)
+			foreach (Transform t in ui.enemyActionBarParent)
+				if (t.gameObject.activeSelf && t.GetComponent<Slider>() != null && t.gameObject != ui.enemyActionBar.gameObject)
+					sb.Append("  ").Append(Bar(t.GetComponent<Slider>(), "enemy", true));
+		sb.AppendLine();
+		PrintStave(sb, "player stave", main.playerStave);
+		PrintStave(sb, "enemy stave", main.enemyStave);
+		if (Shown(ui.turnMenu))
+			Window(sb, "turn menu", ui.turnMenu);
+		else
+			sb.AppendLine("turn menu: (none)");
+		CombatCallForHelp help = ui.GetComponent<CombatCallForHelp>();
+		List<MeasureHelpTab> tabs = Get<List<MeasureHelpTab>>(help, "helpTabs");
+		if (tabs != null)
+			foreach (MeasureHelpTab tab in tabs)
+				Window(sb, "help " + tab.name, tab);
+		Window(sb, "victory", ui.victoryWindow);
+		Window(sb, "game over", ui.transform.Find("GameOverUI"));
+	}
+
+	// An action bar: its portrait (the placeholder's name, or who it stands for), its fill and an enemy's life status.
+	static string Bar(Slider slider, string who, bool enemy = false)
+	{
+		if (slider == null)
+			return "";
+		StaveSlider stave = slider.GetComponent<StaveSlider>();
+		if (stave != null && stave.handleIcon != null && stave.handleIcon.sprite != null)
+			who = stave.handleIcon.sprite.name;
+		string text = who + " " + Mathf.RoundToInt(100 * slider.value / (slider.maxValue == 0 ? 1 : slider.maxValue)) + "%";
+		if (enemy && stave != null && stave.HPStatus != null)
+			text += " " + (StaveSlider.HPStatuses)stave.HPStatus.GetInteger("HPStatus");
+		return text;
+	}
+
+	// A stave's measures as drawn (each slot's effect and modifier, "-" where clear), its bar effect and marker.
+	static void PrintStave(StringBuilder sb, string title, Stave stave)
+	{
+		List<Stave.Slot> slots = Get<List<Stave.Slot>>(stave, "staveMeasures");
+		if (slots == null || !stave.gameObject.activeInHierarchy)
+			return;
+		sb.Append(title + ":");
+		for (int i = 0; i < slots.Count; i++)
+		{
+			sb.Append(i == 0 ? " " : " | ");
+			sb.Append(stave.IsMeasureClear(i) ? "-" : stave.GetMeasure(i).LookupValue("DisplayName"));
+			if (!stave.IsModifierClear(i))
+				sb.Append(" +" + stave.GetModifier(i).LookupValue("DisplayName"));
+		}
+		if (!stave.IsBarEffectClear())
+			sb.Append("  bar: " + stave.GetBarEffect().LookupValue("DisplayName"));
+		sb.AppendLine();
+	}
+}

@@ -1,0 +1,57 @@
+// The start's screen in the field: the party line, the player, the use prompt, the dialogue, the HUD and the
+// field's popups, the main menu's tabs, the shop, booster and treasure windows, the developer menu.
+using System.Text;
+using Field;
+using Field.UI;
+using TMPro;
+using UnityEngine;
+
+public static partial class ScreenPrinter
+{
+	static void PrintField(StringBuilder sb)
+	{
+		Core.Party party = CommonObjects.GetParty();
+		sb.Append("party:");
+		for (int i = 0; i < party.Chars.Count; i++)
+			sb.Append(i == party.ActiveIndex() ? " *" : " ").Append(party.Chars[i].name);
+		sb.AppendLine("  " + party.GetBandLevelString() + "  money " + party.money + "  play time " + CommonObjects.GetGlobal().playTimer.GetPlaytimeString(true));
+		GameObject player = GameObject.FindWithTag("Player");
+		if (player != null)
+			sb.AppendLine("player at " + player.transform.position.x + ", " + player.transform.position.y);
+		UsableEvents usable = player == null ? null : player.GetComponentInChildren<UsableEvents>(true);
+		if (usable != null && Shown(usable.selector))
+			sb.AppendLine("prompt: " + usable.selector.GetComponentInChildren<TextMeshProUGUI>(true).text);
+		FieldMain main = Object.FindObjectOfType<FieldMain>();
+		if (main == null)
+			return;
+		Window(sb, "hud", Object.FindObjectOfType<FieldVitalsUI>());
+		Window(sb, "ability", main.fieldAbilitiesUI);
+		Window(sb, "hot tip", main.hotTipsUI);
+		Window(sb, "fast travel", main.fastTravelUI);
+		PrintMainMenu(sb, main.mainMenuUI);
+		if (main.shopUI != null)
+			Window(sb, "shop", main.shopUI.shopWindow, main.shopUI);
+		if (main.boosterUI != null)
+			Window(sb, "booster", Get<GameObject>(main.boosterUI, "mainWindow"), main.boosterUI);
+		if (main.treasureUI != null)
+			Window(sb, "treasure", main.treasureUI.window, main.treasureUI);
+		if (Shown(CommonObjects.GetGlobalUI().moneyDisplay))
+			Window(sb, "money", CommonObjects.GetGlobalUI().moneyDisplay);
+		Window(sb, "dev menu", DevMenuScene.Root == null ? null : DevMenuScene.Root.Find("DevMenu"));
+	}
+
+	// The main menu: its root (party, stock, money, EXP, level, the tabs' buttons) and the open tab.
+	static void PrintMainMenu(StringBuilder sb, MainMenuUI menu)
+	{
+		if (menu == null)
+			return;
+		Window(sb, "main menu", Get<GameObject>(menu, "mainMenu"), menu);
+		Window(sb, "gear", Get<CanvasGroup>(menu.gear, "gearWindow"), menu.gear);
+		Window(sb, "merch", Get<GameObject>(menu.merch, "merchWindow"), menu.merch);
+		Window(sb, "gigs", Get<GameObject>(menu.gigs, "gigsWindow"), menu.gigs);
+		Window(sb, "hot tips", Get<GameObject>(menu.hotTips, "window"), menu.hotTips);
+		Window(sb, "config", menu.configMenu);
+		if (Shown(Get<GameObject>(menu, "quitConfirmContainer")))
+			sb.AppendLine("quit to title? " + Row(Get<GameObject>(menu, "quitButton")));
+	}
+}
