@@ -105,7 +105,7 @@ namespace UnityEngine.EventSystems
 			foreach (Selectable s in Receivers<Selectable>(es.selected))
 				s.Cancel();
 		}
-	
+
 		// Stand-in only: a mouse click on go, as the input module sends it: the press selects an interactable
 		// selectable, the click acts on it (value: where on a slider, which option of a dropdown).
 		public static void SendPointerClick(GameObject go, string value)

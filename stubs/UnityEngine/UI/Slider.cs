@@ -54,7 +54,7 @@ namespace UnityEngine.UI
 			else
 				base.Move(es, dir);
 		}
-	
+
 		// The pointer puts the handle at the value clicked.
 		internal override void Click(string input)
 		{
