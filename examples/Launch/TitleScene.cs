@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Global.UI;
 using Launch;
+using PixelCrushers.DialogueSystem;
 using TitleScreen;
 using TMPro;
 using UnityEngine;
@@ -42,7 +43,7 @@ public static class TitleScene
 		Button play = MakeButton("Play", RootMenu.transform, "Play", () => animator.SetTrigger("Play"));
 		Button options = MakeButton("Options", RootMenu.transform, "Options", () => animator.SetTrigger("Config"));
 		Button quit = MakeButton("Quit", RootMenu.transform, "Quit", quitter.QuitGame);
-		Chain(play, options, quit);
+		global::Build.Chain(false, play, options, quit);
 		GameObject version = global::Build.Object("Version", RootMenu.transform, typeof(TextMeshProUGUI), typeof(VersionNumberText));
 		Version = version.GetComponent<TextMeshProUGUI>();
 		global::Build.Set(version.GetComponent<VersionNumberText>(), "versionText", Version);
@@ -62,6 +63,10 @@ public static class TitleScene
 			}
 
 		Config = BuildConfig(go.transform, animator);
+		// The title's music, which the scene plays on the main music player as it starts.
+		GameObject music = CombatScene.Cutscene("TitleMusic", go.transform, "PlayMusic(MainMusicPlayer, TitleTheme)");
+		music.GetComponent<DialogueSystemTrigger>().trigger = DialogueSystemTriggerEvent.OnStart;
+		music.SetActive(true);
 
 		GameObject cutscene = global::Build.Object("LaunchCutscene", go.transform);
 		cutscene.AddComponent<LaunchCutscene>().title = ui;
@@ -80,7 +85,7 @@ public static class TitleScene
 			.State("PlayMenu", global::Build.Behaviour<TitleScreen.PlayMenu>, back)
 			.State("DeleteConfirm", back)
 			.State("Config", global::Build.Behaviour<TitleConfigMenu>, back)
-			.State("Rebinding")
+			.State("Rebinding", () => global::Build.Back(() => CommonObjects.GetGlobalUI().CloseBindingWindow()))
 			.State("Launch")
 			.Move("Root", "Play", "PlayMenu")
 			.Move("Root", "Config", "Config")
@@ -116,7 +121,7 @@ public static class TitleScene
 		GameObject confirm = global::Build.Object("DeleteConfirmation", go.transform);
 		Button no = MakeButton("No", confirm.transform, "No", tapes.Back);
 		Button yes = MakeButton("Yes", confirm.transform, "Yes", tapes.DeleteFile);
-		Chain(no, yes);
+		global::Build.Chain(false, no, yes);
 		global::Build.Set(tapes, "deleteConfirmation", confirm);
 		global::Build.Set(tapes, "deleteFirstOption", no.gameObject);
 		global::Build.Set(tapes, "udArrow", global::Build.Object("UDArrow", go.transform));
@@ -178,7 +183,7 @@ public static class TitleScene
 		Slider voice = MakeSelectable<Slider>("VoiceVolume", go.transform);
 		Button keyboard = MakeButton("Keyboard", go.transform, "Keyboard", config.ClickKeyboardRebind);
 		Button controller = MakeButton("Controller", go.transform, "Controller", config.ClickControllerRebind);
-		Chain(fullscreen, resolution, quality, vSync, music, sfx, voice, keyboard, controller);
+		global::Build.Chain(false, fullscreen, resolution, quality, vSync, music, sfx, voice, keyboard, controller);
 		fullscreen.onValueChanged.AddListener(config.EnableFullscreen);
 		resolution.onValueChanged.AddListener(config.ApplyResolution);
 		quality.onValueChanged.AddListener(config.ApplyQuality);
@@ -222,18 +227,6 @@ public static class TitleScene
 		Button b = MakeSelectable<Button>(name, parent, label);
 		b.onClick = global::Build.Event(onClick);
 		return b;
-	}
-
-	// Explicit up/down navigation through the list, as the scene sets it.
-	static void Chain(params Selectable[] list)
-	{
-		for (int i = 0; i < list.Length; i++)
-		{
-			Navigation nav = list[i].navigation;
-			nav.selectOnUp = i > 0 ? list[i - 1] : null;
-			nav.selectOnDown = i < list.Length - 1 ? list[i + 1] : null;
-			list[i].navigation = nav;
-		}
 	}
 
 	// The title menu shows: the root menu is up with a button selected.
@@ -291,7 +284,8 @@ public class SelectEvent : MonoBehaviour, ISelectHandler
 	}
 }
 
-// The launch cutscene (a timeline in the scene): once shown it plays, and its end calls TitleScreenUI.LoadGame.
+// The launch cutscene (a timeline in the scene): once shown it plays, fading out and stopping the play menu's tape
+// music, and its end calls TitleScreenUI.LoadGame.
 public class LaunchCutscene : MonoBehaviour
 {
 	public TitleScreenUI title;
@@ -304,6 +298,7 @@ public class LaunchCutscene : MonoBehaviour
 
 	IEnumerator Play()
 	{
+		CommonObjects.GetGlobal().titleMusicPlayer.FadeParameter("MusicVolume", -1f, 0f, length, "stop");
 		yield return new WaitForSeconds(length);
 		title.LoadGame();
 	}
