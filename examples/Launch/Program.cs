@@ -44,7 +44,11 @@ public static class Program
 			else if ((parts[0] == "hold" || parts[0] == "release") && parts.Length > 1)
 				player.SetButton(parts[1], parts[0] == "hold");
 			else if (parts[0] == "click" && parts.Length > 1 && (target = Find(parts[1])) != null)
+			{
 				CommonObjects.GetInputModule().Click(target.gameObject, parts.Length > 2 ? string.Join(" ", parts, 2, parts.Length - 2) : null);
+				if (!CommonObjects.GetInputModule().allowMouseInput)
+					note = "(mouse input is off)";
+			}
 			else if (parts[0] == "key" || parts[0] == "click")
 				note = "(no " + line.Trim() + ")";
 			else if (parts[0] != "wait")
