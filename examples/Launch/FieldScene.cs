@@ -47,7 +47,8 @@ public static class FieldScene
 		main.fastTravel = BuildFastTravel(mainObj.transform);
 		main.fastTravel.gameObject.SetActive(true);
 
-		GameObject root = B.Object("FieldRoot");
+		// The Field scene is one root, FieldMain (a breadcrumb load destroys it whole); combat hides the field root.
+		GameObject root = B.Object("FieldRoot", mainObj.transform);
 		main.fieldRoot = root.transform;
 		UIRoot = B.Object("FieldUI", root.transform, typeof(Canvas)).transform;
 		UIRoot.gameObject.SetActive(true);
@@ -57,7 +58,7 @@ public static class FieldScene
 		FieldPlayer player = main.player = BuildPlayer(main, root.transform);
 
 		// The camera stays on through combat (the Combat scene has none), so it is not under the field root.
-		GameObject rig = B.Object("CameraRig");
+		GameObject rig = B.Object("CameraRig", mainObj.transform);
 		GameObject cam = B.Object("Main Camera", rig.transform, typeof(Camera), typeof(SmoothCameraFollow2D), typeof(CameraShake));
 		cam.tag = "MainCamera";
 		main.cameraFollow = cam.GetComponent<SmoothCameraFollow2D>();
@@ -81,12 +82,12 @@ public static class FieldScene
 		B.Set(main.bridge, "player", player);
 		B.Set(main.bridge, "main", main);
 		B.Set(main.bridge, "combatCutscenesParent", cutscenes);
-		DevMenuScene.Build(root.transform);
-
 
 		mainObj.SetActive(true);
 		root.SetActive(true);
 		rig.SetActive(true);
+		// The developer menu works in combat too, so it is not under the field root either.
+		DevMenuScene.Build(mainObj.transform);
 	}
 
 	// A fast-travel spot for each map, with the warp that lands there; the warp cutscene plays "Warps/Warp".
@@ -104,7 +105,7 @@ public static class FieldScene
 			dest.screenshotFilename = map + ".png";
 			dest.warp = B.Add<MapWarp>(dest.gameObject);
 			dest.warp.destinationMap = map;
-			dest.warp.destinationObject = "FastTravelSpot";
+			dest.warp.destinationObject = map + "TravelSpot";
 			dest.warp.destinationArea = map;
 			dest.gameObject.SetActive(true);
 			list.Add(dest);
@@ -150,7 +151,7 @@ public static class FieldScene
 		{
 			GameObject item = B.Object("Destination", null, typeof(Button), typeof(FastTravelMenuItem));
 			FastTravelMenuItem menuItem = item.GetComponent<FastTravelMenuItem>();
-			B.Set(menuItem, "destName", B.Child<TextMeshProUGUI>("Name", item.transform));
+			B.Set(menuItem, "destName", B.Child<TextMeshProUGUI>("Label", item.transform));
 			menuItem.GetComponentInChildren<TextMeshProUGUI>(true).gameObject.SetActive(true);
 			item.GetComponent<Button>().onClick = new UnityEvent();
 			item.GetComponent<Button>().onClick.AddListener(menuItem.OnClick);

@@ -21,7 +21,7 @@ public static class MapScenes
 		GameObject root = B.Object(name);
 		root.tag = "MapRoot";
 		B.Child<AstarPath>("Navmesh", root.transform).gameObject.SetActive(true);
-		Point("FastTravelSpot", root.transform, 0, -3);
+		TravelSpot(name, root.transform, 0, -3);
 		Point(name == "Town" ? "Start" : "FromTown", root.transform, name == "Town" ? 0 : 5, 0);
 		Point("FromBeach", root.transform, -5, 0);
 		CelestialEnabler sky = B.Child<CelestialEnabler>("Sky", root.transform);
@@ -61,6 +61,20 @@ public static class MapScenes
 		go.transform.position = new Vector3(x, y, 0);
 		go.SetActive(true);
 		return go;
+	}
+
+	// The fast-travel spot (a usable): using it names this map's destination as the current one and opens the
+	// fast-travel screen until it closes.
+	static void TravelSpot(string map, Transform parent, float x, float y)
+	{
+		GameObject go = B.Object(map + "TravelSpot", parent, typeof(BoxCollider2D), typeof(Usable), typeof(DialogueSystemTrigger));
+		go.transform.position = new Vector3(x, y, 0);
+		go.GetComponent<BoxCollider2D>().isTrigger = true;
+		go.GetComponent<Usable>().overrideName = "Fast Travel";
+		DialogueSystemTrigger trigger = go.GetComponent<DialogueSystemTrigger>();
+		trigger.luaCode = "Variable[\"Common.CurrentFastTravel\"] = \"" + map + "Travel\"";
+		trigger.conversation = "Warps/FastTravel";
+		go.SetActive(true);
 	}
 
 	static GameObject Zone<T>(string name, Transform parent, float x, float y) where T : Component

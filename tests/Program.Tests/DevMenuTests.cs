@@ -124,6 +124,8 @@ public class DevMenuTests : GameTest
 		Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("Beach").isLoaded && TitleScene.FieldLoaded(), 1200));
 		Assert.True(DialogueLua.GetVariable("HotTips.SeenJam").AsBool);
 		Assert.Equal(GameObject.Find("FromTown").transform.position, CommonObjects.GetFieldPlayer().transform.position);
+		Assert.Single(Object.FindObjectsOfType<Field.FieldPlayer>());
+		Assert.Single(Object.FindObjectsOfType<global::DevMenu.DevMenu>());
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -138,11 +140,11 @@ public class DevMenuTests : GameTest
 		int beach = areas.options.FindIndex(o => o.text == "Beach");
 		Assert.True(beach >= 0);
 		areas.value = beach;
-		exits.value = exits.options.FindIndex(o => o.text == "FromTown");
-		Assert.Equal("FromTown", exits.captionText.text);
+		exits.value = exits.options.FindIndex(o => o.text == "BeachTravelSpot");
+		Assert.Equal("BeachTravelSpot", exits.captionText.text);
 		Click("QuickWarps/Warp");
 		Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("Beach").isLoaded && !DialogueManager.isConversationActive, 1200));
-		Assert.Equal(GameObject.Find("FromTown").transform.position, CommonObjects.GetFieldPlayer().transform.position);
+		Assert.Equal(GameObject.Find("BeachTravelSpot").transform.position, CommonObjects.GetFieldPlayer().transform.position);
 
 		Transform faye = CommonObjects.GetParty().allChars[0].transform;
 		DialogueManager.instance.StartConversation("Roadie Cutscene", faye, faye);
@@ -164,6 +166,8 @@ public class DevMenuTests : GameTest
 		Assert.Equal(35, DialogueManager.MasterDatabase.GetItem("[Enemy] Python").LookupInt("Speed"));
 		Assert.True(Engine.RunUntil(() => CommonObjects.CombatMainExists() && CommonObjects.GetCombatMain().targeting.GetEnemies().Count > 0, 1200));
 
+		GameObject menu = DevMenuScene.Root.Find("DevMenu").gameObject;
+		Assert.True(menu.activeInHierarchy);
 		Click("Values/FallenOneEnemy");
 		Assert.All(CommonObjects.GetCombatMain().targeting.GetEnemies(), e => Assert.Equal(1f, e.CombatantRef.CurrentLife));
 		Click("Values/HundredPercentBeatDrop");
@@ -175,6 +179,9 @@ public class DevMenuTests : GameTest
 		Assert.NotEmpty(Galaxy.Api.GalaxyInstance.Achievements);
 		Click("LaunchCombat/ResetAchievements");
 		Assert.Empty(Galaxy.Api.GalaxyInstance.Achievements);
+		Input.PressKey(KeyCode.BackQuote);
+		Engine.RunFrames(2);
+		Assert.False(menu.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 }

@@ -298,18 +298,26 @@ public class FieldTests : GameTest
 		ToTown();
 		string assets = Path.Combine(saveDir, "StreamingAssets");
 		Directory.CreateDirectory(Path.Combine(assets, "FastTravel"));
-		File.WriteAllBytes(Path.Combine(assets, "FastTravel", "Beach.png"), new byte[0]);
+		foreach (string map in new[] { "Town", "Beach" })
+			File.WriteAllBytes(Path.Combine(assets, "FastTravel", map + ".png"), new byte[0]);
 		Application.SetStreamingAssetsPath(assets);
-		main.ShowFastTravel();
-		Engine.RunFrames(70);
-		var items = main.fastTravelUI.GetComponentsInChildren<Field.UI.FastTravelMenuItem>();
-		Assert.Single(items);
-		Assert.Equal("Beach", items[0].GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
-		Assert.Same(items[0].gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
-		UnityEngine.EventSystems.EventSystem.SendSubmit();
-		Assert.True(Engine.RunUntil(() => Loaded("Beach") && !Loaded("Town") && !DialogueManager.isConversationActive, 600));
-		Assert.False(main.fastTravelUI.gameObject.activeSelf);
-		Assert.Equal(new Vector3(0, -3, 0), player.transform.position);
+		Stand(0, -2);
+		foreach (string to in new[] { "Beach", "Town" })
+		{
+			// The spot's use opens the screen from this map; its list holds the other map, which the submit warps to.
+			Input.Press("Interact");
+			Engine.RunFrames(70);
+			Assert.False(player.Control.enabled);
+			var items = main.fastTravelUI.GetComponentsInChildren<Field.UI.FastTravelMenuItem>();
+			Assert.Single(items);
+			Assert.Equal(to, items[0].GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+			Assert.Same(items[0].gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+			UnityEngine.EventSystems.EventSystem.SendSubmit();
+			Assert.True(Engine.RunUntil(() => Loaded(to) && SceneManager.sceneCount == 3 && !DialogueManager.isConversationActive, 600));
+			Assert.False(main.fastTravelUI.gameObject.activeSelf);
+			Assert.Equal(new Vector3(0, -3, 0), player.transform.position);
+			Assert.True(player.Control.enabled);
+		}
 		Assert.Empty(Engine.Errors);
 	}
 
