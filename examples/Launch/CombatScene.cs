@@ -506,7 +506,8 @@ public static class CombatScene
 }
 
 // Plays an animation clip's events as Unity does: when the Animator enters a state, the named methods are sent to
-// the object's components (the clip's AnimationEvents). events holds state, method, state, method, ...
+// the object's components (the clip's AnimationEvents). events holds state, method, state, method, ... (a method
+// written "Method:arg" takes the event's string argument).
 public class ClipEvents : MonoBehaviour
 {
 	public string[] events = new string[0];
@@ -524,12 +525,14 @@ public class ClipEvents : MonoBehaviour
 		for (int i = 0; i < events.Length; i += 2)
 		{
 			bool inState = animator.GetCurrentAnimatorStateInfo(0).IsName(events[i]);
+			string[] call = events[i + 1].Split(':');
+			Type[] parameters = call.Length > 1 ? new[] { typeof(string) } : Type.EmptyTypes;
 			if (inState && !entered[i / 2])
 				foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
 				{
-					MethodInfo m = mb.GetType().GetMethod(events[i + 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+					MethodInfo m = mb.GetType().GetMethod(call[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, parameters, null);
 					if (m != null)
-						m.Invoke(mb, null);
+						m.Invoke(mb, call.Length > 1 ? new object[] { call[1] } : null);
 				}
 			entered[i / 2] = inState;
 		}

@@ -49,9 +49,10 @@ public static class FieldScene
 
 		GameObject root = B.Object("FieldRoot");
 		main.fieldRoot = root.transform;
-		UIRoot = B.Object("FieldUI", root.transform, typeof(Canvas)).transform;
+		UIRoot = B.Object("FieldUI", root.transform, typeof(Canvas), typeof(CanvasGroup)).transform;
 		UIRoot.gameObject.SetActive(true);
 		BuildUI(main);
+		BuildCutsceneParts(mainObj.transform);
 		mainObj.SetActive(true);
 		FieldMenus.Build(main, UIRoot);
 		FieldPlayer player = main.player = BuildPlayer(main, root.transform);
@@ -159,6 +160,25 @@ public static class FieldScene
 		B.Set(skip, "skipContainer", B.Child<Animator>("SkipContainer", skip.transform));
 		B.Set(skip, "cantSkipContainer", B.Child<Animator>("CantSkipContainer", skip.transform));
 		skip.gameObject.SetActive(true);
+	}
+
+	// What the field's cutscenes use: the full-screen fade image, the indoor music player (MusicRadius fades it in), and
+	// the "Sparkle" effect prefab (its clip's animation event plays a sound).
+	static void BuildCutsceneParts(Transform main)
+	{
+		Image fade = B.Child<Image>("ScreenFade", UIRoot);
+		fade.color = new Color(0, 0, 0, 0);
+		fade.gameObject.SetActive(true);
+		B.Child<Audio.MusicPlayer>("IndoorMusicPlayer", main).gameObject.SetActive(true);
+		UnityEngine.AddressableAssets.Addressables.RegisterPrefab("Sparkle", () =>
+		{
+			GameObject go = B.Object("Sparkle", null, typeof(Animator), typeof(EffectAnimation), typeof(AnimationEvents), typeof(ClipEvents));
+			go.GetComponent<ClipEvents>().events = new[] { "Play", "PlayFMOD:Select" };
+			// The placeholder clip has no length: the effect is held 0.1 s past it, as long as the clip would play.
+			go.GetComponent<EffectAnimation>().leadupTime = -0.1f;
+			go.SetActive(true);
+			return go;
+		});
 	}
 
 	static FieldPlayer BuildPlayer(FieldMain main, Transform parent)

@@ -84,8 +84,9 @@ public static class GlobalScene
 	// The Dialogue Manager with database.json and every database.*.json merged in; woken first.
 	static void BuildDialogueManager()
 	{
-		GameObject go = global::Build.Object("Dialogue Manager", null, typeof(DialogueSystemController));
+		GameObject go = global::Build.Object("Dialogue Manager", null, typeof(DialogueSystemController), typeof(DialogueResponses), typeof(ResponseMenuInputDelay));
 		go.GetComponent<DialogueSystemController>().initialDatabase = LoadDatabase();
+		go.GetComponent<ResponseMenuInputDelay>().delayInputSeconds = 0.25f;
 		go.SetActive(true);
 	}
 

@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using Field;
 using Field.AI;
+using Audio;
 using Global;
 using Pathfinding;
 using Pixelplacement;
@@ -52,7 +53,91 @@ public static class MapScenes
 		{
 			Warp("ToTown", root.transform, 8, 0, "Town", "FromBeach");
 		}
+		Cutscenes(root.transform, name);
 		root.SetActive(true);
+	}
+
+	// The objects the map's conversations and cutscenes use. Town: the roadie (Roadie Intro: items, gig popup, hot tip,
+	// slow motion), a door to kick (door stats), a lamp, the Beach Trip zone on the way to the beach warp (with the spot
+	// the band walks to and Bob's stroll), and the radio in the house (indoor music; it shows the kitchen). Beach: the
+	// stage (Stage Fright) with its curtain.
+	static void Cutscenes(Transform root, string map)
+	{
+		if (map == "Beach")
+		{
+			Usable(Point("Stage", root, 2, 0), "Stage", "Beach/Stage");
+			SpriteGroup curtain = B.Child<SpriteGroup>("StageCurtain", root);
+			curtain.transform.position = new Vector3(2, 1, 0);
+			FieldScene.Sprite("Curtain", curtain.transform);
+			curtain.gameObject.SetActive(true);
+			return;
+		}
+		Npc("Roadie", root, 4, -2, "Roadie Intro");
+		Usable(Point("ShedDoor", root, -4, -2), "Door", "Town/Door").luaCode = "Variable[\"Door.KickTotal\"] = Variable[\"Door.KickTotal\"] + 1";
+		Lamp(root, -2, 2);
+
+		GameObject zone = Point("BeachTrip", root, -6.5f, 0);
+		BoxCollider2D box = B.Add<BoxCollider2D>(zone);
+		box.isTrigger = true;
+		box.size = new Vector2(1, 4);
+		B.Add<DialogueSystemTrigger>(zone).conversation = "Cutscenes/Beach Trip";
+		B.Add<TriggerOnEnter>(zone).acceptedTag = "Player";
+		Point("BeachTripSpot", root, -6.5f, 1.5f);
+		Spline stroll = B.Child<Spline>("BobStroll", root);
+		Point("From", stroll.transform, 3, 0).AddComponent<SplineAnchor>();
+		Point("To", stroll.transform, -4, 1).AddComponent<SplineAnchor>();
+		stroll.gameObject.SetActive(true);
+
+		Transform house = root.Find("House");
+		GameObject radio = Point("Radio", house, -1, -12);
+		radio.SetActive(false);
+		CircleCollider2D area = B.Add<CircleCollider2D>(radio);
+		area.isTrigger = true;
+		area.radius = 2f;
+		MusicRadius music = B.Add<MusicRadius>(radio);
+		B.Set(music, "self", area);
+		B.Set(music, "fmodEvent", "BlankTape");
+		B.Set(music, "innerRadius", 0.5f);
+		Usable(Point("RadioSet", radio.transform, -1, -12), "Radio", "House/Radio");
+		radio.SetActive(true);
+		Point("KitchenSpot", house, 5, -13);
+	}
+
+	// A usable object (a trigger box the player's selector picks up) whose use starts the conversation.
+	static DialogueSystemTrigger Usable(GameObject go, string label, string conversation)
+	{
+		BoxCollider2D box = B.Add<BoxCollider2D>(go);
+		box.isTrigger = true;
+		B.Add<Usable>(go).overrideName = label;
+		DialogueSystemTrigger trigger = B.Add<DialogueSystemTrigger>(go);
+		trigger.conversation = conversation;
+		return trigger;
+	}
+
+	// A street lamp: its sorting order follows its height, its animation starts at a random offset and speed, its clip's
+	// event picks a random variant, and one of its two looks is lit at random.
+	static void Lamp(Transform parent, float x, float y)
+	{
+		GameObject lamp = B.Object("Lamp", parent, typeof(SpriteRenderer), typeof(GraphicalPriority), typeof(Animator), typeof(AnimatorFloatSetter),
+			typeof(AnimatorIntSetter), typeof(RandomActivator), typeof(ClipEvents));
+		lamp.transform.position = new Vector3(x, y, 0);
+		B.Set(lamp.GetComponent<AnimatorFloatSetter>(), "paramSets", new List<AnimatorFloatSetter.Set>
+		{
+			new AnimatorFloatSetter.Set { settings = AnimatorFloatSetter.Settings.OnAwake, parameterName = "Offset", min = 0f, max = 1f },
+			new AnimatorFloatSetter.Set { settings = AnimatorFloatSetter.Settings.OnEnable, parameterName = "Speed", min = 0.8f, max = 1.2f }
+		});
+		AnimatorIntSetter variant = lamp.GetComponent<AnimatorIntSetter>();
+		variant.parameterName = "Variant";
+		variant.min = 1;
+		variant.max = 4;
+		lamp.GetComponent<RandomActivator>().activateObjects = new List<RandomActivator.ActivateObject>
+		{
+			new RandomActivator.ActivateObject { obj = B.Object("Lit", lamp.transform) },
+			new RandomActivator.ActivateObject { obj = B.Object("Flickering", lamp.transform) }
+		};
+		lamp.AddComponent<AnimatorStates>().State("Glow");
+		lamp.GetComponent<ClipEvents>().events = new[] { "Glow", "SetParametersRandom" };
+		lamp.SetActive(true);
 	}
 
 	static GameObject Point(string name, Transform parent, float x, float y)

@@ -76,18 +76,8 @@ public class AudioTests : GameTest
 		StartNewGameToField();
 		CommonObjects.GetGlobal().mainMusicPlayer.Play("TitleTheme", true);
 		RuntimeManager.InstanceRecord outer = Last("event:/Music/TitleTheme");
-		GameObject indoor = Build.Object("IndoorMusicPlayer", null, typeof(MusicPlayer));
-		indoor.SetActive(true);
-		Vector3 player = CommonObjects.GetFieldPlayer().indoorCollider.transform.position;
-		GameObject radio = Build.Object("Radio", null, typeof(CircleCollider2D), typeof(MusicRadius));
-		radio.transform.position = player + new Vector3(6, 0, 0);
-		CircleCollider2D circle = radio.GetComponent<CircleCollider2D>();
-		circle.isTrigger = true;
-		circle.radius = 10;
-		Build.Set(radio.GetComponent<MusicRadius>(), "self", circle);
-		Build.Set(radio.GetComponent<MusicRadius>(), "fmodEvent", "BlankTape");
-		Build.Set(radio.GetComponent<MusicRadius>(), "innerRadius", 2f);
-		radio.SetActive(true);
+		Transform player = CommonObjects.GetFieldPlayer().transform;
+		player.position = GameObject.Find("Radio").transform.position + new Vector3(1.25f, 0, 0);
 		Engine.RunFrames(5);
 
 		RuntimeManager.InstanceRecord inner = Last("event:/Music/BlankTape");
@@ -95,7 +85,7 @@ public class AudioTests : GameTest
 		Assert.Equal(0.5f, outer.Parameters["MusicVolume"], 3);
 		Assert.Equal(0.5f, inner.Parameters["MusicVolume"], 3);
 
-		radio.transform.position = player + new Vector3(100, 0, 0);
+		player.position = new Vector3(0, 0, 0);
 		Engine.RunFrames(5);
 		Assert.Equal(PLAYBACK_STATE.STOPPED, inner.State);
 		Assert.Equal(1f, outer.Parameters["MusicVolume"]);
@@ -145,15 +135,16 @@ public class AudioTests : GameTest
 	[Fact]
 	public void StatsAndAchievementsReachTheStore()
 	{
-		BootToTitle();
+		StartNewGameToField();
 		Gamestore.GamestoreManager store = CommonObjects.GetGlobal().gamestoreManager;
 		Assert.True(Build.Get<bool>(Build.Get<object>(store.ActiveGamestore, "achievementRetrieveListener"), "retrieved"));
 		DialogueLua.SetVariable("Door.KickTotal", 80);
 		store.SubmitDoorStats();
 		Assert.Equal(80, GalaxyInstance.StatValues["STAT_DOORS"]);
 		Assert.DoesNotContain("ACH_DOORS", GalaxyInstance.Achievements);
-		DialogueLua.SetVariable("Door.KickTotal", 81);
-		store.SubmitDoorStats();
+		GameObject.Find("ShedDoor").GetComponent<DialogueSystemTrigger>().OnUse(CommonObjects.GetFieldPlayer().transform);
+		Engine.RunFrames(2);
+		Assert.Equal(81, GalaxyInstance.StatValues["STAT_DOORS"]);
 		Assert.Contains("ACH_DOORS", GalaxyInstance.Achievements);
 
 		store.SubmitGigStats();

@@ -254,13 +254,13 @@ public class FieldTests : GameTest
 	public void HoldingSkipInAWarpCutsceneWarpsPastIt()
 	{
 		ToTown();
-		DialogueManager.StartConversation("Cutscenes/Beach Trip");
-		Engine.RunFrames(2);
+		Stand(-6.5f, 0);
+		Assert.Equal("Cutscenes/Beach Trip", DialogueManager.LastConversationStarted);
 		Input.SetButton("Skip", true);
 		Assert.True(Engine.RunUntil(() => DialogueManager.LastConversationStarted == "Warps/SkipWarp", 600));
 		Input.SetButton("Skip", false);
 		Assert.True(Engine.RunUntil(() => Loaded("Beach") && !Loaded("Town") && !DialogueManager.isConversationActive, 600));
-		Assert.Equal(2, DialogueLua.GetVariable("BeachTrip.Line").AsInt);
+		Assert.Equal(4, DialogueLua.GetVariable("BeachTrip.Line").AsInt);
 		Assert.Equal(new Vector3(5, 0, 0), player.transform.position);
 		Assert.Equal("Beach@FromTown", DialogueLua.GetVariable("Common.LastWarpDestination").AsString);
 		Assert.False(DialogueLua.GetVariable("Common.SkippingCutscene").AsBool);

@@ -290,14 +290,23 @@ public class MenuTests : GameTest
 	public void HoldingSkipFastForwardsTheCutscene()
 	{
 		StartNewGameToField();
-		DialogueManager.StartConversation("Cutscenes/Stage Fright");
-		Engine.RunFrames(2);
+		FieldPlayer player = CommonObjects.GetFieldPlayer();
+		GameObject.Find("ToBeach").GetComponent<DialogueSystemTrigger>().Fire(player.transform);
+		Assert.True(Engine.RunUntil(() => GameObject.Find("Stage") != null && !DialogueManager.isConversationActive, 1200));
+		GameObject.Find("Stage").GetComponent<DialogueSystemTrigger>().OnUse(player.transform);
+		Engine.RunFrames(90);
+		Press("Submit");
+		Assert.Equal("I can't go on!", DialogueManager.CurrentConversationState.subtitle.formattedText.text);
+		Assert.Equal("Cutscenes/Stage Fright", DialogueManager.LastConversationStarted);
 		ReInput.players.GetPlayer(0).SetButton("Skip", true);
 		Engine.RunUntil(() => !DialogueManager.isConversationActive, 120);
 		ReInput.players.GetPlayer(0).SetButton("Skip", false);
 		Engine.RunFrames(3);
 		Assert.False(DialogueManager.isConversationActive);
-		Assert.Equal(2, DialogueLua.GetVariable("StageFright.Line").AsInt);
+		Assert.Equal(4, DialogueLua.GetVariable("StageFright.Line").AsInt);
+		Assert.Contains("ACH_ENCORE", Galaxy.Api.GalaxyInstance.Achievements);
+		Assert.Equal(1f, GameObject.Find("FieldUI").GetComponent<CanvasGroup>().alpha);
+		Assert.True(player.Control.enabled);
 		Assert.False(DialogueLua.GetVariable("Common.SkippingCutscene").AsBool);
 		Assert.Empty(Engine.Errors);
 	}

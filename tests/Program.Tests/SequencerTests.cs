@@ -23,6 +23,21 @@ public class SequencerTests : GameTest
 		Assert.True(Engine.RunUntil(() => seq == null || !seq.IsPlaying, 1200), "the sequence did not end: " + sequence + " " + string.Join("; ", Engine.Errors));
 	}
 
+	// The response buttons the start's dialogue UI shows.
+	static int Responses()
+	{
+		Transform menu = DialogueManager.displaySettings.dialogueUI.transform.Find("ResponseMenu");
+		return menu == null ? 0 : menu.childCount;
+	}
+
+	// Moves down to the nth response (from 1) and submits it.
+	static void Pick(int n)
+	{
+		for (int i = 1; i < n; i++)
+			Press("UIVertical", -1);
+		Press("Submit");
+	}
+
 	static Transform Find(string path)
 	{
 		string[] names = path.Split('/');
@@ -95,17 +110,20 @@ public class SequencerTests : GameTest
 	[Fact]
 	public void VariableCommandsSetLuaFromItemsObjectsAndConversations()
 	{
-		BootToTitle();
+		StartNewGameToField();
 		Run("SetLastConversationID(72057594037932944)");
 		Assert.Equal("Roadie Intro", DialogueManager.LastConversationStarted);
 
-		Transform faye = CommonObjects.GetParty().allChars[0].transform;
-		DialogueManager.instance.StartConversation("Roadie Intro", faye, faye);
-		Assert.True(Engine.RunUntil(() => !DialogueManager.isConversationActive, 600));
+		Find("Roadie").GetComponent<DialogueSystemTrigger>().OnUse(CommonObjects.GetFieldPlayer().transform);
+		Assert.True(Engine.RunUntil(() => Responses() == 5, 600));
 		Assert.Equal(7, DialogueLua.GetVariable("Seq.Volume").AsInt);
 		Assert.True(DialogueLua.GetVariable("Seq.Encore").AsBool);
 		Assert.Equal("Basement", DialogueLua.GetVariable("Seq.Venue").AsString);
-		Assert.Equal("Faye", DialogueLua.GetVariable("Seq.Subject").AsString);
+		Assert.Equal("Roadie", DialogueLua.GetVariable("Seq.Subject").AsString);
+		Engine.RunFrames(20);
+		Pick(2);
+		Assert.Equal("Lost Cat", Build.Get<TMPro.TextMeshProUGUI>(Find("GigNotification").GetComponent<Field.UI.GigNotification>(), "gigTitle").text);
+		Assert.True(Engine.RunUntil(() => !DialogueManager.isConversationActive, 600));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -225,7 +243,7 @@ public class SequencerTests : GameTest
 		Run("SetSpriteAlpha(Exterior/Wall, 0.5)");
 		Assert.Equal(0.5f, wall.color.a);
 
-		CanvasGroup group = Find("FieldUI").gameObject.AddComponent<CanvasGroup>();
+		CanvasGroup group = Find("FieldUI").GetComponent<CanvasGroup>();
 		Run("SetCanvasGroupAlpha(FieldUI, 0.3)");
 		Assert.Equal(0.3f, group.alpha);
 		Assert.Empty(Engine.Errors);
@@ -236,10 +254,12 @@ public class SequencerTests : GameTest
 	{
 		StartNewGameToField();
 		Transform bob = Find("Bob");
-		AnimationEvents events = Find("BobSprite").gameObject.AddComponent<AnimationEvents>();
 		int played = RuntimeManager.OneShots.Count;
-		Build.Call(events, "PlayFMOD", "Select");
+		DialogueManager.PlaySequence("PlayEffectAnim(Sparkle, Bob)");
+		Engine.RunFrames(2);
+		Assert.Equal("event:/UI/Select", RuntimeManager.OneShots[played].Path);
 		Assert.Equal(bob.position, RuntimeManager.OneShots[played].Position);
+		AnimationEvents events = Build.Get<GameObject>(CommonObjects.GetGlobalUI(), "currentEffectAnim").GetComponent<AnimationEvents>();
 		Build.Call(events, "PlayBeatFMOD");
 		Build.Call(events, "DamageNumbers");
 		Build.Call(events, "PlaySequence", "SetVariable(Seq.Anim, true)");
@@ -249,44 +269,24 @@ public class SequencerTests : GameTest
 		Build.Call(events, "PlayFMOD", "Select");
 		Assert.Equal(played + 1, RuntimeManager.OneShots.Count);
 
-		GameObject lamp = Build.Object("Lamp", bob, typeof(SpriteRenderer), typeof(GraphicalPriority), typeof(AnimatorFloatSetter), typeof(AnimatorIntSetter), typeof(RandomActivator));
-		lamp.transform.position = new Vector3(0, 1.234f, 0);
-		Build.Set(lamp.GetComponent<AnimatorFloatSetter>(), "paramSets", new List<AnimatorFloatSetter.Set>
-		{
-			new AnimatorFloatSetter.Set { settings = AnimatorFloatSetter.Settings.OnAwake, parameterName = "Offset", min = 0.2f, max = 0.4f },
-			new AnimatorFloatSetter.Set { settings = AnimatorFloatSetter.Settings.OnEnable, parameterName = "Speed", min = 1f, max = 2f }
-		});
-		AnimatorIntSetter ints = lamp.GetComponent<AnimatorIntSetter>();
-		ints.parameterName = "Variant";
-		ints.min = 2;
-		ints.max = 3;
-		GameObject off = Build.Object("Off", lamp.transform);
-		GameObject on = Build.Object("On", lamp.transform);
-		lamp.GetComponent<RandomActivator>().activateObjects = new List<RandomActivator.ActivateObject>
-		{
-			new RandomActivator.ActivateObject { obj = off, weight = 0 },
-			new RandomActivator.ActivateObject { obj = on, weight = 1 }
-		};
-		lamp.SetActive(true);
+		GameObject lamp = Find("Lamp").gameObject;
 		Animator animator = lamp.GetComponent<Animator>();
-		Assert.Equal(-123, lamp.GetComponent<SpriteRenderer>().sortingOrder);
-		Assert.InRange(animator.GetFloat("Offset"), 0.2f, 0.4f);
-		Assert.InRange(animator.GetFloat("Speed"), 1f, 2f);
-		Build.Call(ints, "SetParametersRandom");
-		Assert.Equal(2, animator.GetInteger("Variant"));
+		Assert.Equal(-200, lamp.GetComponent<SpriteRenderer>().sortingOrder);
+		Assert.InRange(animator.GetFloat("Offset"), 0f, 1f);
+		Assert.InRange(animator.GetFloat("Speed"), 0.8f, 1.2f);
+		Assert.True(Engine.RunUntil(() => animator.GetInteger("Variant") != 0, 600));
 		lamp.transform.position = new Vector3(0, 0.5f, 0);
 		Engine.RunFrames(1);
 		Assert.Equal(-50, lamp.GetComponent<SpriteRenderer>().sortingOrder);
-		Assert.True(on.activeSelf && !off.activeSelf);
+		Assert.NotEqual(Find("Lamp/Lit").gameObject.activeSelf, Find("Lamp/Flickering").gameObject.activeSelf);
 
 		UnityEngine.EventSystems.EventSystem ui = UnityEngine.EventSystems.EventSystem.current;
-		DialogueManager.instance.gameObject.AddComponent<ResponseMenuInputDelay>().delayInputSeconds = 0.5f;
 		DialogueManager.instance.StartConversation("Roadie Choice", CommonObjects.GetFieldPlayer().transform, bob);
 		Engine.RunFrames(2);
 		Assert.False(ui.enabled);
-		Engine.RunFrames(40);
+		Engine.RunFrames(20);
 		Assert.True(ui.enabled);
-		DialogueManager.ConversationController.SelectResponse(DialogueManager.CurrentConversationState.pcResponses[1]);
+		Pick(2);
 		Assert.True(Engine.RunUntil(() => !DialogueManager.isConversationActive, 120));
 		Assert.Equal("tune", DialogueLua.GetVariable("Seq.Choice").AsString);
 		Assert.Empty(Engine.Errors);
@@ -326,7 +326,6 @@ public class SequencerTests : GameTest
 		Run("ShowMeTheMoney(false)");
 		Assert.False(CommonObjects.GetGlobalUI().moneyDisplay.gameObject.activeSelf);
 
-		Addressables.RegisterPrefab("Sparkle", () => Build.Object("Sparkle", null, typeof(Animator), typeof(EffectAnimation)));
 		Transform bob = Find("Bob");
 		Sequencer seq = DialogueManager.PlaySequence("PlayEffectAnim(Sparkle, Bob)");
 		Engine.RunFrames(2);
