@@ -56,6 +56,8 @@ public static class FieldScene
 		BuildCutsceneParts(mainObj.transform);
 		mainObj.SetActive(true);
 		FieldMenus.Build(main, UIRoot);
+		// The treasure window also shows the beats that combat drops, so it is not under the field root either.
+		main.treasureUI.transform.SetParent(mainObj.transform, false);
 		FieldPlayer player = main.player = BuildPlayer(main, root.transform);
 
 		// The camera stays on through combat (the Combat scene has none), so it is not under the field root.

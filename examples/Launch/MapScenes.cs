@@ -306,9 +306,9 @@ public static class MapScenes
 		Usable(Point("Tape Deck", parent, -3, -6), "Tape Deck", "Town/Tape Deck");
 		Usable(Point("Chest", parent, 9, -6), "Chest", "Town/Beat Chest");
 		Usable(Point("Tip Jar", parent, 12, -6), "Tip Jar", "Town/Tip Jar");
-		foreach ((string name, float x, string troop) in new[] { ("Shrubs", 4f, CombatScene.ShrubTroop), ("BigPython", -4f, CombatScene.BigPythonTroop) })
+		foreach ((string name, float x, string troop) in new[] { ("Shrubs", 6f, CombatScene.ShrubTroop), ("BigPython", -6f, CombatScene.BigPythonTroop) })
 		{
-			FieldEnemy enemy = Enemy(name, parent, x, -16, "[Enemy] Slime", typeof(NoIdleMovement), typeof(ChaseNoPathReactive), typeof(ReturnToPatrolArea));
+			FieldEnemy enemy = Enemy(name, parent, x, -18, "[Enemy] Slime", typeof(NoIdleMovement), typeof(ChaseNoPathReactive), typeof(ReturnToPatrolArea));
 			enemy.GetComponentInChildren<FieldEnemyEncounter>(true).troopData.troopData[0].troopAddr = new AssetReferenceGameObject(troop);
 		}
 	}

@@ -186,6 +186,13 @@ public class CombatTests : GameTest
 		Assert.Equal("24", Build.Get<TMPro.TextMeshProUGUI>(main.ui.victoryWindow, "victoryEXP").text);
 		Assert.Equal("$14", Build.Get<TMPro.TextMeshProUGUI>(main.ui.victoryWindow, "victoryGold").text);
 		Assert.Equal(new[] { "[Beat] Venom Tune" }, Build.Get<List<Item>>(main, "beats").Select(b => b.Name));
+		// Continue shows the dropped beat in the treasure window, over the hidden field.
+		Engine.RunFrames(30);
+		Press("Submit");
+		Field.TreasureUI treasure = CommonObjects.GetTreasureUI();
+		Assert.True(treasure.window.activeInHierarchy);
+		Assert.Equal("Venom Tune", treasure.itemWindow.gearName.text);
+		Assert.True(CommonObjects.GetInventory().HasItem("[Beat] Venom Tune"));
 		Assert.Empty(Engine.Errors);
 	}
 
