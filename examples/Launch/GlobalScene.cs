@@ -239,7 +239,7 @@ public static class GlobalScene
 			db.soundEvents[nick] = "event:/UI/" + nick;
 		foreach (string nick in new[] { "BlankTape", "TitleTheme" })
 			db.soundEvents[nick] = "event:/Music/" + nick;
-		foreach (string nick in new[] { "MadDash", "Slink", "SlinkFail", "Aggro" })
+		foreach (string nick in new[] { "MadDash", "Slink", "SlinkFail", "Aggro", "SnowRoll" })
 			db.soundEvents[nick] = "event:/Field/" + nick;
 		return db;
 	}

@@ -272,20 +272,22 @@ public static class MapScenes
 		return room;
 	}
 
-	// The snowman game: a field where two snowballs spawn (they roll when pushed and grow), and the shelter they
-	// melt in.
+	// The snowman game: two snowballs, each spawning in a field of its own (the second up and to the right of the
+	// first); they roll when pushed and grow, a big one rolled into the other makes a snowman (its conversation tells
+	// the score); and the shelter they melt in.
 	static void Snowfield(Transform parent, float x, float y)
 	{
-		RandomPositionSpawner spawner = Point("Snowfield", parent, x, y).AddComponent<RandomPositionSpawner>();
-		spawner.gameObject.SetActive(false);
-		CircleCollider2D area = Point("Area", spawner.transform, x, y).AddComponent<CircleCollider2D>();
-		area.isTrigger = true;
-		spawner.gameObject.SetActive(true);
 		Zone<SpecialIndoorEntrance>("Shelter", parent, x, y - 6);
 		for (int i = 1; i <= 2; i++)
 		{
+			RandomPositionSpawner spawner = Point("Snowfield" + i, parent, x, y).AddComponent<RandomPositionSpawner>();
+			spawner.gameObject.SetActive(false);
+			CircleCollider2D area = Point("Area", spawner.transform, x + 2 * (i - 1), y + 2 * (i - 1)).AddComponent<CircleCollider2D>();
+			area.isTrigger = true;
+			spawner.gameObject.SetActive(true);
 			GameObject go = B.Object("Snowball" + i, parent, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(UnityEngine.Rendering.SortingGroup), typeof(Snowball));
 			Snowball ball = go.GetComponent<Snowball>();
+			go.GetComponent<Rigidbody2D>().drag = 4f;
 			go.GetComponent<UnityEngine.Rendering.SortingGroup>().enabled = false;
 			SpriteRenderer sprite = FieldScene.Sprite("Ball", go.transform);
 			B.Set(ball, "spawnChance", 1f);
@@ -301,7 +303,10 @@ public static class MapScenes
 			Point("To", spline.transform, 0, 1).AddComponent<SplineAnchor>();
 			spline.gameObject.SetActive(true);
 			B.Set(ball, "spline", spline);
-			B.Set(ball, "formingConversation", B.Object("Forming", go.transform));
+			DialogueSystemTrigger forming = B.Child<DialogueSystemTrigger>("Forming", go.transform);
+			forming.trigger = DialogueSystemTriggerEvent.OnEnable;
+			forming.conversation = "Town/Snowman";
+			B.Set(ball, "formingConversation", forming.gameObject);
 			B.Set(ball, "usable", B.Object("Usable", go.transform));
 			B.Set(ball, "randSpawner", spawner);
 			B.Set(ball, "sortingGroup", go.GetComponent<UnityEngine.Rendering.SortingGroup>());

@@ -370,10 +370,14 @@ public class FieldTests : GameTest
 		small.localScale = new Vector3(3, 3, 1);
 		big.position = new Vector3(26, -13, 0);
 		big.localScale = new Vector3(5, 5, 1);
-		small.GetComponent<Rigidbody2D>().velocity = new Vector2(4, 0);
+		// The player walks into the small ball and rolls it into the big one.
+		Stand(18, -13, 1);
+		Input.SetAxis("MoveHoriz", 1);
 		Assert.True(Engine.RunUntil(() => small.Find("Forming").gameObject.activeSelf, 120));
+		Input.SetAxis("MoveHoriz", 0);
 		Assert.True(small.localScale.x > 3);
 		Assert.Equal(1, DialogueLua.GetVariable("Hoho.SnowmanScore").AsInt);
+		Assert.Equal("Town/Snowman", DialogueManager.LastConversationStarted);
 		Assert.True(Engine.RunUntil(() => big.Find("Usable").gameObject.activeSelf, 200));
 		Assert.Empty(Engine.Errors);
 	}

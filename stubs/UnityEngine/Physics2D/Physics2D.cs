@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.Physics2D: each fixed step moves bodies, compares collider bounds and sends the
-// OnTrigger*2D / OnCollision*2D messages; casts test the same bounds.
+// Stands in for UnityEngine.Physics2D: each fixed step moves bodies, compares collider bounds, pushes overlapping
+// solid colliders apart and sends the OnTrigger*2D / OnCollision*2D messages; casts test the same bounds.
 using System;
 using System.Collections.Generic;
 
@@ -117,6 +117,10 @@ namespace UnityEngine
 						now[(a, b)] = a.isTrigger || b.isTrigger;
 				}
 
+			foreach (KeyValuePair<(Collider2D, Collider2D), bool> pair in now)
+				if (!pair.Value)
+					Separate(pair.Key.Item1, pair.Key.Item2);
+
 			Dictionary<(Collider2D, Collider2D), bool> before = contacts;
 			contacts = now;
 			foreach (KeyValuePair<(Collider2D, Collider2D), bool> pair in now)
@@ -128,6 +132,37 @@ namespace UnityEngine
 			foreach (KeyValuePair<(Collider2D, Collider2D), bool> pair in before)
 				if (!now.ContainsKey(pair.Key))
 					Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, pair.Value ? "OnTriggerExit2D" : "OnCollisionExit2D");
+		}
+
+		// The plainest collision response: two solid colliders that overlap are pushed apart along the contact normal
+		// (shared by inverse mass; a collider without a body does not move), and their approach along it is made
+		// perfectly inelastic, so a moving body pushes the other along.
+		static void Separate(Collider2D a, Collider2D b)
+		{
+			Rigidbody2D ra = a.attachedRigidbody;
+			Rigidbody2D rb = b.attachedRigidbody;
+			float wa = ra == null ? 0f : 1f / (ra.mass > 0f ? ra.mass : 1f);
+			float wb = rb == null ? 0f : 1f / (rb.mass > 0f ? rb.mass : 1f);
+			if (wa + wb == 0f)
+				return;
+			Bounds ba = a.bounds;
+			Bounds bb = b.bounds;
+			float depth = Math.Min(Math.Min(ba.max.x, bb.max.x) - Math.Max(ba.min.x, bb.min.x), Math.Min(ba.max.y, bb.max.y) - Math.Max(ba.min.y, bb.min.y));
+			Vector2 normal = Contact(a, b).normal;
+			Vector2 va = ra == null ? Vector2.zero : ra.velocity;
+			Vector2 vb = rb == null ? Vector2.zero : rb.velocity;
+			float approach = (va.x - vb.x) * normal.x + (va.y - vb.y) * normal.y;
+			float impulse = approach < 0f ? -approach / (wa + wb) : 0f;
+			if (ra != null)
+			{
+				ra.transform.position += (Vector3)(normal * (depth * wa / (wa + wb)));
+				ra.velocity = va + normal * (impulse * wa);
+			}
+			if (rb != null)
+			{
+				rb.transform.position -= (Vector3)(normal * (depth * wb / (wa + wb)));
+				rb.velocity = vb - normal * (impulse * wb);
+			}
 		}
 
 		static void Notify(Collider2D a, Collider2D b, bool trigger, string message)

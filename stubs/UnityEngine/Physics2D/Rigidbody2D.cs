@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.Rigidbody2D (and the 3D Rigidbody that a sequencer command moves): no forces or solver;
-// a body moves by its velocity each FixedUpdate.
+// Stands in for UnityEngine.Rigidbody2D (and the 3D Rigidbody that a sequencer command moves): no solver; a body
+// moves by its velocity each FixedUpdate, slowed by its linear drag (Physics2D pushes overlapping bodies apart).
 namespace UnityEngine
 {
 	public enum RigidbodyInterpolation2D
@@ -16,6 +16,7 @@ namespace UnityEngine
 		public Vector2 velocity;
 		public float angularVelocity;
 		public float mass = 1f;
+		public float drag;
 		public RigidbodyInterpolation2D interpolation;
 
 		public void Sleep()
@@ -40,6 +41,7 @@ namespace UnityEngine
 			if (sleeping)
 				return;
 			velocity += force * (dt / (mass > 0f ? mass : 1f));
+			velocity *= 1f / (1f + dt * drag);
 			force = Vector2.zero;
 			if (velocity.x == 0f && velocity.y == 0f)
 				return;
