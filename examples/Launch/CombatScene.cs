@@ -24,6 +24,7 @@ public static class CombatScene
 	public const string PythonTroop = "Troops/Slimes";
 	public const string ShrubTroop = "Troops/Shrubs";
 	public const string ConchonkoTroop = "Troops/Conchonko";
+	public const string BigPythonTroop = "Troops/Big Python";
 	public const string Background = "Backgrounds/Town";
 
 	public static void Build()
@@ -94,8 +95,10 @@ public static class CombatScene
 			slot.SetActive(true);
 		}
 
-		// The intro: once the party and the troop have run in, the battle starts.
-		GameObject intro = Cutscene("IntroCutscene", null, "SendMessage(Resume,,CombatMain)@0.75");
+		// The intro: the encounter's sound and battle music (Encounter.* variables); once the party and the troop have run
+		// in, the battle starts.
+		GameObject intro = Cutscene("IntroCutscene", null, "PlayFMOD([var=Encounter.Sfx]); PlayMusic([var=Encounter.MusicPlayer], [var=Encounter.MusicTrack]); "
+			+ "SendMessage(Resume,,CombatMain)@0.75");
 		intro.GetComponent<DialogueSystemTrigger>().trigger = DialogueSystemTriggerEvent.OnStart;
 		intro.SetActive(true);
 		main.ui = CombatUI(main);
@@ -177,16 +180,24 @@ public static class CombatScene
 	static void HelpTabs(CombatCallForHelp help, CombatMain main)
 	{
 		List<MeasureHelpTab> tabs = new List<MeasureHelpTab>();
+		List<Selectable> row = new List<Selectable>();
 		foreach (Stave stave in new[] { main.playerStave, main.enemyStave })
 			for (int i = -1; i < 4; i++)
 			{
 				MeasureHelpTab tab = B.Child<MeasureHelpTab>(stave.name + "Help" + i, help.transform);
+				row.Add(tab.gameObject.AddComponent<Selectable>());
 				Fill(tab.gameObject, 2);
 				B.Set(tab, "measureIndex", i);
 				B.Set(tab, "stave", stave);
+				// The measure's window shows on the tab, the modifier's in its bottom part.
+				B.Get<BarEffectWindow>(tab, "modifierWindow").transform.SetParent(B.Get<GameObject>(tab, "bottomContainer").transform, false);
+				B.Get<BarEffectWindow>(tab, "effectWindow").gameObject.SetActive(true);
+				B.Get<BarEffectWindow>(tab, "modifierWindow").gameObject.SetActive(true);
 				tabs.Add(tab);
 			}
 		B.Set(help, "helpTabs", tabs);
+		// The tabs side by side, the player's stave then the enemy's.
+		B.Chain(true, row.ToArray());
 		B.Get<Animator>(help, "helpDarken").gameObject.AddComponent<AnimatorStates>()
 			.State("Idle").State("Active").Move("Idle", "?Active", "Active").Move("Active", "!Active", "Idle");
 	}
@@ -194,9 +205,15 @@ public static class CombatScene
 	// The turn menu's controller on the CombatMain object; a move from several states is a move from each.
 	static void TurnMenuStates(GameObject go)
 	{
+		// Cancel in a menu below the turn menu goes back (BackButton) and calls the state's OnBack.
+		MerchMenuBehavior merch = null;
+		MixMenuBehavior mix = null;
+		TargetingBehavior targeting = null;
 		AnimatorStates s = go.AddComponent<AnimatorStates>()
-			.State("Waiting").State("PlayerTurn", B.Behaviour<PlayerTurnBehavior>).State("MerchMenu", B.Behaviour<MerchMenuBehavior>)
-			.State("MixMenu", B.Behaviour<MixMenuBehavior>).State("Targeting", B.Behaviour<TargetingBehavior>)
+			.State("Waiting").State("PlayerTurn", B.Behaviour<PlayerTurnBehavior>)
+			.State("MerchMenu", () => merch = B.Behaviour<MerchMenuBehavior>(), () => B.Back(() => merch.OnBack()))
+			.State("MixMenu", () => mix = B.Behaviour<MixMenuBehavior>(), () => B.Back(() => mix.OnBack()))
+			.State("Targeting", () => targeting = B.Behaviour<TargetingBehavior>(), () => B.Back(() => targeting.OnBack()))
 			.State("Queueing", B.Behaviour<QueueingBehavior>).State("Done", B.Behaviour<DoneBehavior>);
 		void On(string from, string condition, string to)
 		{
@@ -236,8 +253,10 @@ public static class CombatScene
 		Fill(template, 1);
 		B.Child<TextMeshProUGUI>("Text", template.transform).gameObject.SetActive(true);
 		DamageHealing2DDictionary colors = new DamageHealing2DDictionary();
+		// Damage white (hype blue), healing green (hype cyan), as the numbers are drawn.
 		foreach (DamageHealing dh in Enum.GetValues(typeof(DamageHealing)))
-			colors[dh] = new FormulaApplicationColorDictionary { { FormulaApplication.Life, Color.white }, { FormulaApplication.Hype, Color.white } };
+			colors[dh] = new FormulaApplicationColorDictionary { { FormulaApplication.Life, dh == DamageHealing.Healing ? new Color(0.4f, 1f, 0.4f) : Color.white },
+				{ FormulaApplication.Hype, dh == DamageHealing.Healing ? new Color(0.4f, 1f, 1f) : new Color(0.6f, 0.6f, 1f) } };
 		B.Set(template.GetComponent<DamageNumber>(), "colors", colors);
 		B.Set(template.GetComponent<DamageNumber>(), "duration", 0.5f);
 		if (template.GetComponent<StaveDamageNumber>() != null)
@@ -316,14 +335,18 @@ public static class CombatScene
 		GameObject go = B.Object("GameOverUI", parent, typeof(GameOverUI));
 		GameOverUI over = go.GetComponent<GameOverUI>();
 		B.Set(over, "clickCutscene", Cutscene("ClickCutscene", go.transform, "SendMessage(PerformButtonAction,,GameOverUI)"));
+		Button[] buttons = new Button[2];
 		for (int i = 0; i < 2; i++)
 		{
 			int action = i;
-			Button button = B.Child<Button>(i == 0 ? "Retry" : "Title", go.transform);
+			Button button = buttons[i] = B.Child<Button>(i == 0 ? "Retry" : "Title", go.transform);
 			button.onClick = new UnityEvent();
 			button.onClick.AddListener(() => over.OnClick(action));
 			button.gameObject.SetActive(true);
 		}
+		// Retry takes the focus as the screen shows.
+		B.Set(buttons[0].gameObject.AddComponent<StealFocus>(), "onEnable", true);
+		B.Chain(false, buttons);
 	}
 
 	static ExitToTitle ExitToTitle()
@@ -359,6 +382,7 @@ public static class CombatScene
 		Addressables.RegisterPrefab(PythonTroop, () => Troop("[Enemy] Python"));
 		Addressables.RegisterPrefab(ShrubTroop, () => Troop("[Enemy] Shrubbusher", "[Enemy] Shrubbusher"));
 		Addressables.RegisterPrefab(ConchonkoTroop, ConchonkoTroopPrefab);
+		Addressables.RegisterPrefab(BigPythonTroop, () => Troop("[Enemy] Big Python"));
 		Addressables.RegisterPrefab(Background, () => B.Object(Background));
 		Addressables.RegisterPrefab("Effect Hit", () => EffectAnimation("Play", "DamageNumbers"));
 		// A performance's clip first raises the stage, then hits.
@@ -376,12 +400,15 @@ public static class CombatScene
 		Troop troop = go.GetComponent<Troop>();
 		CombatCutscenes cutscenes = go.GetComponent<CombatCutscenes>();
 		troop.cutscenes = cutscenes;
-		cutscenes.victoryCutscene = Cutscene("VictoryCutscene", go.transform, "SendMessage(ShowVictoryWindow,,CombatMain)@0.5");
-		cutscenes.runCutscene = Cutscene("RunCutscene", go.transform, "SendMessage(ExitCombat,,CombatMain)@0.5; SetActive(ExitCombatPreFade,true)@0.5");
+		// Leaving stops the battle music and resumes the area's.
+		const string backToField = "SendMessage(StopMusic,,[var=Encounter.MusicPlayer]); SendMessage(ResumeMusic,,MainMusicPlayer); ";
+		cutscenes.victoryCutscene = Cutscene("VictoryCutscene", go.transform, "PlayMusic([var=Encounter.MusicPlayer], [var=Encounter.MusicVictory]); "
+			+ "SendMessage(ShowVictoryWindow,,CombatMain)@0.5");
+		cutscenes.runCutscene = Cutscene("RunCutscene", go.transform, backToField + "SendMessage(ExitCombat,,CombatMain)@0.5; SetActive(ExitCombatPreFade,true)@0.5");
 		cutscenes.gameOverCutscene = Cutscene("GameOverCutscene", go.transform, "SetActive(GameOverUI,true)@0.5");
 		// Back in the field, the exit plays the troop's pre-fade cutscene (the bridge's copy under the field), which
 		// starts the player's post-combat blink.
-		cutscenes.exitCutscene = Cutscene("ExitCutscene", go.transform, "SendMessage(ExitCombat,,CombatMain); SetActive(ExitCombatPreFade,true)");
+		cutscenes.exitCutscene = Cutscene("ExitCutscene", go.transform, backToField + "SendMessage(ExitCombat,,CombatMain); SetActive(ExitCombatPreFade,true)");
 		cutscenes.exitCombatPreFade = Engine.CreatePrefab(() => Cutscene("ExitCombatPreFade", null, "SendMessage(ActivatePostCombat,,Player)"));
 		for (int i = 0; i < enemies.Length; i++)
 			TroopEnemy(enemies[i], go.transform, i).SetActive(true);
@@ -498,6 +525,9 @@ public static class CombatScene
 				{
 					Component child = B.Object(f.Name, c.transform, f.FieldType).GetComponent(f.FieldType);
 					f.SetValue(c, child);
+					// Texts, images and bars show; windows and effects (animators, GameObjects) start hidden.
+					if (child is TextMeshProUGUI || child is Image || child is Slider || child is LiveNumberBar)
+						child.gameObject.SetActive(true);
 					if (child is MonoBehaviour)
 						FillFields(child, depth - 1);
 					foreach (Transform grand in child.transform)
@@ -508,7 +538,8 @@ public static class CombatScene
 }
 
 // Plays an animation clip's events as Unity does: when the Animator enters a state, the named methods are sent to
-// the object's components (the clip's AnimationEvents). events holds state, method, state, method, ...
+// the object's components (the clip's AnimationEvents). events holds state, method, state, method, ... (a method
+// written "Method:arg" takes the event's string argument).
 public class ClipEvents : MonoBehaviour
 {
 	public string[] events = new string[0];
@@ -526,12 +557,14 @@ public class ClipEvents : MonoBehaviour
 		for (int i = 0; i < events.Length; i += 2)
 		{
 			bool inState = animator.GetCurrentAnimatorStateInfo(0).IsName(events[i]);
+			string[] call = events[i + 1].Split(':');
+			Type[] parameters = call.Length > 1 ? new[] { typeof(string) } : Type.EmptyTypes;
 			if (inState && !entered[i / 2])
 				foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
 				{
-					MethodInfo m = mb.GetType().GetMethod(events[i + 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+					MethodInfo m = mb.GetType().GetMethod(call[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, parameters, null);
 					if (m != null)
-						m.Invoke(mb, null);
+						m.Invoke(mb, call.Length > 1 ? new object[] { call[1] } : null);
 				}
 			entered[i / 2] = inState;
 		}

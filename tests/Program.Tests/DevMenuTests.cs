@@ -18,9 +18,11 @@ public class DevMenuTests : GameTest
 		return t.GetComponent<T>();
 	}
 
-	static void Click(string path)
+	// A mouse click on the menu's object through the input module, with a slider's value or a dropdown's option.
+	static void Click(string path, string value = null)
 	{
-		Part<Button>(path).onClick.Invoke();
+		CommonObjects.GetInputModule().Click(Part<Selectable>(path).gameObject, value);
+		Engine.RunFrames(1);
 	}
 
 	// Opens the menu as the developer does (BackQuote).
@@ -66,7 +68,7 @@ public class DevMenuTests : GameTest
 
 		Click("Inventory/UnlockPerformances");
 		Assert.Equal(2, DialogueLua.GetVariable("Common.PerformanceUnlockedState").AsInt);
-		Part<Toggle>("Checkboxes/AllowEscape").isOn = true;
+		Click("Checkboxes/AllowEscape");
 		Assert.True(party.AllowEscapeOverride);
 		Assert.Empty(Engine.Errors);
 	}
@@ -80,17 +82,17 @@ public class DevMenuTests : GameTest
 		Click("Party/Party2/Button");
 		Assert.Equal(new[] { "Faye", "Ian" }, party.Chars.Select(c => c.CodeName));
 
-		Part<Slider>("Bops").value = 1234;
+		Click("Bops", "1234");
 		Assert.Equal(1234, party.money);
 		Assert.Equal("1234", Part<TextMeshProUGUI>("Bops/Label").text);
-		Part<Slider>("MaxStock").value = 9;
-		Part<Slider>("Stock").value = 7;
+		Click("MaxStock", "9");
+		Click("Stock", "7");
 		Assert.Equal(9, party.stockMaximum);
 		Assert.Equal(7, party.stock);
 
 		Click("Values/FallenOne");
 		Assert.All(party.Chars, c => Assert.Equal(1f, c.CombatantRef.CurrentLife));
-		Part<Slider>("Level").value = 5;
+		Click("Level", "5");
 		Assert.Equal(5, party.level);
 		Assert.All(party.Chars, c => Assert.Equal(c.CombatantRef.Current.MaxLife, c.CombatantRef.CurrentLife));
 		Assert.Empty(Engine.Errors);
@@ -101,7 +103,7 @@ public class DevMenuTests : GameTest
 	{
 		StartNewGameToField();
 		Open();
-		Part<Toggle>("QuickSave/2").isOn = true;
+		Click("QuickSave/2");
 		Assert.Equal(2, DevMenu.DevQuickSaveButton.Slot);
 		CommonObjects.GetParty().money = 321;
 		Click("QuickSave/Save/Button");
@@ -135,12 +137,9 @@ public class DevMenuTests : GameTest
 		StartNewGameToField();
 		Open();
 		Click("QuickWarps/AddNewWarps");
-		TMP_Dropdown areas = Part<TMP_Dropdown>("QuickWarps/Areas");
 		TMP_Dropdown exits = Part<TMP_Dropdown>("QuickWarps/Exits");
-		int beach = areas.options.FindIndex(o => o.text == "Beach");
-		Assert.True(beach >= 0);
-		areas.value = beach;
-		exits.value = exits.options.FindIndex(o => o.text == "BeachTravelSpot");
+		Click("QuickWarps/Areas", "Beach");
+		Click("QuickWarps/Exits", "BeachTravelSpot");
 		Assert.Equal("BeachTravelSpot", exits.captionText.text);
 		Click("QuickWarps/Warp");
 		Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("Beach").isLoaded && !DialogueManager.isConversationActive, 1200));
