@@ -88,6 +88,8 @@ public class FieldTests : GameTest
 		Assert.True(player.GetComponent<Rigidbody2D>().velocity.magnitude > player.NormalSpeed * 2);
 		Assert.NotEmpty(Find("Trail").GetComponentsInChildren<SpriteMimic>());
 		Engine.RunFrames(40);
+		// After the dash, the cooldown slider runs from 0 to 100.
+		Assert.InRange(Build.Get<UnityEngine.UI.Slider>(main.fieldAbilitiesUI, "cooldownTimer").value, 2f, 99f);
 		Assert.False(player.IsDashing());
 		Assert.True(player.Control.enabled);
 		Assert.Empty(Engine.Errors);
