@@ -88,6 +88,8 @@ public class FieldTests : GameTest
 		Assert.True(player.GetComponent<Rigidbody2D>().velocity.magnitude > player.NormalSpeed * 2);
 		Assert.NotEmpty(Find("Trail").GetComponentsInChildren<SpriteMimic>());
 		Engine.RunFrames(40);
+		// After the dash, the cooldown slider runs from 0 to 100.
+		Assert.InRange(Build.Get<UnityEngine.UI.Slider>(main.fieldAbilitiesUI, "cooldownTimer").value, 2f, 99f);
 		Assert.False(player.IsDashing());
 		Assert.True(player.Control.enabled);
 		Assert.Empty(Engine.Errors);
@@ -385,10 +387,14 @@ public class FieldTests : GameTest
 		small.localScale = new Vector3(3, 3, 1);
 		big.position = new Vector3(26, -13, 0);
 		big.localScale = new Vector3(5, 5, 1);
-		small.GetComponent<Rigidbody2D>().velocity = new Vector2(4, 0);
+		// The player walks into the small ball and rolls it into the big one.
+		Stand(18, -13, 1);
+		Input.SetAxis("MoveHoriz", 1);
 		Assert.True(Engine.RunUntil(() => small.Find("Forming").gameObject.activeSelf, 120));
+		Input.SetAxis("MoveHoriz", 0);
 		Assert.True(small.localScale.x > 3);
 		Assert.Equal(1, DialogueLua.GetVariable("Hoho.SnowmanScore").AsInt);
+		Assert.Equal("Town/Snowman", DialogueManager.LastConversationStarted);
 		Assert.True(Engine.RunUntil(() => big.Find("Usable").gameObject.activeSelf, 200));
 		Assert.Empty(Engine.Errors);
 	}
