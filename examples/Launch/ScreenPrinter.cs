@@ -151,14 +151,26 @@ public static partial class ScreenPrinter
 		return false;
 	}
 
-	// The texts under t (active objects only); a selectable below the top goes to rows as one line.
+	// The texts under t (active objects only); below the top, a selectable goes to rows as one line, and so does a
+	// panel of the game's (an item window, a stats window, a character panel) with more than one text.
 	static void Walk(Transform t, List<string> texts, List<string> rows, bool top, bool named)
 	{
-		if (!t.gameObject.activeSelf)
+		if (!t.gameObject.activeSelf || t.GetComponent<Field.UI.GigNotification>() != null)
 			return;
 		if (!top && t.GetComponent<Selectable>() != null)
 		{
 			rows.Add(Row(t.gameObject));
+			return;
+		}
+		MonoBehaviour panel = t.GetComponent<MonoBehaviour>();
+		if (!top && texts != rows && panel != null && panel.GetType().Assembly == typeof(CommonObjects).Assembly && !(panel is LiveNumberBar))
+		{
+			List<string> own = new List<string>();
+			Walk(t, own, rows, true, named);
+			if (own.Count > 1)
+				rows.Add(t.name + ": " + string.Join("  ", own));
+			else
+				texts.AddRange(own);
 			return;
 		}
 		LiveNumberBar bar = t.GetComponent<LiveNumberBar>();
@@ -218,7 +230,8 @@ public static partial class ScreenPrinter
 }
 
 // What shows only for a moment between two prints (the damage numbers, the enemy's action name plate, the save and
-// gig notices), noted as each appears; an object of the start's own, kept across scene loads.
+// gig notices, the skip and exit prompts, the ability's cooldown), noted as each appears; an object of the start's
+// own, kept across scene loads.
 public class ScreenWatch : MonoBehaviour
 {
 	public static readonly HashSet<string> Achievements = new HashSet<string>();
@@ -255,6 +268,9 @@ public class ScreenWatch : MonoBehaviour
 			Note("action: ", main.ui.namePlateContainer, main.ui.namePlateText);
 		if (main != null)
 			Note("exit to title: keep holding MainMenu", ScreenPrinter.Get<Animator>(ScreenPrinter.Get<Combat.ExitToTitle>(main, "exitToTitle"), "exitContainer"), null);
+		Field.UI.FieldAbilitiesUI ability = FindObjectOfType<Field.UI.FieldAbilitiesUI>();
+		if (ability != null)
+			Note("ability cooling down", ScreenPrinter.Get<GameObject>(ability, "parentObject"), null);
 		Field.UI.SkipButton skip = FindObjectOfType<Field.UI.SkipButton>();
 		if (skip != null)
 		{

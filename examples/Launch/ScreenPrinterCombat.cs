@@ -45,6 +45,8 @@ public static partial class ScreenPrinter
 			foreach (MeasureHelpTab tab in tabs)
 				Window(sb, "help " + tab.name, tab);
 		Window(sb, "victory", ui.victoryWindow);
+		if (Shown(Get<GameObject>(Get<ExperienceBar>(ui.victoryWindow, "EXPBar"), "levelUpMessage")))
+			sb.AppendLine("  level up!");
 		Window(sb, "game over", ui.transform.Find("GameOverUI"));
 	}
 
