@@ -47,17 +47,19 @@ public static class FieldScene
 		main.fastTravel = BuildFastTravel(mainObj.transform);
 		main.fastTravel.gameObject.SetActive(true);
 
-		GameObject root = B.Object("FieldRoot");
+		// The Field scene is one root, FieldMain (a breadcrumb load destroys it whole); combat hides the field root.
+		GameObject root = B.Object("FieldRoot", mainObj.transform);
 		main.fieldRoot = root.transform;
-		UIRoot = B.Object("FieldUI", root.transform, typeof(Canvas)).transform;
+		UIRoot = B.Object("FieldUI", root.transform, typeof(Canvas), typeof(CanvasGroup)).transform;
 		UIRoot.gameObject.SetActive(true);
 		BuildUI(main);
+		BuildCutsceneParts(mainObj.transform);
 		mainObj.SetActive(true);
 		FieldMenus.Build(main, UIRoot);
 		FieldPlayer player = main.player = BuildPlayer(main, root.transform);
 
 		// The camera stays on through combat (the Combat scene has none), so it is not under the field root.
-		GameObject rig = B.Object("CameraRig");
+		GameObject rig = B.Object("CameraRig", mainObj.transform);
 		GameObject cam = B.Object("Main Camera", rig.transform, typeof(Camera), typeof(SmoothCameraFollow2D), typeof(CameraShake));
 		cam.tag = "MainCamera";
 		main.cameraFollow = cam.GetComponent<SmoothCameraFollow2D>();
@@ -68,21 +70,25 @@ public static class FieldScene
 		GameObject black = B.Object("Black", root.transform, typeof(IndoorBlackEffects));
 		black.tag = "Black";
 		IndoorBlackEffects effects = black.GetComponent<IndoorBlackEffects>();
+		// As IndoorBlackEffects.ResetValues leaves them: the outer and second inner overlays clear, the first off.
 		B.Set(effects, "outer", Sprite("Outer", black.transform));
+		B.Get<SpriteRenderer>(effects, "outer").color = new Color(1f, 1f, 1f, 0f);
 		effects.inner0 = Sprite("Inner0", black.transform);
+		effects.inner0.gameObject.SetActive(false);
 		effects.inner1 = Sprite("Inner1", black.transform);
+		effects.inner1.color = new Color(1f, 1f, 1f, 0f);
 		black.SetActive(true);
 
 		B.Set(main.bridge, "fieldRoot", root);
 		B.Set(main.bridge, "player", player);
 		B.Set(main.bridge, "main", main);
 		B.Set(main.bridge, "combatCutscenesParent", cutscenes);
-		DevMenuScene.Build(root.transform);
-
 
 		mainObj.SetActive(true);
 		root.SetActive(true);
 		rig.SetActive(true);
+		// The developer menu works in combat too, so it is not under the field root either.
+		DevMenuScene.Build(mainObj.transform);
 	}
 
 	// A fast-travel spot for each map, with the warp that lands there; the warp cutscene plays "Warps/Warp".
@@ -100,7 +106,7 @@ public static class FieldScene
 			dest.screenshotFilename = map + ".png";
 			dest.warp = B.Add<MapWarp>(dest.gameObject);
 			dest.warp.destinationMap = map;
-			dest.warp.destinationObject = "FastTravelSpot";
+			dest.warp.destinationObject = map + "TravelSpot";
 			dest.warp.destinationArea = map;
 			dest.gameObject.SetActive(true);
 			list.Add(dest);
@@ -114,7 +120,9 @@ public static class FieldScene
 		main.fieldAbilitiesUI = B.Child<FieldAbilitiesUI>("FieldAbilities", UIRoot);
 		GameObject cooldown = B.Object("Cooldown", main.fieldAbilitiesUI.transform);
 		B.Set(main.fieldAbilitiesUI, "parentObject", cooldown);
-		B.Set(main.fieldAbilitiesUI, "cooldownTimer", B.Child<Slider>("Slider", cooldown.transform));
+		Slider slider = B.Child<Slider>("Slider", cooldown.transform);
+		slider.maxValue = 100f;
+		B.Set(main.fieldAbilitiesUI, "cooldownTimer", slider);
 		main.fieldAbilitiesUI.nameContainer = B.Child<Animator>("AbilityName", main.fieldAbilitiesUI.transform);
 		main.fieldAbilitiesUI.nameText = B.Child<TextMeshProUGUI>("Text", main.fieldAbilitiesUI.nameContainer.transform);
 		ActivateTree(main.fieldAbilitiesUI.gameObject);
@@ -144,7 +152,7 @@ public static class FieldScene
 		{
 			GameObject item = B.Object("Destination", null, typeof(Button), typeof(FastTravelMenuItem));
 			FastTravelMenuItem menuItem = item.GetComponent<FastTravelMenuItem>();
-			B.Set(menuItem, "destName", B.Child<TextMeshProUGUI>("Name", item.transform));
+			B.Set(menuItem, "destName", B.Child<TextMeshProUGUI>("Label", item.transform));
 			menuItem.GetComponentInChildren<TextMeshProUGUI>(true).gameObject.SetActive(true);
 			item.GetComponent<Button>().onClick = new UnityEvent();
 			item.GetComponent<Button>().onClick.AddListener(menuItem.OnClick);
@@ -159,6 +167,25 @@ public static class FieldScene
 		B.Set(skip, "skipContainer", B.Child<Animator>("SkipContainer", skip.transform));
 		B.Set(skip, "cantSkipContainer", B.Child<Animator>("CantSkipContainer", skip.transform));
 		skip.gameObject.SetActive(true);
+	}
+
+	// What the field's cutscenes use: the full-screen fade image, the indoor music player (MusicRadius fades it in), and
+	// the "Sparkle" effect prefab (its clip's animation event plays a sound).
+	static void BuildCutsceneParts(Transform main)
+	{
+		Image fade = B.Child<Image>("ScreenFade", UIRoot);
+		fade.color = new Color(0, 0, 0, 0);
+		fade.gameObject.SetActive(true);
+		B.Child<Audio.MusicPlayer>("IndoorMusicPlayer", main).gameObject.SetActive(true);
+		UnityEngine.AddressableAssets.Addressables.RegisterPrefab("Sparkle", () =>
+		{
+			GameObject go = B.Object("Sparkle", null, typeof(Animator), typeof(EffectAnimation), typeof(AnimationEvents), typeof(ClipEvents));
+			go.GetComponent<ClipEvents>().events = new[] { "Play", "PlayFMOD:Select" };
+			// The placeholder clip has no length: the effect is held 0.1 s past it, as long as the clip would play.
+			go.GetComponent<EffectAnimation>().leadupTime = -0.1f;
+			go.SetActive(true);
+			return go;
+		});
 	}
 
 	static FieldPlayer BuildPlayer(FieldMain main, Transform parent)

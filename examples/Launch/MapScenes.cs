@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using Field;
 using Field.AI;
+using Audio;
 using Global;
 using Pathfinding;
 using Pixelplacement;
@@ -21,12 +22,16 @@ public static class MapScenes
 		GameObject root = B.Object(name);
 		root.tag = "MapRoot";
 		B.Child<AstarPath>("Navmesh", root.transform).gameObject.SetActive(true);
-		Point("FastTravelSpot", root.transform, 0, -3);
+		TravelSpot(name, root.transform, 0, -3);
 		Point(name == "Town" ? "Start" : "FromTown", root.transform, name == "Town" ? 0 : 5, 0);
 		Point("FromBeach", root.transform, -5, 0);
 		CelestialEnabler sky = B.Child<CelestialEnabler>("Sky", root.transform);
 		B.Set(sky, "enableCelestialSky", name == "Town");
 		sky.gameObject.SetActive(true);
+		// The area's music (its Music.<area> variable), which the map plays on the main music player as it starts.
+		GameObject music = CombatScene.Cutscene("AreaMusic", root.transform, "PlayMusic(MainMusicPlayer, [var=Music." + name + "])");
+		music.GetComponent<DialogueSystemTrigger>().trigger = DialogueSystemTriggerEvent.OnStart;
+		music.SetActive(true);
 		if (name == "Town")
 		{
 			Warp("ToBeach", root.transform, -8, 0, "Beach", "FromTown");
@@ -47,12 +52,97 @@ public static class MapScenes
 			LayerChange stairs = Zone<LayerChange>("Stairs", root.transform, 10, -10).GetComponent<LayerChange>();
 			B.Set(stairs, "layer", "Foreground");
 			B.Set(stairs, "sortingLayer", "Foreground");
+			BandStops(root.transform);
 		}
 		else
 		{
 			Warp("ToTown", root.transform, 8, 0, "Town", "FromBeach");
 		}
+		Cutscenes(root.transform, name);
 		root.SetActive(true);
+	}
+
+	// The objects the map's conversations and cutscenes use. Town: the roadie (Roadie Intro: items, gig popup, hot tip,
+	// slow motion), a door to kick (door stats), a lamp, the Beach Trip zone on the way to the beach warp (with the spot
+	// the band walks to and Bob's stroll), and the radio in the house (indoor music; it shows the kitchen). Beach: the
+	// stage (Stage Fright) with its curtain.
+	static void Cutscenes(Transform root, string map)
+	{
+		if (map == "Beach")
+		{
+			Usable(Point("Stage", root, 2, 0), "Stage", "Beach/Stage");
+			SpriteGroup curtain = B.Child<SpriteGroup>("StageCurtain", root);
+			curtain.transform.position = new Vector3(2, 1, 0);
+			FieldScene.Sprite("Curtain", curtain.transform);
+			curtain.gameObject.SetActive(true);
+			return;
+		}
+		Npc("Roadie", root, 4, -2, "Roadie Intro");
+		Usable(Point("ShedDoor", root, -4, -2), "Door", "Town/Door").luaCode = "Variable[\"Door.KickTotal\"] = Variable[\"Door.KickTotal\"] + 1";
+		Lamp(root, -2, 2);
+
+		GameObject zone = Point("BeachTrip", root, -6.5f, 0);
+		BoxCollider2D box = B.Add<BoxCollider2D>(zone);
+		box.isTrigger = true;
+		box.size = new Vector2(1, 4);
+		B.Add<DialogueSystemTrigger>(zone).conversation = "Cutscenes/Beach Trip";
+		B.Add<TriggerOnEnter>(zone).acceptedTag = "Player";
+		Point("BeachTripSpot", root, -6.5f, 1.5f);
+		Spline stroll = B.Child<Spline>("BobStroll", root);
+		Point("From", stroll.transform, 3, 0).AddComponent<SplineAnchor>();
+		Point("To", stroll.transform, -4, 1).AddComponent<SplineAnchor>();
+		stroll.gameObject.SetActive(true);
+
+		Transform house = root.Find("House");
+		GameObject radio = Point("Radio", house, -1, -12);
+		radio.SetActive(false);
+		CircleCollider2D area = B.Add<CircleCollider2D>(radio);
+		area.isTrigger = true;
+		area.radius = 2f;
+		MusicRadius music = B.Add<MusicRadius>(radio);
+		B.Set(music, "self", area);
+		B.Set(music, "fmodEvent", "BlankTape");
+		B.Set(music, "innerRadius", 0.5f);
+		Usable(Point("RadioSet", radio.transform, -1, -12), "Radio", "House/Radio");
+		radio.SetActive(true);
+		Point("KitchenSpot", house, 4, -12);
+	}
+
+	// A usable object (a trigger box the player's selector picks up) whose use starts the conversation.
+	static DialogueSystemTrigger Usable(GameObject go, string label, string conversation)
+	{
+		BoxCollider2D box = B.Add<BoxCollider2D>(go);
+		box.isTrigger = true;
+		B.Add<Usable>(go).overrideName = label;
+		DialogueSystemTrigger trigger = B.Add<DialogueSystemTrigger>(go);
+		trigger.conversation = conversation;
+		return trigger;
+	}
+
+	// A street lamp: its sorting order follows its height, its animation starts at a random offset and speed, its clip's
+	// event picks a random variant, and one of its two looks is lit at random.
+	static void Lamp(Transform parent, float x, float y)
+	{
+		GameObject lamp = B.Object("Lamp", parent, typeof(SpriteRenderer), typeof(GraphicalPriority), typeof(Animator), typeof(AnimatorFloatSetter),
+			typeof(AnimatorIntSetter), typeof(RandomActivator), typeof(ClipEvents));
+		lamp.transform.position = new Vector3(x, y, 0);
+		B.Set(lamp.GetComponent<AnimatorFloatSetter>(), "paramSets", new List<AnimatorFloatSetter.Set>
+		{
+			new AnimatorFloatSetter.Set { settings = AnimatorFloatSetter.Settings.OnAwake, parameterName = "Offset", min = 0f, max = 1f },
+			new AnimatorFloatSetter.Set { settings = AnimatorFloatSetter.Settings.OnEnable, parameterName = "Speed", min = 0.8f, max = 1.2f }
+		});
+		AnimatorIntSetter variant = lamp.GetComponent<AnimatorIntSetter>();
+		variant.parameterName = "Variant";
+		variant.min = 1;
+		variant.max = 4;
+		lamp.GetComponent<RandomActivator>().activateObjects = new List<RandomActivator.ActivateObject>
+		{
+			new RandomActivator.ActivateObject { obj = B.Object("Lit", lamp.transform) },
+			new RandomActivator.ActivateObject { obj = B.Object("Flickering", lamp.transform) }
+		};
+		lamp.AddComponent<AnimatorStates>().State("Glow");
+		lamp.GetComponent<ClipEvents>().events = new[] { "Glow", "SetParametersRandom" };
+		lamp.SetActive(true);
 	}
 
 	static GameObject Point(string name, Transform parent, float x, float y)
@@ -61,6 +151,20 @@ public static class MapScenes
 		go.transform.position = new Vector3(x, y, 0);
 		go.SetActive(true);
 		return go;
+	}
+
+	// The fast-travel spot (a usable): using it names this map's destination as the current one and opens the
+	// fast-travel screen until it closes.
+	static void TravelSpot(string map, Transform parent, float x, float y)
+	{
+		GameObject go = B.Object(map + "TravelSpot", parent, typeof(BoxCollider2D), typeof(Usable), typeof(DialogueSystemTrigger));
+		go.transform.position = new Vector3(x, y, 0);
+		go.GetComponent<BoxCollider2D>().isTrigger = true;
+		go.GetComponent<Usable>().overrideName = "Fast Travel";
+		DialogueSystemTrigger trigger = go.GetComponent<DialogueSystemTrigger>();
+		trigger.luaCode = "Variable[\"Common.CurrentFastTravel\"] = \"" + map + "Travel\"";
+		trigger.conversation = "Warps/FastTravel";
+		go.SetActive(true);
 	}
 
 	static GameObject Zone<T>(string name, Transform parent, float x, float y) where T : Component
@@ -139,7 +243,7 @@ public static class MapScenes
 		B.Set(fight, "musicTrack", "Battle");
 		B.Set(fight, "victoryTrack", "Victory");
 		B.Set(fight, "encounterSoundEffect", "Encounter");
-		encounter.GetComponent<DialogueSystemTrigger>().sequence = "SendMessage(PrimeEncounter,,listener); SendMessage(StartCombat,,listener)";
+		encounter.GetComponent<DialogueSystemTrigger>().sequence = "SendMessage(PrimeEncounter,,listener); SendMessage(PauseMusic,,MainMusicPlayer); SendMessage(StartCombat,,listener)";
 		encounter.GetComponent<TriggerOnEnter>().acceptedTag = "PlayerEnemyBounding";
 		encounter.SetActive(true);
 
@@ -188,6 +292,36 @@ public static class MapScenes
 		B.Set(delay, "pauseFloatMin", min);
 		B.Set(delay, "pauseFloatMax", max);
 		return delay;
+	}
+
+	// Where the band comes together (issue 17): Ian and Briff, who join; Sal's shop and the beat booster; the tape deck
+	// that saves; two treasures (a beat and money); the shrubs (two of a kind, a beat drop) and a python too strong to
+	// beat yet.
+	static void BandStops(Transform parent)
+	{
+		Npc("Ian", parent, -6, -6, "Town/Ian");
+		Npc("Briff", parent, -9, -6, "Town/Briff");
+		Npc("Sal", parent, 3, -6, "Town/Sal");
+		Prop("MODPOD666-X", parent, 6, -6, "Town/MODPOD");
+		Prop("Tape Deck", parent, -3, -6, "Town/Tape Deck");
+		Prop("Chest", parent, 9, -6, "Town/Beat Chest");
+		Prop("Tip Jar", parent, 12, -6, "Town/Tip Jar");
+		foreach ((string name, float x, string troop) in new[] { ("Shrubs", 4f, CombatScene.ShrubTroop), ("BigPython", -4f, CombatScene.BigPythonTroop) })
+		{
+			FieldEnemy enemy = Enemy(name, parent, x, -16, "[Enemy] Slime", typeof(NoIdleMovement), typeof(ChaseNoPathReactive), typeof(ReturnToPatrolArea));
+			enemy.GetComponentInChildren<FieldEnemyEncounter>(true).troopData.troopData[0].troopAddr = new AssetReferenceGameObject(troop);
+		}
+	}
+
+	// A thing the player uses (a chest, a machine): its conversation runs on use.
+	static void Prop(string name, Transform parent, float x, float y, string conversation)
+	{
+		GameObject go = B.Object(name, parent, typeof(BoxCollider2D), typeof(Usable), typeof(DialogueSystemTrigger));
+		go.transform.position = new Vector3(x, y, 0);
+		go.GetComponent<BoxCollider2D>().isTrigger = true;
+		go.GetComponent<Usable>().overrideName = name;
+		go.GetComponent<DialogueSystemTrigger>().conversation = conversation;
+		go.SetActive(true);
 	}
 
 	// A slime that walks a line back and forth (a spline), and halfway stops for a second, where a trigger sets

@@ -31,13 +31,10 @@ public static partial class ScreenPrinter
 		else if (SceneManager.GetSceneByName("Field").isLoaded)
 			PrintField(sb);
 		ConversationState state = DialogueManager.CurrentConversationState;
-		if (DialogueManager.isConversationActive && state != null)
-		{
-			if (state.subtitle.formattedText.text != "")
-				sb.AppendLine("says " + state.subtitle.speakerInfo.nameInDatabase + ": " + state.subtitle.formattedText.text);
-			for (int i = 0; i < state.pcResponses.Length; i++)
-				sb.AppendLine("  choice " + (i + 1) + ": " + state.pcResponses[i].formattedText.text);
-		}
+		if (DialogueManager.isConversationActive && state != null && state.subtitle.formattedText.text != "")
+			sb.AppendLine("says " + state.subtitle.speakerInfo.nameInDatabase + ": " + state.subtitle.formattedText.text);
+		GameObject dialogue = DialogueManager.displaySettings.dialogueUI;
+		Window(sb, "choices", dialogue == null ? null : dialogue.transform.Find("ResponseMenu"));
 		PrintSound(sb);
 		ScreenWatch.Flush(sb);
 		GameObject selected = EventSystem.current == null ? null : EventSystem.current.currentSelectedGameObject;

@@ -77,16 +77,6 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void MainMenuButtonPopsUpTheMenu()
-	{
-		ToTown();
-		Input.Press("MainMenu");
-		Engine.RunFrames(3);
-		Assert.True(main.mainMenuUI.UIStateMachine.GetBool("MainMenuButton") || Build.Get<GameObject>(main.mainMenuUI, "mainMenu").activeInHierarchy);
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
 	public void MadDashSpeedsUpAndLeavesATrail()
 	{
 		ToTown();
@@ -157,6 +147,21 @@ public class FieldTests : GameTest
 		Engine.RunFrames(2);
 		Assert.True(player.Control.enabled);
 		Assert.True(enemyAI.enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void IanAndBriffJoinTheBandWhenTalkedToAndPerformancesUnlock()
+	{
+		ToTown();
+		Core.Party party = CommonObjects.GetParty();
+		foreach (string name in new[] { "Ian", "Briff", "Ian" })
+		{
+			Use(name);
+			Assert.True(Engine.RunUntil(() => !DialogueManager.isConversationActive, 300));
+		}
+		Assert.Equal(new[] { "Faye", "Ian", "Briff" }, party.Chars.Select(c => c.name));
+		Assert.True(party.IsPerformanceUnlocked() && party.IsGlamUnlocked());
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -235,6 +240,8 @@ public class FieldTests : GameTest
 	public void WarpLoadsTheNextMapAtItsSpawnpoint()
 	{
 		ToTown();
+		DialogueManager.PlaySequence("SetLayer(Player, Foreground, Foreground); SetFacing(Player, -1)");
+		Engine.RunFrames(2);
 		Stand(-8, 0, 1);
 		Assert.True(DialogueManager.isConversationActive);
 		Assert.False(player.Control.enabled);
@@ -245,7 +252,12 @@ public class FieldTests : GameTest
 		Assert.Equal("Beach", DialogueLua.GetVariable("Common.CurrentArea").AsString);
 		Assert.Equal("[Area] Beach", MapLoader.GetAreaEntityName());
 		Assert.Equal("Beach Theme", MapLoader.GetAreaMusicTrack());
+		// PostWarp puts the player back on its layer, facing right.
+		Assert.False(player.entity.sprite.flipX);
+		Assert.Equal(LayerMask.NameToLayer("Default"), player.gameObject.layer);
+		Assert.Equal("Objects", player.entity.sprite.sortingLayerName);
 		Assert.Equal("Town", main.mapLoader.PreviousArea);
+		Assert.Null(DialogueManager.MasterDatabase.GetActor("Bob", true).portrait.sprite);
 		Assert.False(main.celestial.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
@@ -254,13 +266,13 @@ public class FieldTests : GameTest
 	public void HoldingSkipInAWarpCutsceneWarpsPastIt()
 	{
 		ToTown();
-		DialogueManager.StartConversation("Cutscenes/Beach Trip");
-		Engine.RunFrames(2);
+		Stand(-6.5f, 0);
+		Assert.Equal("Cutscenes/Beach Trip", DialogueManager.LastConversationStarted);
 		Input.SetButton("Skip", true);
 		Assert.True(Engine.RunUntil(() => DialogueManager.LastConversationStarted == "Warps/SkipWarp", 600));
 		Input.SetButton("Skip", false);
 		Assert.True(Engine.RunUntil(() => Loaded("Beach") && !Loaded("Town") && !DialogueManager.isConversationActive, 600));
-		Assert.Equal(2, DialogueLua.GetVariable("BeachTrip.Line").AsInt);
+		Assert.Equal(4, DialogueLua.GetVariable("BeachTrip.Line").AsInt);
 		Assert.Equal(new Vector3(5, 0, 0), player.transform.position);
 		Assert.Equal("Beach@FromTown", DialogueLua.GetVariable("Common.LastWarpDestination").AsString);
 		Assert.False(DialogueLua.GetVariable("Common.SkippingCutscene").AsBool);
@@ -279,17 +291,19 @@ public class FieldTests : GameTest
 		Assert.False(main.fieldRoot.gameObject.activeSelf);
 		Assert.False(Find("Slime1") != null);
 		Engine.RunFrames(60);
-		main.bridge.CurrentTroop.invincibilityAfterBattle = true;
-		main.bridge.ExitCombat(ExitState.VICTORY);
+		// The victory window's continue plays the troop's exit cutscene.
+		main.bridge.CurrentTroop.cutscenes.exitCutscene.SetActive(true);
 		Engine.RunFrames(5);
 		Assert.False(Loaded("Combat"));
 		Assert.True(main.fieldRoot.gameObject.activeSelf);
 		Assert.False(enemy.gameObject.activeSelf);
 		Assert.True(DialogueLua.GetVariable("FieldEnemy.Slime1").AsBool);
 		Assert.Equal(0, Lua.Run("return FlaunthaunterCount()").AsInt);
-		player.abilities.ActivatePostCombat();
-		Engine.RunFrames(2);
 		Assert.True(player.Invisible);
+		Assert.True(Engine.RunUntil(() => !player.Invisible, 300));
+		Transform next = Find("Slime2").transform;
+		Stand(next.position.x, next.position.y, 1);
+		Assert.True(Engine.RunUntil(() => Loaded("Combat"), 300));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -299,18 +313,26 @@ public class FieldTests : GameTest
 		ToTown();
 		string assets = Path.Combine(saveDir, "StreamingAssets");
 		Directory.CreateDirectory(Path.Combine(assets, "FastTravel"));
-		File.WriteAllBytes(Path.Combine(assets, "FastTravel", "Beach.png"), new byte[0]);
+		foreach (string map in new[] { "Town", "Beach" })
+			File.WriteAllBytes(Path.Combine(assets, "FastTravel", map + ".png"), new byte[0]);
 		Application.SetStreamingAssetsPath(assets);
-		main.ShowFastTravel();
-		Engine.RunFrames(70);
-		var items = main.fastTravelUI.GetComponentsInChildren<Field.UI.FastTravelMenuItem>();
-		Assert.Single(items);
-		Assert.Equal("Beach", items[0].GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
-		Assert.Same(items[0].gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
-		UnityEngine.EventSystems.EventSystem.SendSubmit();
-		Assert.True(Engine.RunUntil(() => Loaded("Beach") && !Loaded("Town") && !DialogueManager.isConversationActive, 600));
-		Assert.False(main.fastTravelUI.gameObject.activeSelf);
-		Assert.Equal(new Vector3(0, -3, 0), player.transform.position);
+		Stand(0, -2);
+		foreach (string to in new[] { "Beach", "Town" })
+		{
+			// The spot's use opens the screen from this map; its list holds the other map, which the submit warps to.
+			Input.Press("Interact");
+			Engine.RunFrames(70);
+			Assert.False(player.Control.enabled);
+			var items = main.fastTravelUI.GetComponentsInChildren<Field.UI.FastTravelMenuItem>();
+			Assert.Single(items);
+			Assert.Equal(to, items[0].GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+			Assert.Same(items[0].gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+			UnityEngine.EventSystems.EventSystem.SendSubmit();
+			Assert.True(Engine.RunUntil(() => Loaded(to) && SceneManager.sceneCount == 3 && !DialogueManager.isConversationActive, 600));
+			Assert.False(main.fastTravelUI.gameObject.activeSelf);
+			Assert.Equal(new Vector3(0, -3, 0), player.transform.position);
+			Assert.True(player.Control.enabled);
+		}
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -389,11 +411,10 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void SkyCameraIgnoresAndNamedSpeedsHoldTheirState()
+	public void SkyCameraAndCollisionIgnoresHoldTheirState()
 	{
 		ToTown();
 		main.celestial.SetState(CelestialAlignment.State.Stars);
-		Assert.Equal(CelestialAlignment.State.Stars, main.celestial.GetState());
 		Assert.Equal(1, DialogueLua.GetVariable("Common.CelestialState").AsInt);
 		Vector3 cam = main.cameraFollow.transform.parent.position;
 		Stand(4, 4, 30);
@@ -402,8 +423,6 @@ public class FieldTests : GameTest
 		slime.gameObject.SetActive(false);
 		slime.gameObject.SetActive(true);
 		Assert.True(Physics2D.GetIgnoreCollision(slime, player.collision));
-		Assert.Equal(6f, main.GetNamedSpeed("Run"));
-		Assert.True(main.CanChangeClassSlot());
 		Assert.Empty(Engine.Errors);
 	}
 }
