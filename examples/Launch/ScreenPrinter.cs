@@ -18,6 +18,7 @@ public static partial class ScreenPrinter
 	public static string Print()
 	{
 		StringBuilder sb = new StringBuilder();
+		hidden.Clear();
 		sb.Append("scenes:");
 		for (int i = 0; i < SceneManager.sceneCount; i++)
 			if (SceneManager.GetSceneAt(i).name != "")
@@ -140,6 +141,11 @@ public static partial class ScreenPrinter
 			sb.AppendLine("  " + row);
 	}
 
+	// An item window's texts and the sections that hold them in the scene (shown or hidden by the window).
+	static readonly string[] ItemParts = { "flavorText", "flavorTextContainer", "modClassName", "modHypeContainer", "modHypeCost", "modHypeContainer",
+		"modEligibleCharName", "eligibleCharContainer", "damageTypeName", "damageTypeContainer", "glamText", "glamContainer", "stockCostText", "stockCostContainer" };
+	static readonly HashSet<Object> hidden = new HashSet<Object>();
+
 	static bool Under(Transform t, Transform parent)
 	{
 		for (; t != null; t = t.parent)
@@ -159,6 +165,11 @@ public static partial class ScreenPrinter
 			rows.Add(Row(t.gameObject));
 			return;
 		}
+		ItemWindow item = t.GetComponent<ItemWindow>();
+		if (item != null)
+			for (int i = 0; i < ItemParts.Length; i += 2)
+				if (!Shown(Get<GameObject>(item, ItemParts[i + 1])) && Get<TextMeshProUGUI>(item, ItemParts[i]) != null)
+					hidden.Add(Get<TextMeshProUGUI>(item, ItemParts[i]));
 		MonoBehaviour panel = t.GetComponent<MonoBehaviour>();
 		if (!top && texts != rows && panel != null && panel.GetType().Assembly == typeof(CommonObjects).Assembly && !(panel is LiveNumberBar))
 		{
@@ -172,7 +183,7 @@ public static partial class ScreenPrinter
 		}
 		LiveNumberBar bar = t.GetComponent<LiveNumberBar>();
 		TextMeshProUGUI text = bar != null ? Get<TextMeshProUGUI>(bar, "numText") : t.GetComponent<TextMeshProUGUI>();
-		if (text != null && !string.IsNullOrEmpty(text.text))
+		if (text != null && !string.IsNullOrEmpty(text.text) && !hidden.Contains(text))
 			texts.Add(named || bar != null ? t.name + " " + text.text : text.text);
 		if (bar != null)
 			return;
