@@ -141,6 +141,7 @@ public static class CombatScene
 		ui.glamBar = B.Child<LiveNumberBar>("GlamBar", go.transform);
 		ui.glamBar.gameObject.AddComponent<Animator>();
 		Fill(ui.glamBar.gameObject, 1);
+		B.Set(ui.glamBar, "sliderAnimatingSpeed", 100f);
 		ui.cursorTemplate = B.Object("Cursor", go.transform, typeof(RectTransform));
 		Fill(go, 3);
 		ui.namePlateShowTime = 1f;
@@ -152,6 +153,8 @@ public static class CombatScene
 			panel.gameObject.AddComponent<Animator>();
 			Fill(panel.gameObject, 2);
 			B.Set(panel, "characterIndex", i);
+			foreach (string bar in new[] { "lifeBar", "hypeBar" })
+				B.Set(B.Get<LiveNumberBar>(panel, bar), "sliderAnimatingSpeed", 100f);
 			ui.charPanels.Add(panel);
 		}
 		ui.playlistMenuItems = new List<PlaylistMenuItem>();

@@ -121,6 +121,7 @@ public static partial class ScreenPrinter
 		if (!Shown(root))
 			return;
 		List<string> texts = new List<string>(), rows = new List<string>();
+		HideSections(ui);
 		Walk(root.transform, texts, rows, true, true);
 		List<Transform> walked = new List<Transform> { root.transform };
 		for (System.Type t = ui == null ? typeof(MonoBehaviour) : ui.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
@@ -141,10 +142,19 @@ public static partial class ScreenPrinter
 			sb.AppendLine("  " + row);
 	}
 
-	// An item window's texts and the sections that hold them in the scene (shown or hidden by the window).
-	static readonly string[] ItemParts = { "flavorText", "flavorTextContainer", "modClassName", "modHypeContainer", "modHypeCost", "modHypeContainer",
-		"modEligibleCharName", "eligibleCharContainer", "damageTypeName", "damageTypeContainer", "glamText", "glamContainer", "stockCostText", "stockCostContainer" };
+	// Texts and the sections that hold them in the scene, shown or hidden by the game (type, text, section, ...).
+	static readonly string[] Sections = { "ItemWindow", "flavorText", "flavorTextContainer", "ItemWindow", "modClassName", "modHypeContainer",
+		"ItemWindow", "modHypeCost", "modHypeContainer", "ItemWindow", "modEligibleCharName", "eligibleCharContainer",
+		"ItemWindow", "damageTypeName", "damageTypeContainer", "ItemWindow", "glamText", "glamContainer", "ItemWindow", "stockCostText",
+		"stockCostContainer", "MerchUI", "barryPopupStockCostText", "barryPopupContainer" };
 	static readonly HashSet<Object> hidden = new HashSet<Object>();
+
+	static void HideSections(Component c)
+	{
+		for (int i = 0; c != null && i < Sections.Length; i += 3)
+			if (c.GetType().Name == Sections[i] && !Shown(Get<GameObject>(c, Sections[i + 2])) && Get<TextMeshProUGUI>(c, Sections[i + 1]) != null)
+				hidden.Add(Get<TextMeshProUGUI>(c, Sections[i + 1]));
+	}
 
 	static bool Under(Transform t, Transform parent)
 	{
@@ -165,11 +175,7 @@ public static partial class ScreenPrinter
 			rows.Add(Row(t.gameObject));
 			return;
 		}
-		ItemWindow item = t.GetComponent<ItemWindow>();
-		if (item != null)
-			for (int i = 0; i < ItemParts.Length; i += 2)
-				if (!Shown(Get<GameObject>(item, ItemParts[i + 1])) && Get<TextMeshProUGUI>(item, ItemParts[i]) != null)
-					hidden.Add(Get<TextMeshProUGUI>(item, ItemParts[i]));
+		HideSections(t.GetComponent<ItemWindow>());
 		MonoBehaviour panel = t.GetComponent<MonoBehaviour>();
 		if (!top && texts != rows && panel != null && panel.GetType().Assembly == typeof(CommonObjects).Assembly && !(panel is LiveNumberBar))
 		{
@@ -205,7 +211,7 @@ public static partial class ScreenPrinter
 		Walk(go.transform, texts, texts, true, false);
 		string name = go.transform.parent == null ? go.name : go.transform.parent.name + "/" + go.name;
 		string row = (EventSystem.current != null && EventSystem.current.currentSelectedGameObject == go ? "> " : "")
-			+ (texts.Count > 0 && go.GetComponent<TMP_Dropdown>() == null ? string.Join("  ", texts) : name) + Value(go);
+			+ (texts.Count > 0 && go.GetComponent<TMP_Dropdown>() == null && go.GetComponent<Slider>() == null ? string.Join("  ", texts) : name) + Value(go);
 		Combat.UI.TurnMenuItem item = go.GetComponent<Combat.UI.TurnMenuItem>();
 		if (item != null && Get<TextMeshProUGUI>(item, "title").color.r < 1f)
 			row += " (inactive)";
