@@ -313,7 +313,7 @@ public class ScreenWatch : MonoBehaviour
 		string now = shown != null && shown.activeInHierarchy && (text == null || text.text != "") ? what + (text == null ? "" : text.text) : null;
 		string was;
 		showing.TryGetValue(what, out was);
-		if (now != null && now != was)
+		if (now != null && now != was && !seen.Contains(now))
 			seen.Add(now);
 		showing[what] = now;
 	}
