@@ -190,7 +190,10 @@ public static partial class ScreenPrinter
 		LiveNumberBar bar = t.GetComponent<LiveNumberBar>();
 		TextMeshProUGUI text = bar != null ? Get<TextMeshProUGUI>(bar, "numText") : t.GetComponent<TextMeshProUGUI>();
 		if (text != null && !string.IsNullOrEmpty(text.text) && !hidden.Contains(text))
-			texts.Add(named || bar != null ? t.name + " " + text.text : text.text);
+		{
+			string shown = string.Join(" ", text.text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
+			texts.Add(named || bar != null ? t.name + " " + shown : shown);
+		}
 		if (bar != null)
 			return;
 		if (t.GetComponent<Field.UI.StatDisplay>() != null)
