@@ -14,16 +14,16 @@ public static partial class ScreenPrinter
 	static void PrintCombat(StringBuilder sb, CombatMain main)
 	{
 		CombatUI ui = main.ui;
-		if (ui == null || !ui.gameObject.activeInHierarchy)
+		if (!Shown(ui) || ui.charPanels == null)
 			return;
 		foreach (CharacterPanel panel in ui.charPanels)
 			if (Shown(panel))
 			{
 				List<string> texts = new List<string>();
 				Walk(panel.transform, texts, texts, true, false);
-				sb.AppendLine((panel.GetComponent<Animator>().GetBool("Selected") ? "* " : "  ") + string.Join("  ", texts));
+				sb.AppendLine((Bool(panel, "Selected") ? "* " : "  ") + string.Join("  ", texts));
 			}
-		if (Shown(ui.glamBar) && !ui.glamBar.GetComponent<Animator>().GetBool("Hidden"))
+		if (Shown(ui.glamBar) && !Bool(ui.glamBar, "Hidden"))
 			sb.AppendLine("glam " + Get<TMPro.TextMeshProUGUI>(ui.glamBar, "numText").text);
 		sb.Append("bars: ").Append(Bar(ui.playerActionBar, "player"));
 		if (main.pets != null && Shown(main.pets.currentPet))
@@ -48,6 +48,13 @@ public static partial class ScreenPrinter
 		if (Shown(Get<GameObject>(Get<ExperienceBar>(ui.victoryWindow, "EXPBar"), "levelUpMessage")))
 			sb.AppendLine("  level up!");
 		Window(sb, "game over", ui.transform.Find("GameOverUI"));
+	}
+
+	// A bool of the object's Animator (the state its controller shows).
+	static bool Bool(Component c, string name)
+	{
+		Animator animator = c.GetComponent<Animator>();
+		return animator != null && animator.GetBool(name);
 	}
 
 	// An action bar: its portrait (the placeholder's name, or who it stands for), its fill and an enemy's life status.

@@ -35,8 +35,7 @@ public static partial class ScreenPrinter
 			Window(sb, "booster", Get<GameObject>(main.boosterUI, "mainWindow"), main.boosterUI);
 		if (main.treasureUI != null)
 			Window(sb, "treasure", main.treasureUI.window, main.treasureUI);
-		if (Shown(CommonObjects.GetGlobalUI().moneyDisplay))
-			Window(sb, "money", CommonObjects.GetGlobalUI().moneyDisplay);
+		Window(sb, "money", CommonObjects.GetGlobalUI().moneyDisplay);
 		Window(sb, "dev menu", DevMenuScene.Root == null ? null : DevMenuScene.Root.Find("DevMenu"));
 	}
 
