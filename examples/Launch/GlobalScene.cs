@@ -238,7 +238,7 @@ public static class GlobalScene
 		foreach (string nick in new[] { "TapeUI", "BackButton", "Select", "Submit", "Menu", "Confirm", "Cancel", "Fail", "Equip", "Purchase", "BeatBoost", "MerchUse",
 			"ConfirmUI", "ErrorUI" })
 			db.soundEvents[nick] = "event:/UI/" + nick;
-		foreach (string nick in new[] { "BlankTape", "TitleTheme", "Town Theme", "Beach Theme", "Battle", "Victory", "Power Ballad" })
+		foreach (string nick in new[] { "BlankTape", "TitleTheme", "Town Theme", "Beach Theme", "Battle", "Victory", "Power Ballad", "Drum Solo", "Riff Storm" })
 			db.soundEvents[nick] = "event:/Music/" + nick;
 		foreach (string nick in new[] { "MadDash", "Slink", "SlinkFail", "Aggro", "SnowRoll" })
 			db.soundEvents[nick] = "event:/Field/" + nick;
