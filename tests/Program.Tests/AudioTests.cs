@@ -16,6 +16,35 @@ public class AudioTests : GameTest
 		return RuntimeManager.Instances.FindLast(i => i.Path == path);
 	}
 
+	static bool Playing(string path)
+	{
+		RuntimeManager.InstanceRecord r = Last(path);
+		return r != null && r.State != PLAYBACK_STATE.STOPPED && !r.Paused;
+	}
+
+	// The title plays its theme; the play menu's tape stops as the game starts and the map plays its area's track
+	// (Music.Town); a fight pauses it for the encounter's battle music, and leaving the fight resumes it.
+	[Fact]
+	public void TheTitleTheMapAndAFightPlayTheirMusicInTurn()
+	{
+		BootToTitle();
+		Assert.True(Playing("event:/Music/TitleTheme"));
+		Assert.True(TitleScene.StartGame(0), "the field did not load");
+		Assert.Equal(PLAYBACK_STATE.STOPPED, Last("event:/Music/BlankTape").State);
+		Assert.False(Playing("event:/Music/TitleTheme"));
+		Assert.True(Playing("event:/Music/Town Theme"));
+
+		GameObject.FindWithTag("Player").transform.position = GameObject.Find("Slime1").transform.position;
+		Assert.True(Engine.RunUntil(() => Playing("event:/Music/Battle") && CommonObjects.GetFieldCombatBridge().CurrentTroop != null, 300), "no battle music");
+		Assert.True(Last("event:/Music/Town Theme").Paused);
+		Engine.RunFrames(60);
+		CommonObjects.GetFieldCombatBridge().CurrentTroop.cutscenes.exitCutscene.SetActive(true);
+		Engine.RunFrames(5);
+		Assert.False(Playing("event:/Music/Battle"));
+		Assert.True(Playing("event:/Music/Town Theme"));
+		Assert.Empty(Engine.Errors);
+	}
+
 	[Fact]
 	public void MusicPlayerKeepsRestartsPausesAndStops()
 	{

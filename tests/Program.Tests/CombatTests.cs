@@ -328,6 +328,7 @@ public class CombatTests : GameTest
 			}
 		Assert.True(petActs(), "no pet turn " + Errors());
 		Assert.Equal("[Action] Cuttlenerf (Pet)", main.performingAction.action.Name);
+		Assert.False(float.IsNaN(main.pets.currentPet.WorldComb.CombatantRef.CurrentHype));
 		Assert.Empty(Engine.Errors);
 	}
 

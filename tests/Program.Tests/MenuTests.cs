@@ -105,6 +105,7 @@ public class MenuTests : GameTest
 		Assert.Same(slot.gameObject, Selected);
 		Press("Submit");
 		Assert.Equal("ChooseGear", State(Menu));
+		Assert.Equal("Patches", Build.Get<TextMeshProUGUI>(Menu.gear, "equipmentListHeaderText").text);
 		GameObject row = Menu.gear.menuList.GetFirstMenuItem();
 		Assert.Equal("Sweatband", row.GetComponentInChildren<TextMeshProUGUI>(true).text);
 		StatDisplay life = Menu.gear.statsWindow.GetComponent<StatDisplay>();
@@ -361,6 +362,7 @@ public class MenuTests : GameTest
 		Assert.Equal(CommonObjects.GetGlobal().playTimer.GetPlaytimeString(true).ToString(), Text(vitals.GetComponent<PlaytimeDisplay>(), "timeValue"));
 		Press("FieldAbility", 40);
 		Assert.True(Build.Get<GameObject>(Main.fieldAbilitiesUI, "parentObject").activeSelf);
+		Assert.Equal("Mad Dash", Main.fieldAbilitiesUI.nameText.text);
 		GigNotification gig = vitals.GetComponentInChildren<GigNotification>();
 		gig.GigPopup("[Gig] Lost Cat");
 		Assert.Equal("Lost Cat", Text(gig, "gigTitle"));
