@@ -25,12 +25,6 @@ public class DevMenuTests : GameTest
 		Engine.RunFrames(1);
 	}
 
-	// A button's handler called directly: in combat the field, and the menu in it, is inactive.
-	static void Handler(string path)
-	{
-		Part<Button>(path).onClick.Invoke();
-	}
-
 	// Opens the menu as the developer does (BackQuote).
 	static void Open()
 	{
@@ -132,6 +126,8 @@ public class DevMenuTests : GameTest
 		Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("Beach").isLoaded && TitleScene.FieldLoaded(), 1200));
 		Assert.True(DialogueLua.GetVariable("HotTips.SeenJam").AsBool);
 		Assert.Equal(GameObject.Find("FromTown").transform.position, CommonObjects.GetFieldPlayer().transform.position);
+		Assert.Single(Object.FindObjectsOfType<Field.FieldPlayer>());
+		Assert.Single(Object.FindObjectsOfType<global::DevMenu.DevMenu>());
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -143,11 +139,11 @@ public class DevMenuTests : GameTest
 		Click("QuickWarps/AddNewWarps");
 		TMP_Dropdown exits = Part<TMP_Dropdown>("QuickWarps/Exits");
 		Click("QuickWarps/Areas", "Beach");
-		Click("QuickWarps/Exits", "FromTown");
-		Assert.Equal("FromTown", exits.captionText.text);
+		Click("QuickWarps/Exits", "BeachTravelSpot");
+		Assert.Equal("BeachTravelSpot", exits.captionText.text);
 		Click("QuickWarps/Warp");
 		Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("Beach").isLoaded && !DialogueManager.isConversationActive, 1200));
-		Assert.Equal(GameObject.Find("FromTown").transform.position, CommonObjects.GetFieldPlayer().transform.position);
+		Assert.Equal(GameObject.Find("BeachTravelSpot").transform.position, CommonObjects.GetFieldPlayer().transform.position);
 
 		Transform faye = CommonObjects.GetParty().allChars[0].transform;
 		DialogueManager.instance.StartConversation("Roadie Cutscene", faye, faye);
@@ -169,17 +165,22 @@ public class DevMenuTests : GameTest
 		Assert.Equal(35, DialogueManager.MasterDatabase.GetItem("[Enemy] Python").LookupInt("Speed"));
 		Assert.True(Engine.RunUntil(() => CommonObjects.CombatMainExists() && CommonObjects.GetCombatMain().targeting.GetEnemies().Count > 0, 1200));
 
-		Handler("Values/FallenOneEnemy");
+		GameObject menu = DevMenuScene.Root.Find("DevMenu").gameObject;
+		Assert.True(menu.activeInHierarchy);
+		Click("Values/FallenOneEnemy");
 		Assert.All(CommonObjects.GetCombatMain().targeting.GetEnemies(), e => Assert.Equal(1f, e.CombatantRef.CurrentLife));
-		Handler("Values/HundredPercentBeatDrop");
+		Click("Values/HundredPercentBeatDrop");
 		Assert.Equal(100, DialogueManager.MasterDatabase.GetItem("[Enemy] Python").LookupInt("BeatDropChance"));
-		Handler("Values/FullGlam");
+		Click("Values/FullGlam");
 		Assert.Equal(CommonObjects.GetDamageCalc().glamMax, Build.Get<int>(CommonObjects.GetCombatMain(), "glam"));
 
 		CommonObjects.GetGlobal().gamestoreManager.ActiveGamestore.PopAchievement("ACH_DOORS");
 		Assert.NotEmpty(Galaxy.Api.GalaxyInstance.Achievements);
-		Handler("LaunchCombat/ResetAchievements");
+		Click("LaunchCombat/ResetAchievements");
 		Assert.Empty(Galaxy.Api.GalaxyInstance.Achievements);
+		Input.PressKey(KeyCode.BackQuote);
+		Engine.RunFrames(2);
+		Assert.False(menu.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 }
