@@ -18,6 +18,7 @@ public static partial class ScreenPrinter
 	public static string Print()
 	{
 		StringBuilder sb = new StringBuilder();
+		hidden.Clear();
 		sb.Append("scenes:");
 		for (int i = 0; i < SceneManager.sceneCount; i++)
 			if (SceneManager.GetSceneAt(i).name != "")
@@ -31,13 +32,10 @@ public static partial class ScreenPrinter
 		else if (SceneManager.GetSceneByName("Field").isLoaded)
 			PrintField(sb);
 		ConversationState state = DialogueManager.CurrentConversationState;
-		if (DialogueManager.isConversationActive && state != null)
-		{
-			if (state.subtitle.formattedText.text != "")
-				sb.AppendLine("says " + state.subtitle.speakerInfo.nameInDatabase + ": " + state.subtitle.formattedText.text);
-			for (int i = 0; i < state.pcResponses.Length; i++)
-				sb.AppendLine("  choice " + (i + 1) + ": " + state.pcResponses[i].formattedText.text);
-		}
+		if (DialogueManager.isConversationActive && state != null && state.subtitle.formattedText.text != "")
+			sb.AppendLine("says " + state.subtitle.speakerInfo.nameInDatabase + ": " + state.subtitle.formattedText.text);
+		GameObject dialogue = DialogueManager.displaySettings.dialogueUI;
+		Window(sb, "choices", dialogue == null ? null : dialogue.transform.Find("ResponseMenu"));
 		PrintSound(sb);
 		ScreenWatch.Flush(sb);
 		GameObject selected = EventSystem.current == null ? null : EventSystem.current.currentSelectedGameObject;
@@ -123,6 +121,7 @@ public static partial class ScreenPrinter
 		if (!Shown(root))
 			return;
 		List<string> texts = new List<string>(), rows = new List<string>();
+		HideSections(ui);
 		Walk(root.transform, texts, rows, true, true);
 		List<Transform> walked = new List<Transform> { root.transform };
 		for (System.Type t = ui == null ? typeof(MonoBehaviour) : ui.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
@@ -143,6 +142,20 @@ public static partial class ScreenPrinter
 			sb.AppendLine("  " + row);
 	}
 
+	// Texts and the sections that hold them in the scene, shown or hidden by the game (type, text, section, ...).
+	static readonly string[] Sections = { "ItemWindow", "flavorText", "flavorTextContainer", "ItemWindow", "modClassName", "modHypeContainer",
+		"ItemWindow", "modHypeCost", "modHypeContainer", "ItemWindow", "modEligibleCharName", "eligibleCharContainer",
+		"ItemWindow", "damageTypeName", "damageTypeContainer", "ItemWindow", "glamText", "glamContainer", "ItemWindow", "stockCostText",
+		"stockCostContainer", "MerchUI", "barryPopupStockCostText", "barryPopupContainer" };
+	static readonly HashSet<Object> hidden = new HashSet<Object>();
+
+	static void HideSections(Component c)
+	{
+		for (int i = 0; c != null && i < Sections.Length; i += 3)
+			if (c.GetType().Name == Sections[i] && !Shown(Get<GameObject>(c, Sections[i + 2])) && Get<TextMeshProUGUI>(c, Sections[i + 1]) != null)
+				hidden.Add(Get<TextMeshProUGUI>(c, Sections[i + 1]));
+	}
+
 	static bool Under(Transform t, Transform parent)
 	{
 		for (; t != null; t = t.parent)
@@ -151,20 +164,36 @@ public static partial class ScreenPrinter
 		return false;
 	}
 
-	// The texts under t (active objects only); a selectable below the top goes to rows as one line.
+	// The texts under t (active objects only); below the top, a selectable goes to rows as one line, and so does a
+	// panel of the game's (an item window, a stats window, a character panel) with more than one text.
 	static void Walk(Transform t, List<string> texts, List<string> rows, bool top, bool named)
 	{
-		if (!t.gameObject.activeSelf)
+		if (!t.gameObject.activeSelf || t.GetComponent<Field.UI.GigNotification>() != null)
 			return;
 		if (!top && t.GetComponent<Selectable>() != null)
 		{
 			rows.Add(Row(t.gameObject));
 			return;
 		}
+		HideSections(t.GetComponent<ItemWindow>());
+		MonoBehaviour panel = t.GetComponent<MonoBehaviour>();
+		if (!top && texts != rows && panel != null && panel.GetType().Assembly == typeof(CommonObjects).Assembly && !(panel is LiveNumberBar))
+		{
+			List<string> own = new List<string>();
+			Walk(t, own, rows, true, named);
+			if (own.Count > 1)
+				rows.Add(t.name + ": " + string.Join("  ", own));
+			else
+				texts.AddRange(own);
+			return;
+		}
 		LiveNumberBar bar = t.GetComponent<LiveNumberBar>();
 		TextMeshProUGUI text = bar != null ? Get<TextMeshProUGUI>(bar, "numText") : t.GetComponent<TextMeshProUGUI>();
-		if (text != null && !string.IsNullOrEmpty(text.text))
-			texts.Add(named || bar != null ? t.name + " " + text.text : text.text);
+		if (text != null && !string.IsNullOrEmpty(text.text) && !hidden.Contains(text))
+		{
+			string shown = string.Join(" ", text.text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
+			texts.Add(named || bar != null ? t.name + " " + shown : shown);
+		}
 		if (bar != null)
 			return;
 		if (t.GetComponent<Field.UI.StatDisplay>() != null)
@@ -185,7 +214,7 @@ public static partial class ScreenPrinter
 		Walk(go.transform, texts, texts, true, false);
 		string name = go.transform.parent == null ? go.name : go.transform.parent.name + "/" + go.name;
 		string row = (EventSystem.current != null && EventSystem.current.currentSelectedGameObject == go ? "> " : "")
-			+ (texts.Count > 0 && go.GetComponent<TMP_Dropdown>() == null ? string.Join("  ", texts) : name) + Value(go);
+			+ (texts.Count > 0 && go.GetComponent<TMP_Dropdown>() == null && go.GetComponent<Slider>() == null ? string.Join("  ", texts) : name) + Value(go);
 		Combat.UI.TurnMenuItem item = go.GetComponent<Combat.UI.TurnMenuItem>();
 		if (item != null && Get<TextMeshProUGUI>(item, "title").color.r < 1f)
 			row += " (inactive)";
@@ -218,7 +247,8 @@ public static partial class ScreenPrinter
 }
 
 // What shows only for a moment between two prints (the damage numbers, the enemy's action name plate, the save and
-// gig notices), noted as each appears; an object of the start's own, kept across scene loads.
+// gig notices, the skip and exit prompts, the ability's cooldown), noted as each appears; an object of the start's
+// own, kept across scene loads.
 public class ScreenWatch : MonoBehaviour
 {
 	public static readonly HashSet<string> Achievements = new HashSet<string>();
@@ -255,6 +285,9 @@ public class ScreenWatch : MonoBehaviour
 			Note("action: ", main.ui.namePlateContainer, main.ui.namePlateText);
 		if (main != null)
 			Note("exit to title: keep holding MainMenu", ScreenPrinter.Get<Animator>(ScreenPrinter.Get<Combat.ExitToTitle>(main, "exitToTitle"), "exitContainer"), null);
+		Field.UI.FieldAbilitiesUI ability = FindObjectOfType<Field.UI.FieldAbilitiesUI>();
+		if (ability != null)
+			Note("ability cooling down", ScreenPrinter.Get<GameObject>(ability, "parentObject"), null);
 		Field.UI.SkipButton skip = FindObjectOfType<Field.UI.SkipButton>();
 		if (skip != null)
 		{
@@ -283,7 +316,7 @@ public class ScreenWatch : MonoBehaviour
 		string now = shown != null && shown.activeInHierarchy && (text == null || text.text != "") ? what + (text == null ? "" : text.text) : null;
 		string was;
 		showing.TryGetValue(what, out was);
-		if (now != null && now != was)
+		if (now != null && now != was && !seen.Contains(now))
 			seen.Add(now);
 		showing[what] = now;
 	}
