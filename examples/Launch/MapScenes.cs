@@ -363,6 +363,11 @@ public static class MapScenes
 		B.Set(Zone<IndoorEntrance>("Entrance", house.transform, x, y + 1).GetComponent<IndoorEntrance>(), "root", indoors);
 		B.Set(Zone<IndoorExit>("Exit", house.transform, x - 3, y - 3).GetComponent<IndoorExit>(), "root", indoors);
 		B.Set(Zone<IndoorRoomEntrance>("KitchenDoor", house.transform, x + 3, y - 3).GetComponent<IndoorRoomEntrance>(), "root", kitchen);
+		// The walls (solid boxes): the one way in is the door in the top wall, onto the entrance; a partition parts the
+		// exit's side from the kitchen door's, open only beside the entrance.
+		foreach ((float dx, float dy, float w, float h) in new[] { (-3f, 2.2f, 4f, 0.4f), (3f, 2.2f, 4f, 0.4f), (-4.8f, -1.3f, 0.4f, 7.4f),
+			(4.8f, -1.3f, 0.4f, 7.4f), (0f, -4.8f, 10f, 0.4f), (-1.9f, -2.7f, 0.4f, 3.8f) })
+			Point("Walls", house.transform, x + dx, y + dy).AddComponent<BoxCollider2D>().size = new Vector2(w, h);
 		foreach (Transform t in house.GetComponentsInChildren<Transform>(true))
 			t.gameObject.SetActive(true);
 	}
