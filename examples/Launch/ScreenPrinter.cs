@@ -28,7 +28,11 @@ public static partial class ScreenPrinter
 			PrintTitle(sb);
 		Combat.CombatMain combat = Object.FindObjectOfType<Combat.CombatMain>();
 		if (combat != null)
+		{
 			PrintCombat(sb, combat);
+			if (Object.FindObjectOfType<Field.FieldMain>() != null)
+				PrintOverFight(sb, Object.FindObjectOfType<Field.FieldMain>());
+		}
 		else if (SceneManager.GetSceneByName("Field").isLoaded)
 			PrintField(sb);
 		ConversationState state = DialogueManager.CurrentConversationState;

@@ -33,9 +33,15 @@ public static partial class ScreenPrinter
 			Window(sb, "shop", main.shopUI.shopWindow, main.shopUI);
 		if (main.boosterUI != null)
 			Window(sb, "booster", Get<GameObject>(main.boosterUI, "mainWindow"), main.boosterUI);
+		Window(sb, "money", CommonObjects.GetGlobalUI().moneyDisplay);
+		PrintOverFight(sb, main);
+	}
+
+	// What the field shows in combat too: the treasure window (a beat drop), the developer menu.
+	static void PrintOverFight(StringBuilder sb, FieldMain main)
+	{
 		if (main.treasureUI != null)
 			Window(sb, "treasure", main.treasureUI.window, main.treasureUI);
-		Window(sb, "money", CommonObjects.GetGlobalUI().moneyDisplay);
 		Window(sb, "dev menu", DevMenuScene.Root == null ? null : DevMenuScene.Root.Find("DevMenu"));
 	}
 
