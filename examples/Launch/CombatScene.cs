@@ -318,11 +318,11 @@ public static class CombatScene
 		B.Set(bar, "sliderAnimatingSpeed", 200f);
 		B.Set(bar, "levelUpSound", "LevelUp");
 		foreach (Transform child in window.transform)
-			if (child.name != "levelUpMessage")
-				child.gameObject.SetActive(true);
+			child.gameObject.SetActive(true);
 		foreach (Transform child in bar.transform)
-			if (child.name != "levelUpMessage")
-				child.gameObject.SetActive(true);
+			child.gameObject.SetActive(true);
+		// The level-up message shows only when the bar crosses a level.
+		B.Get<GameObject>(bar, "levelUpMessage").SetActive(false);
 		// The window's controller: it enters VictoryIdle once the window shows (its intro played), with the continue
 		// button selected.
 		window.gameObject.AddComponent<Animator>();

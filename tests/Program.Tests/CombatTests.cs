@@ -70,6 +70,8 @@ public class CombatTests : GameTest
 		Assert.True(Engine.RunUntil(() => main.ui.victoryWindow.gameObject.activeInHierarchy, 600), "no victory window " + Errors());
 		Engine.RunFrames(5);
 		Assert.Equal(exp + 12, party.experience);
+		// 12 EXP crosses no level.
+		Assert.False(Build.Get<GameObject>(Build.Get<ExperienceBar>(main.ui.victoryWindow, "EXPBar"), "levelUpMessage").activeInHierarchy);
 		Press("Submit");
 		Press("Submit");
 		Assert.True(Engine.RunUntil(() => !CommonObjects.CombatMainExists(), 300), "combat did not end");
