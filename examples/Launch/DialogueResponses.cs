@@ -23,14 +23,9 @@ public class DialogueResponses : MonoBehaviour
 		menu.gameObject.SetActive(true);
 		foreach (Response response in responses)
 			buttons.Add(MakeButton("Response" + (buttons.Count + 1), menu, response.formattedText.text, () => Pick(response)));
+		B.Chain(false, buttons.ToArray());
 		for (int i = 0; i < buttons.Count; i++)
-		{
-			Navigation nav = buttons[i].navigation;
-			nav.selectOnUp = i > 0 ? buttons[i - 1] : null;
-			nav.selectOnDown = i < buttons.Count - 1 ? buttons[i + 1] : null;
-			buttons[i].navigation = nav;
 			buttons[i].interactable = responses[i].enabled;
-		}
 		EventSystem.current.SetSelectedGameObject(buttons[0].gameObject);
 	}
 
