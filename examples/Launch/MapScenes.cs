@@ -157,14 +157,7 @@ public static class MapScenes
 	// fast-travel screen until it closes.
 	static void TravelSpot(string map, Transform parent, float x, float y)
 	{
-		GameObject go = B.Object(map + "TravelSpot", parent, typeof(BoxCollider2D), typeof(Usable), typeof(DialogueSystemTrigger));
-		go.transform.position = new Vector3(x, y, 0);
-		go.GetComponent<BoxCollider2D>().isTrigger = true;
-		go.GetComponent<Usable>().overrideName = "Fast Travel";
-		DialogueSystemTrigger trigger = go.GetComponent<DialogueSystemTrigger>();
-		trigger.luaCode = "Variable[\"Common.CurrentFastTravel\"] = \"" + map + "Travel\"";
-		trigger.conversation = "Warps/FastTravel";
-		go.SetActive(true);
+		Usable(Point(map + "TravelSpot", parent, x, y), "Fast Travel", "Warps/FastTravel").luaCode = "Variable[\"Common.CurrentFastTravel\"] = \"" + map + "Travel\"";
 	}
 
 	static GameObject Zone<T>(string name, Transform parent, float x, float y) where T : Component
@@ -294,7 +287,7 @@ public static class MapScenes
 		return delay;
 	}
 
-	// Where the band comes together (issue 17): Ian and Briff, who join; Sal's shop and the beat booster; the tape deck
+	// Where the band comes together: Ian and Briff, who join; Sal's shop and the beat booster; the tape deck
 	// that saves; two treasures (a beat and money); the shrubs (two of a kind, a beat drop) and a python too strong to
 	// beat yet.
 	static void BandStops(Transform parent)
