@@ -112,8 +112,8 @@ namespace Pixelplacement
 
 namespace Pixelplacement.TweenSystem
 {
-	// One running tween: the delay, then the duration; PingPong repeats the delay, the start callback, the run
-	// and the complete callback, every second pass running backwards.
+	// One running tween: the delay, then the duration; PingPong repeats the run and the complete callback (and,
+	// where it has a delay, the delay and the start callback), every second pass running backwards.
 	public class TweenBase
 	{
 		internal readonly Transform target;
@@ -203,8 +203,8 @@ namespace Pixelplacement.TweenSystem
 			else
 			{
 				elapsed = 0f;
-				begun = false;
-				Status = Tween.TweenStatus.Delayed;
+				begun = delay <= 0f;
+				Status = begun ? Tween.TweenStatus.Running : Tween.TweenStatus.Delayed;
 				backwards = !backwards;
 			}
 			completeCallback?.Invoke();
