@@ -64,7 +64,7 @@ public static class MapScenes
 
 	// The objects the map's conversations and cutscenes use. Town: the roadie (Roadie Intro: items, gig popup, hot tip,
 	// slow motion), a door to kick (door stats), a lamp, the Beach Trip zone on the way to the beach warp (with the spot
-	// the band walks to and Bob's stroll), and the radio in the house (indoor music; it shows the kitchen). Beach: the
+	// the band walks to and Bob's stroll), and the radio in the house (on its Indoor layer; indoor music; it shows the kitchen). Beach: the
 	// stage (Stage Fright) with its curtain.
 	static void Cutscenes(Transform root, string map)
 	{
@@ -104,6 +104,7 @@ public static class MapScenes
 		B.Set(music, "fmodEvent", "BlankTape");
 		B.Set(music, "innerRadius", 0.5f);
 		Usable(Point("RadioSet", radio.transform, -1, -12), "Radio", "House/Radio");
+		radio.SetLayerChildren("Indoor");
 		radio.SetActive(true);
 		Point("KitchenSpot", house, 4, -12);
 	}
@@ -337,9 +338,11 @@ public static class MapScenes
 		}
 	}
 
-	// A house of two rooms on one floor: an entrance, an exit and a door into the second room.
+	// A house of two rooms on one floor: an entrance just inside the door, an exit just outside it and a door into the
+	// second room. The rooms, the exit and the kitchen door are on the Indoor layer, which the outside's Default ignores.
 	static void House(Transform parent, float x, float y)
 	{
+		int indoor = LayerMask.NameToLayer("Indoor");
 		GameObject house = Point("House", parent, x, y);
 		house.SetActive(false);
 		Indoors indoors = B.Add<Indoors>(house);
@@ -353,14 +356,21 @@ public static class MapScenes
 		IndoorRoom hall = Room("Hall", house.transform, "BehindIndoorBackground0");
 		IndoorRoom kitchen = Room("Kitchen", house.transform, "BehindIndoorBackground1");
 		indoors.initialInterior = hall;
-		B.Set(Zone<IndoorEntrance>("Entrance", house.transform, x, y + 1).GetComponent<IndoorEntrance>(), "root", indoors);
-		B.Set(Zone<IndoorExit>("Exit", house.transform, x - 3, y - 3).GetComponent<IndoorExit>(), "root", indoors);
-		B.Set(Zone<IndoorRoomEntrance>("KitchenDoor", house.transform, x + 3, y - 3).GetComponent<IndoorRoomEntrance>(), "root", kitchen);
-		// The walls (solid boxes): the one way in is the door in the top wall, onto the entrance; a partition parts the
-		// exit's side from the kitchen door's, open only beside the entrance.
-		foreach ((float dx, float dy, float w, float h) in new[] { (-3f, 2.2f, 4f, 0.4f), (3f, 2.2f, 4f, 0.4f), (-4.8f, -1.3f, 0.4f, 7.4f),
-			(4.8f, -1.3f, 0.4f, 7.4f), (0f, -4.8f, 10f, 0.4f), (-1.9f, -2.7f, 0.4f, 3.8f) })
-			Point("Walls", house.transform, x + dx, y + dy).AddComponent<BoxCollider2D>().size = new Vector2(w, h);
+		B.Set(Zone<IndoorEntrance>("Entrance", house.transform, x, y + 0.5f).GetComponent<IndoorEntrance>(), "root", indoors);
+		GameObject exit = Zone<IndoorExit>("Exit", house.transform, x, y + 4);
+		B.Set(exit.GetComponent<IndoorExit>(), "root", indoors);
+		GameObject door = Zone<IndoorRoomEntrance>("KitchenDoor", house.transform, x + 3, y - 3);
+		B.Set(door.GetComponent<IndoorRoomEntrance>(), "root", kitchen);
+		hall.gameObject.layer = kitchen.gameObject.layer = exit.layer = door.layer = indoor;
+		// The walls (solid boxes), outside's and inside's: the one way in and out is the door in the top wall.
+		foreach (int layer in new[] { 0, indoor })
+			foreach ((float dx, float dy, float w, float h) in new[] { (-3f, 2.2f, 4f, 0.4f), (3f, 2.2f, 4f, 0.4f), (-4.8f, -1.3f, 0.4f, 7.4f),
+				(4.8f, -1.3f, 0.4f, 7.4f), (0f, -4.8f, 10f, 0.4f) })
+			{
+				GameObject box = Point("Walls", house.transform, x + dx, y + dy);
+				box.layer = layer;
+				box.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
+			}
 		foreach (Transform t in house.GetComponentsInChildren<Transform>(true))
 			t.gameObject.SetActive(true);
 	}

@@ -24,11 +24,13 @@ public static class Scenes
 		}
 	}
 
-	// Resets the engine, installs the builders and builds the Launch scene (the first scene of the build).
+	// Resets the engine, installs the builders, sets the project's physics settings (the layer collision matrix: the
+	// outside's Default layer ignores the houses' Indoor layer) and builds the Launch scene (the first scene of the build).
 	public static void Boot()
 	{
 		Engine.Reset();
 		Install();
+		Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Default"), LayerMask.NameToLayer("Indoor"));
 		LaunchScene.Build();
 	}
 

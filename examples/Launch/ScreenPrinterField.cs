@@ -1,5 +1,6 @@
-// The start's screen in the field: the party line, the player, the use prompt, the dialogue, the HUD and the
-// field's popups, the main menu's tabs, the shop, booster and treasure windows, the developer menu.
+// The start's screen in the field: the party line, the player (and its physics layer but Default), the use prompt,
+// the dialogue, the HUD and the field's popups, the main menu's tabs, the shop, booster and treasure windows, the
+// developer menu.
 using System.Text;
 using Field;
 using Field.UI;
@@ -17,7 +18,7 @@ public static partial class ScreenPrinter
 		sb.AppendLine("  " + party.GetBandLevelString() + "  money " + party.money + "  play time " + CommonObjects.GetGlobal().playTimer.GetPlaytimeString(true));
 		GameObject player = GameObject.FindWithTag("Player");
 		if (player != null)
-			sb.AppendLine("player at " + player.transform.position.x + ", " + player.transform.position.y);
+			sb.AppendLine("player at " + player.transform.position.x + ", " + player.transform.position.y + (player.layer == 0 ? "" : "  layer " + LayerMask.LayerToName(player.layer)));
 		UsableEvents usable = player == null ? null : player.GetComponentInChildren<UsableEvents>(true);
 		if (usable != null && Shown(usable.selector))
 			sb.AppendLine("prompt: " + usable.selector.GetComponentInChildren<TextMeshProUGUI>(true).text);

@@ -106,6 +106,9 @@ public class AudioTests : GameTest
 		CommonObjects.GetGlobal().mainMusicPlayer.Play("TitleTheme", true);
 		RuntimeManager.InstanceRecord outer = Last("event:/Music/TitleTheme");
 		Transform player = CommonObjects.GetFieldPlayer().transform;
+		// The radio is in the house: the player goes in by the entrance first.
+		player.position = GameObject.Find("Entrance").transform.position;
+		Engine.RunFrames(5);
 		player.position = GameObject.Find("Radio").transform.position + new Vector3(1.25f, 0, 0);
 		Engine.RunFrames(5);
 

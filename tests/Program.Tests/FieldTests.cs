@@ -346,16 +346,21 @@ public class FieldTests : GameTest
 		var hall = Find("Hall").transform.Find("Floor").GetComponent<SpriteRenderer>();
 		var kitchen = Find("Kitchen").transform.Find("Floor").GetComponent<SpriteRenderer>();
 		Stand(0, -9);
+		Assert.Equal(LayerMask.NameToLayer("Indoor"), player.gameObject.layer);
 		Assert.Equal("IndoorObjects", player.entity.sprite.sortingLayerName);
 		Assert.Equal("IndoorHighObjects", wall.sortingLayerName);
 		Assert.Equal("IndoorBackground", hall.sortingLayerName);
 		Assert.Equal("FrontIndoorBackground1", kitchen.sortingLayerName);
 		Stand(3, -13);
 		Assert.Equal("IndoorBackground", kitchen.sortingLayerName);
-		Stand(-3, -13, 20);
+		// Out over the exit, outside the door: back on Default, which the exit ignores when crossed again.
+		Stand(0, -6, 20);
+		Assert.Equal(0, player.gameObject.layer);
 		Assert.Equal("Objects", player.entity.sprite.sortingLayerName);
 		Assert.Equal("Objects", wall.sortingLayerName);
 		Assert.Equal("BehindIndoorBackground1", kitchen.sortingLayerName);
+		Stand(0, -7.9f);
+		Stand(0, -6);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.Physics2D: each fixed step moves bodies, compares collider bounds, pushes overlapping
-// solid colliders apart and sends the OnTrigger*2D / OnCollision*2D messages; casts test the same bounds.
+// solid colliders apart and sends the OnTrigger*2D / OnCollision*2D messages (but for the ignored pairs and the pairs of
+// layers that the layer collision matrix ignores); casts test the same bounds.
 using System;
 using System.Collections.Generic;
 
@@ -42,10 +43,13 @@ namespace UnityEngine
 	{
 		static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
 		static Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+		// The layer collision matrix: for each layer, the mask of the layers it ignores.
+		static readonly int[] ignoredLayers = new int[32];
 
 		internal static void ResetState()
 		{
 			ignored.Clear();
+			Array.Clear(ignoredLayers, 0, ignoredLayers.Length);
 			contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 		}
 
@@ -77,6 +81,30 @@ namespace UnityEngine
 		public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2)
 		{
 			return ignored.Contains((collider1, collider2));
+		}
+
+		public static void IgnoreLayerCollision(int layer1, int layer2)
+		{
+			IgnoreLayerCollision(layer1, layer2, true);
+		}
+
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+		{
+			if (ignore)
+			{
+				ignoredLayers[layer1] |= 1 << layer2;
+				ignoredLayers[layer2] |= 1 << layer1;
+			}
+			else
+			{
+				ignoredLayers[layer1] &= ~(1 << layer2);
+				ignoredLayers[layer2] &= ~(1 << layer1);
+			}
+		}
+
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+		{
+			return (ignoredLayers[layer1] & (1 << layer2)) != 0;
 		}
 
 		internal static bool Overlap(Bounds a, Bounds b)
@@ -111,7 +139,8 @@ namespace UnityEngine
 					Collider2D b = colliders[j];
 					Rigidbody2D ra = a.attachedRigidbody;
 					Rigidbody2D rb = b.attachedRigidbody;
-					if ((ra == null && rb == null) || (ra != null && ra == rb) || ignored.Contains((a, b)))
+					if ((ra == null && rb == null) || (ra != null && ra == rb) || ignored.Contains((a, b))
+						|| GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer))
 						continue;
 					if (Overlap(a.bounds, b.bounds))
 						now[(a, b)] = a.isTrigger || b.isTrigger;

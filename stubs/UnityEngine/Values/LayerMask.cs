@@ -3,11 +3,11 @@ namespace UnityEngine
 {
 	public struct LayerMask
 	{
-		// Unity's built-in layers, then the user layers that src/ and its sequences name.
+		// Unity's built-in layers, then the user layers that src/ and its sequences name, and the start's houses' Indoor.
 		static readonly string[] names = new string[32]
 		{
 			"Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
-			"Background", "Wall", "Entity", "Player", "Foreground", "Dummy", null, null,
+			"Background", "Wall", "Entity", "Player", "Foreground", "Dummy", "Indoor", null,
 			null, null, null, null, null, null, null, null,
 			null, null, null, null, null, null, null, null
 		};
