@@ -64,8 +64,8 @@ public static class MapScenes
 
 	// The objects the map's conversations and cutscenes use. Town: the roadie (Roadie Intro: items, gig popup, hot tip,
 	// slow motion), a door to kick (door stats), a lamp, the Beach Trip zone on the way to the beach warp (with the spot
-	// the band walks to and Bob's stroll), and the radio in the house (on its Indoor layer; indoor music; it shows the kitchen). Beach: the
-	// stage (Stage Fright) with its curtain.
+	// the band walks to and Bob's stroll), and the radio in the house (on its Indoor layer; indoor music; it shows the
+	// kitchen). Beach: the stage (Stage Fright) with its curtain.
 	static void Cutscenes(Transform root, string map)
 	{
 		if (map == "Beach")
