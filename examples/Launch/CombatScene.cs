@@ -408,7 +408,8 @@ public static class CombatScene
 		const string backToField = "SendMessage(StopMusic,,[var=Encounter.MusicPlayer]); SendMessage(ResumeMusic,,MainMusicPlayer); ";
 		cutscenes.victoryCutscene = Cutscene("VictoryCutscene", go.transform, "PlayMusic([var=Encounter.MusicPlayer], [var=Encounter.MusicVictory]); "
 			+ "SendMessage(ShowVictoryWindow,,CombatMain)@0.5");
-		cutscenes.runCutscene = Cutscene("RunCutscene", go.transform, backToField + "SendMessage(ExitCombat,,CombatMain)@0.5; SetActive(ExitCombatPreFade,true)@0.5");
+		// The run leaves after the party's run (CombatMain's runDuration, 0.5 s) has ended.
+		cutscenes.runCutscene = Cutscene("RunCutscene", go.transform, backToField + "SendMessage(ExitCombat,,CombatMain)@0.75; SetActive(ExitCombatPreFade,true)@0.75");
 		cutscenes.gameOverCutscene = Cutscene("GameOverCutscene", go.transform, "SetActive(GameOverUI,true)@0.5");
 		// Back in the field, the exit plays the troop's pre-fade cutscene (the bridge's copy under the field), which
 		// starts the player's post-combat blink.
