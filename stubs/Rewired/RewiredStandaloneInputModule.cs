@@ -43,9 +43,11 @@ namespace Rewired.Integration.UnityUI
 				EventSystem.SendSubmit();
 			if (player.GetButtonDown(cancelButton))
 				EventSystem.SendCancel();
-			if (clickTarget != null && allowMouseInput)
-				EventSystem.SendPointerClick(clickTarget, clickValue);
+			// A click is sent once, even if its handler throws.
+			GameObject target = clickTarget;
 			clickTarget = null;
+			if (target != null && allowMouseInput)
+				EventSystem.SendPointerClick(target, clickValue);
 		}
 	}
 }
