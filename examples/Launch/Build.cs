@@ -79,6 +79,31 @@ public static class Build
 		}
 	}
 
+	// Puts parts of c (by field name) inside its section, a container that the game shows and hides, as the prefab
+	// holds them.
+	public static void Inside(Component c, string section, params string[] parts)
+	{
+		Transform to = Place(Get<object>(c, section));
+		foreach (string part in parts)
+			Place(Get<object>(c, part)).SetParent(to, false);
+	}
+
+	// An item window's texts in their sections.
+	public static void Sections(ItemWindow window)
+	{
+		Inside(window, "flavorTextContainer", "flavorText");
+		Inside(window, "modHypeContainer", "modClassName", "modHypeCost");
+		Inside(window, "eligibleCharContainer", "modEligibleCharName");
+		Inside(window, "damageTypeContainer", "damageTypeName");
+		Inside(window, "glamContainer", "glamText");
+		Inside(window, "stockCostContainer", "stockCostText");
+	}
+
+	static Transform Place(object part)
+	{
+		return part is GameObject go ? go.transform : ((Component)part).transform;
+	}
+
 	// Sets a field (public or private, declared on the type or a base type) as a scene file would.
 	public static void Set(object target, string field, object value)
 	{

@@ -278,6 +278,7 @@ public static class CombatScene
 		menu.bank = go.GetComponent<TurnMenuBank>();
 		menu.listControl = go.GetComponent<ListPositionCtrl>();
 		Fill(go, 3);
+		B.Inside(menu, "stockVitalsWindow", "stockVitalsText");
 		menu.listControl.listType = ListPositionCtrl.ListType.Linear;
 		menu.listControl.listBank = menu.bank;
 		ListBox[] boxes = new ListBox[11];
@@ -538,6 +539,8 @@ public static class CombatScene
 						grand.gameObject.SetActive(true);
 				}
 			}
+		if (c is ItemWindow window)
+			B.Sections(window);
 	}
 }
 

@@ -228,6 +228,7 @@ public static class FieldMenus
 		B.Set(merch, "partyMerchFakeButton", Button(Node("PartyButton", window.transform), merch.ClickParty));
 		B.Set(merch, "barryConfirmButton", Button(Node("BarryConfirm", window.transform), merch.BarryTeaPartyConfirm));
 		Fill(merch);
+		B.Inside(merch, "barryPopupContainer", "barryPopupStockCostText", "barryConfirmButton");
 		Hide(B.Get<GameObject>(merch, "barryPopupContainer"));
 		Hide(window);
 	}
@@ -450,6 +451,8 @@ public static class FieldMenus
 					f.SetValue(c, dict);
 				}
 			}
+		if (c is ItemWindow window)
+			B.Sections(window);
 		return c;
 	}
 }

@@ -18,7 +18,6 @@ public static partial class ScreenPrinter
 	public static string Print()
 	{
 		StringBuilder sb = new StringBuilder();
-		hidden.Clear();
 		sb.Append("scenes:");
 		for (int i = 0; i < SceneManager.sceneCount; i++)
 			if (SceneManager.GetSceneAt(i).name != "")
@@ -125,7 +124,6 @@ public static partial class ScreenPrinter
 		if (!Shown(root))
 			return;
 		List<string> texts = new List<string>(), rows = new List<string>();
-		HideSections(ui);
 		Walk(root.transform, texts, rows, true, true);
 		List<Transform> walked = new List<Transform> { root.transform };
 		for (System.Type t = ui == null ? typeof(MonoBehaviour) : ui.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
@@ -144,20 +142,6 @@ public static partial class ScreenPrinter
 		sb.AppendLine(title + ":" + (texts.Count > 0 ? " " + string.Join("  ", texts) : ""));
 		foreach (string row in rows)
 			sb.AppendLine("  " + row);
-	}
-
-	// Texts and the sections that hold them in the scene, shown or hidden by the game (type, text, section, ...).
-	static readonly string[] Sections = { "ItemWindow", "flavorText", "flavorTextContainer", "ItemWindow", "modClassName", "modHypeContainer",
-		"ItemWindow", "modHypeCost", "modHypeContainer", "ItemWindow", "modEligibleCharName", "eligibleCharContainer",
-		"ItemWindow", "damageTypeName", "damageTypeContainer", "ItemWindow", "glamText", "glamContainer", "ItemWindow", "stockCostText",
-		"stockCostContainer", "MerchUI", "barryPopupStockCostText", "barryPopupContainer" };
-	static readonly HashSet<Object> hidden = new HashSet<Object>();
-
-	static void HideSections(Component c)
-	{
-		for (int i = 0; c != null && i < Sections.Length; i += 3)
-			if (c.GetType().Name == Sections[i] && !Shown(Get<GameObject>(c, Sections[i + 2])) && Get<TextMeshProUGUI>(c, Sections[i + 1]) != null)
-				hidden.Add(Get<TextMeshProUGUI>(c, Sections[i + 1]));
 	}
 
 	static bool Under(Transform t, Transform parent)
@@ -179,7 +163,6 @@ public static partial class ScreenPrinter
 			rows.Add(Row(t.gameObject));
 			return;
 		}
-		HideSections(t.GetComponent<ItemWindow>());
 		MonoBehaviour panel = t.GetComponent<MonoBehaviour>();
 		if (!top && texts != rows && panel != null && panel.GetType().Assembly == typeof(CommonObjects).Assembly && !(panel is LiveNumberBar))
 		{
@@ -193,7 +176,7 @@ public static partial class ScreenPrinter
 		}
 		LiveNumberBar bar = t.GetComponent<LiveNumberBar>();
 		TextMeshProUGUI text = bar != null ? Get<TextMeshProUGUI>(bar, "numText") : t.GetComponent<TextMeshProUGUI>();
-		if (text != null && !string.IsNullOrEmpty(text.text) && !hidden.Contains(text))
+		if (text != null && !string.IsNullOrEmpty(text.text))
 		{
 			string shown = string.Join(" ", text.text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
 			texts.Add(named || bar != null ? t.name + " " + shown : shown);

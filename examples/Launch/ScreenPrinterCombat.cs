@@ -1,6 +1,6 @@
-// The start's screen in combat: the party's panels (the active one marked), glam, the action bars (the enemies' with
-// their portrait and life status), both staves, the turn menu or its absence, the measure help, the victory window
-// and the game-over screen.
+// The start's screen in combat: the party's panels (the active one marked), glam, the action bars (each by its
+// combatant's name, the enemies' with their life status), both staves, the turn menu or its absence, the measure help,
+// the victory window and the game-over screen.
 using System.Collections.Generic;
 using System.Text;
 using Combat;
@@ -25,13 +25,12 @@ public static partial class ScreenPrinter
 			}
 		if (Shown(ui.glamBar) && !Bool(ui.glamBar, "Hidden"))
 			sb.AppendLine("glam " + Get<TMPro.TextMeshProUGUI>(ui.glamBar, "numText").text);
-		sb.Append("bars: ").Append(Bar(ui.playerActionBar, "player"));
+		sb.Append("bars: ").Append(Bar(ui.playerActionBar, main.party.ActiveChar().DisplayName));
 		if (main.pets != null && Shown(main.pets.currentPet))
-			sb.Append("  " + main.pets.currentPet.articyItem.LookupValue("DisplayName") + " ").Append(Bar(ui.petActionBar, "pet"));
-		if (ui.enemyActionBarParent != null)
-			foreach (Transform t in ui.enemyActionBarParent)
-				if (t.gameObject.activeSelf && t.GetComponent<Slider>() != null && t.gameObject != ui.enemyActionBar.gameObject)
-					sb.Append("  ").Append(Bar(t.GetComponent<Slider>(), "enemy", true));
+			sb.Append("  ").Append(Bar(ui.petActionBar, main.pets.currentPet.articyItem.LookupValue("DisplayName")));
+		foreach (Enemy enemy in main.targeting.GetEnemies())
+			if (enemy.WorldComb.actionBar.SliderRef != null && enemy.WorldComb.actionBar.SliderRef.gameObject.activeSelf)
+				sb.Append("  ").Append(Bar(enemy.WorldComb.actionBar.SliderRef, enemy.GetFullDisplayName(), true));
 		sb.AppendLine();
 		PrintStave(sb, "player stave", main.playerStave);
 		PrintStave(sb, "enemy stave", main.enemyStave);
@@ -57,14 +56,12 @@ public static partial class ScreenPrinter
 		return animator != null && animator.GetBool(name);
 	}
 
-	// An action bar: its portrait (the placeholder's name, or who it stands for), its fill and an enemy's life status.
+	// An action bar: who it stands for (by the name the game gives it), its fill and an enemy's life status.
 	static string Bar(Slider slider, string who, bool enemy = false)
 	{
 		if (slider == null)
 			return "";
 		StaveSlider stave = slider.GetComponent<StaveSlider>();
-		if (stave != null && stave.handleIcon != null && stave.handleIcon.sprite != null)
-			who = stave.handleIcon.sprite.name;
 		string text = who + " " + Mathf.RoundToInt(100 * slider.value / (slider.maxValue == 0 ? 1 : slider.maxValue)) + "%";
 		if (enemy && stave != null && stave.HPStatus != null)
 			text += " " + (StaveSlider.HPStatuses)stave.HPStatus.GetInteger("HPStatus");

@@ -1,5 +1,6 @@
-// The start's screen in the field: the party line, the player, the use prompt, the dialogue, the HUD and the
-// field's popups, the main menu's tabs, the shop, booster and treasure windows, the developer menu.
+// The start's screen in the field: the party line, the player, the camera, the enemies and the people on the map,
+// the use prompt, the dialogue, the HUD and the field's popups, the main menu's tabs, the shop, booster and treasure
+// windows, the developer menu.
 using System.Text;
 using Field;
 using Field.UI;
@@ -17,13 +18,14 @@ public static partial class ScreenPrinter
 		sb.AppendLine("  " + party.GetBandLevelString() + "  money " + party.money + "  play time " + CommonObjects.GetGlobal().playTimer.GetPlaytimeString(true));
 		GameObject player = GameObject.FindWithTag("Player");
 		if (player != null)
-			sb.AppendLine("player at " + player.transform.position.x + ", " + player.transform.position.y);
+			sb.AppendLine("player at " + At(player.transform));
 		UsableEvents usable = player == null ? null : player.GetComponentInChildren<UsableEvents>(true);
 		if (usable != null && Shown(usable.selector))
 			sb.AppendLine("prompt: " + usable.selector.GetComponentInChildren<TextMeshProUGUI>(true).text);
 		FieldMain main = Object.FindObjectOfType<FieldMain>();
 		if (main == null)
 			return;
+		PrintActors(sb, main);
 		Window(sb, "hud", Object.FindObjectOfType<FieldVitalsUI>());
 		Window(sb, "ability", main.fieldAbilitiesUI);
 		Window(sb, "hot tip", main.hotTipsUI);
@@ -35,6 +37,29 @@ public static partial class ScreenPrinter
 			Window(sb, "booster", Get<GameObject>(main.boosterUI, "mainWindow"), main.boosterUI);
 		Window(sb, "money", CommonObjects.GetGlobalUI().moneyDisplay);
 		PrintOverFight(sb, main);
+	}
+
+	// The camera, each active enemy (with its "!" while it shows) and each person on the map: where each stands (and
+	// which way it faces).
+	static void PrintActors(StringBuilder sb, FieldMain main)
+	{
+		sb.AppendLine("camera at " + At(main.cameraFollow.transform));
+		foreach (FieldEnemy enemy in Object.FindObjectsOfType<FieldEnemy>())
+			sb.AppendLine("enemy " + enemy.name + " at " + At(enemy.transform) + Facing(enemy) + (Shown(Get<GameObject>(enemy, "exclamation")) ? " !" : ""));
+		foreach (FieldNPC npc in Object.FindObjectsOfType<FieldNPC>())
+			sb.AppendLine(npc.name + " at " + At(npc.transform) + Facing(npc));
+	}
+
+	// A position to the hundredth (+ 0 turns a rounded -0 into 0).
+	static string At(Transform t)
+	{
+		return (Mathf.Round(t.position.x * 100f) / 100f + 0f) + ", " + (Mathf.Round(t.position.y * 100f) / 100f + 0f);
+	}
+
+	static string Facing(Component c)
+	{
+		FieldEntity entity = c.GetComponent<FieldEntity>();
+		return entity.sprite.flipX != entity.graphicFacesLeft ? " facing left" : " facing right";
 	}
 
 	// What the field shows in combat too: the treasure window (a beat drop), the developer menu.
