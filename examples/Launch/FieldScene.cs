@@ -2,6 +2,7 @@
 // parts of two stock components the player object holds in the scene (the Dialogue System's ProximitySelector and
 // the Save System's PositionSaver with "use player spawnpoint").
 using System.Collections.Generic;
+using System.IO;
 using Combat.UI;
 using Field;
 using Field.UI;
@@ -162,6 +163,11 @@ public static class FieldScene
 		}));
 		ActivateTree(travel.gameObject);
 		travel.gameObject.SetActive(false);
+		// The build's StreamingAssets: the maps' fast-travel screenshots (blank placeholders) that the screen reads.
+		string screenshots = Path.Combine(Application.streamingAssetsPath, "FastTravel");
+		Directory.CreateDirectory(screenshots);
+		foreach (string map in new[] { "Town", "Beach" })
+			File.WriteAllBytes(Path.Combine(screenshots, map + ".png"), new byte[0]);
 
 		SkipButton skip = main.skipButton = B.Child<SkipButton>("Skip", UIRoot);
 		B.Set(skip, "skipSequenceText", "None()");

@@ -20,12 +20,6 @@ public static class Program
 		string data = args.Length > 0 ? args[0] : Path.Combine(Path.GetDirectoryName(Path.GetFullPath(".")), "launch-data");
 		Directory.CreateDirectory(data);
 		Application.SetPersistentDataPath(data);
-		// The build's StreamingAssets: the fast-travel screenshots of the maps (blank placeholders).
-		string screenshots = Path.Combine(data, "StreamingAssets", "FastTravel");
-		Directory.CreateDirectory(screenshots);
-		foreach (string map in new[] { "Town", "Beach" })
-			File.WriteAllBytes(Path.Combine(screenshots, map + ".png"), new byte[0]);
-		Application.SetStreamingAssetsPath(Path.GetDirectoryName(screenshots));
 		if (!Scenes.BootToTitle())
 			Console.WriteLine("(the title did not show)");
 		Console.Write(ScreenPrinter.Print());

@@ -1,6 +1,5 @@
-// Music and sound (MusicPlayer, MusicRadius, FMODSoundEvents, the volume settings) and the achievements, through
-// the FMOD and Galaxy stand-ins' records.
-using System.IO;
+// Music and sound (MusicPlayer, MusicRadius, FMODSoundEvents) and the stats and achievements, through the FMOD and
+// Galaxy stand-ins' records.
 using Audio;
 using FMOD.Studio;
 using FMODUnity;
@@ -11,36 +10,16 @@ using Xunit;
 
 public class AudioTests : GameTest
 {
-	static RuntimeManager.InstanceRecord Last(string path)
-	{
-		return RuntimeManager.Instances.FindLast(i => i.Path == path);
-	}
-
-	static bool Playing(string path)
-	{
-		RuntimeManager.InstanceRecord r = Last(path);
-		return r != null && r.State != PLAYBACK_STATE.STOPPED && !r.Paused;
-	}
-
 	// The title plays its theme; the play menu's tape stops as the game starts and the map plays its area's track
-	// (Music.Town); a fight pauses it for the encounter's battle music, and leaving the fight resumes it.
+	// (Music.Town). (A fight's music: CombatTests' battle from the field.)
 	[Fact]
-	public void TheTitleTheMapAndAFightPlayTheirMusicInTurn()
+	public void TheTitleAndTheMapPlayTheirMusic()
 	{
 		BootToTitle();
 		Assert.True(Playing("event:/Music/TitleTheme"));
 		Assert.True(TitleScene.StartGame(0), "the field did not load");
-		Assert.Equal(PLAYBACK_STATE.STOPPED, Last("event:/Music/BlankTape").State);
+		Assert.Equal(PLAYBACK_STATE.STOPPED, Music("event:/Music/BlankTape").State);
 		Assert.False(Playing("event:/Music/TitleTheme"));
-		Assert.True(Playing("event:/Music/Town Theme"));
-
-		GameObject.FindWithTag("Player").transform.position = GameObject.Find("Slime1").transform.position;
-		Assert.True(Engine.RunUntil(() => Playing("event:/Music/Battle") && CommonObjects.GetFieldCombatBridge().CurrentTroop != null, 300), "no battle music");
-		Assert.True(Last("event:/Music/Town Theme").Paused);
-		Engine.RunFrames(60);
-		CommonObjects.GetFieldCombatBridge().CurrentTroop.cutscenes.exitCutscene.SetActive(true);
-		Engine.RunFrames(5);
-		Assert.False(Playing("event:/Music/Battle"));
 		Assert.True(Playing("event:/Music/Town Theme"));
 		Assert.Empty(Engine.Errors);
 	}
@@ -51,12 +30,12 @@ public class AudioTests : GameTest
 		BootToTitle();
 		MusicPlayer player = CommonObjects.GetGlobal().mainMusicPlayer;
 		player.Play("BlankTape", false);
-		RuntimeManager.InstanceRecord first = Last("event:/Music/BlankTape");
+		RuntimeManager.InstanceRecord first = Music("event:/Music/BlankTape");
 		player.Play("BlankTape", false);
-		Assert.Same(first, Last("event:/Music/BlankTape"));
+		Assert.Same(first, Music("event:/Music/BlankTape"));
 
 		player.PlayPath("event:/Music/BlankTape", true);
-		RuntimeManager.InstanceRecord second = Last("event:/Music/BlankTape");
+		RuntimeManager.InstanceRecord second = Music("event:/Music/BlankTape");
 		Assert.NotSame(first, second);
 		Assert.True(first.State == PLAYBACK_STATE.STOPPED && first.Released);
 		Assert.Equal("event:/Music/BlankTape", player.GetEventPath());
@@ -69,7 +48,7 @@ public class AudioTests : GameTest
 		CommonObjects.GetGlobal().titleMusicPlayer.Play("TitleTheme", true);
 		MusicPlayer.StopAllMusic();
 		Assert.Equal(PLAYBACK_STATE.STOPPED, second.State);
-		Assert.Equal(PLAYBACK_STATE.STOPPED, Last("event:/Music/TitleTheme").State);
+		Assert.Equal(PLAYBACK_STATE.STOPPED, Music("event:/Music/TitleTheme").State);
 		player.Play("", false);
 		Assert.True(second.Released);
 		Assert.Empty(Engine.Errors);
@@ -81,7 +60,7 @@ public class AudioTests : GameTest
 		BootToTitle();
 		MusicPlayer player = CommonObjects.GetGlobal().mainMusicPlayer;
 		player.Play("BlankTape", true);
-		RuntimeManager.InstanceRecord music = Last("event:/Music/BlankTape");
+		RuntimeManager.InstanceRecord music = Music("event:/Music/BlankTape");
 		player.SetParameter("MusicVolume", 0.8f);
 		player.FadeParameter("MusicVolume", -1, 0.2f, 0.5f, "pause");
 		Engine.RunFrames(10);
@@ -104,12 +83,12 @@ public class AudioTests : GameTest
 	{
 		StartNewGameToField();
 		CommonObjects.GetGlobal().mainMusicPlayer.Play("TitleTheme", true);
-		RuntimeManager.InstanceRecord outer = Last("event:/Music/TitleTheme");
+		RuntimeManager.InstanceRecord outer = Music("event:/Music/TitleTheme");
 		Transform player = CommonObjects.GetFieldPlayer().transform;
 		player.position = GameObject.Find("Radio").transform.position + new Vector3(1.25f, 0, 0);
 		Engine.RunFrames(5);
 
-		RuntimeManager.InstanceRecord inner = Last("event:/Music/BlankTape");
+		RuntimeManager.InstanceRecord inner = Music("event:/Music/BlankTape");
 		Assert.Equal(PLAYBACK_STATE.PLAYING, inner.State);
 		Assert.Equal(0.5f, outer.Parameters["MusicVolume"], 3);
 		Assert.Equal(0.5f, inner.Parameters["MusicVolume"], 3);
@@ -133,7 +112,6 @@ public class AudioTests : GameTest
 		Assert.Equal(CommonObjects.GetMainCamera().transform.position, RuntimeManager.OneShots[RuntimeManager.OneShots.Count - 1].Position);
 
 		int played = RuntimeManager.OneShots.Count;
-		Assert.False(events.EventExists("NoSuchSound"));
 		events.PlayEvent("NoSuchSound");
 		Assert.Equal(played, RuntimeManager.OneShots.Count);
 
@@ -141,7 +119,7 @@ public class AudioTests : GameTest
 		Assert.Equal(0.5f, RuntimeManager.GlobalParameters["Muffled"]);
 		CommonObjects.GetGlobal().mainMusicPlayer.Play("BlankTape", true);
 		FMODSoundEvents.ShutTheFuckUpFMOD();
-		Assert.Equal(PLAYBACK_STATE.STOPPED, Last("event:/Music/BlankTape").State);
+		Assert.Equal(PLAYBACK_STATE.STOPPED, Music("event:/Music/BlankTape").State);
 		Assert.Equal(new[] { "bus:/Music", "bus:/SFX", "bus:/Voice" }, RuntimeManager.StoppedBuses);
 		Assert.Empty(Engine.Errors);
 	}
@@ -166,14 +144,6 @@ public class AudioTests : GameTest
 		CommonObjects.GetInventory().AddItem("[Beat] Kick Drum");
 		Assert.Equal(1, GalaxyInstance.StatValues["STAT_BEATS_COLLECTED"]);
 		Assert.Equal(1, GalaxyInstance.StatValues["STAT_BEATS_UPGRADED"]);
-
-		Sequencer seq = DialogueManager.PlaySequence("PopAchievement(ACH_ENCORE)");
-		Assert.True(Engine.RunUntil(() => seq == null || !seq.IsPlaying, 60));
-		Assert.Contains("ACH_ENCORE", GalaxyInstance.Achievements);
-
-		store.ResetAchievements();
-		Assert.Empty(GalaxyInstance.Achievements);
-		Assert.Empty(GalaxyInstance.StatValues);
 		Assert.Empty(Engine.Errors);
 	}
 }

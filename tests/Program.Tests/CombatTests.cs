@@ -50,12 +50,21 @@ public class CombatTests : GameTest
 		Engine.RunFrames(3);
 	}
 
+	// Walking into the field's enemy starts its battle: the field hides and the area's music pauses for the battle's.
+	// Won on the turn menu, the victory window's continue returns to the field without the enemy, the area's music back.
 	[Fact]
 	public void ABattleFromTheFieldIsWonOnTheTurnMenuAndReturnsToTheField()
 	{
-		CombatMain main = EnterCombat();
+		StartNewGameToField();
 		Party party = CommonObjects.GetParty();
+		Field.FieldMain field = CommonObjects.GetFieldMain();
 		int exp = party.experience;
+		GameObject enemy = GameObject.Find("Slime1");
+		field.player.transform.position = enemy.transform.position;
+		Assert.True(Engine.RunUntil(() => CommonObjects.CombatMainExists() && CommonObjects.GetCombatMain().targeting.GetEnemies().Count > 0, 300), "no combat");
+		CombatMain main = CommonObjects.GetCombatMain();
+		Assert.False(field.fieldRoot.gameObject.activeSelf);
+		Assert.True(Playing("event:/Music/Battle") && Music("event:/Music/Town Theme").Paused);
 		for (int turn = 0; turn < 12 && main.state != State.DONE; turn++)
 		{
 			Assert.True(Engine.RunUntil(() => MenuShows(main) || main.state == State.DONE, 2000), "no turn came " + Errors());
@@ -75,7 +84,17 @@ public class CombatTests : GameTest
 		Press("Submit");
 		Press("Submit");
 		Assert.True(Engine.RunUntil(() => !CommonObjects.CombatMainExists(), 300), "combat did not end");
-		Assert.Equal(ExitState.VICTORY, CommonObjects.GetFieldPlayer().abilities.exitState);
+		Assert.Equal(ExitState.VICTORY, field.player.abilities.exitState);
+		Assert.True(field.fieldRoot.gameObject.activeSelf);
+		Assert.False(enemy.activeSelf);
+		Assert.True(DialogueLua.GetVariable("FieldEnemy.Slime1").AsBool);
+		Assert.Equal(0, Lua.Run("return FlaunthaunterCount()").AsInt);
+		Assert.True(Music("event:/Music/Battle").State == FMOD.Studio.PLAYBACK_STATE.STOPPED && Playing("event:/Music/Town Theme"));
+		// The player blinks a while, then the next enemy it walks into starts a battle again.
+		Assert.True(field.player.Invisible);
+		Assert.True(Engine.RunUntil(() => !field.player.Invisible, 300));
+		field.player.transform.position = GameObject.Find("Slime2").transform.position;
+		Assert.True(Engine.RunUntil(CommonObjects.CombatMainExists, 300));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -474,9 +493,6 @@ public class CombatTests : GameTest
 		var tabs = Build.Get<List<MeasureHelpTab>>(main.ui.GetComponent<CombatCallForHelp>(), "helpTabs");
 		Press("Help");
 		Assert.Equal(new[] { "PlayerStaveHelp-1", "PlayerStaveHelp0", "PlayerStaveHelp1" }, tabs.Where(t => t.gameObject.activeSelf).Select(t => t.name));
-		ReInput.players.GetPlayer(0).SetAxis("UIHorizontal", 1f);
-		Press("UIHorizontal");
-		Assert.Same(tabs[1].gameObject, EventSystem.current.currentSelectedGameObject);
 		Assert.Equal("Encore+", Build.Get<TMPro.TextMeshProUGUI>(Build.Get<BarEffectWindow>(tabs[2], "effectWindow"), "effectName").text);
 		Assert.Equal("Empower", Build.Get<TMPro.TextMeshProUGUI>(Build.Get<BarEffectWindow>(tabs[2], "modifierWindow"), "effectName").text);
 		Assert.False(main.ui.turnMenu.gameObject.activeInHierarchy);

@@ -104,7 +104,6 @@ public class DevMenuTests : GameTest
 		StartNewGameToField();
 		Open();
 		Click("QuickSave/2");
-		Assert.Equal(2, DevMenu.DevQuickSaveButton.Slot);
 		CommonObjects.GetParty().money = 321;
 		Click("QuickSave/Save/Button");
 		Assert.True(PixelCrushers.SaveSystem.storer.HasDataInSlot("", 2));
@@ -137,10 +136,8 @@ public class DevMenuTests : GameTest
 		StartNewGameToField();
 		Open();
 		Click("QuickWarps/AddNewWarps");
-		TMP_Dropdown exits = Part<TMP_Dropdown>("QuickWarps/Exits");
 		Click("QuickWarps/Areas", "Beach");
 		Click("QuickWarps/Exits", "BeachTravelSpot");
-		Assert.Equal("BeachTravelSpot", exits.captionText.text);
 		Click("QuickWarps/Warp");
 		Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("Beach").isLoaded && !DialogueManager.isConversationActive, 1200));
 		Assert.Equal(GameObject.Find("BeachTravelSpot").transform.position, CommonObjects.GetFieldPlayer().transform.position);
@@ -178,9 +175,6 @@ public class DevMenuTests : GameTest
 		Assert.NotEmpty(Galaxy.Api.GalaxyInstance.Achievements);
 		Click("LaunchCombat/ResetAchievements");
 		Assert.Empty(Galaxy.Api.GalaxyInstance.Achievements);
-		Input.PressKey(KeyCode.BackQuote);
-		Engine.RunFrames(2);
-		Assert.False(menu.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 }

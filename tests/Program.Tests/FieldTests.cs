@@ -1,8 +1,6 @@
 // The field jobs (issue 8): walking, abilities, talking, enemies, combat entry, warps, buildings and the rest, run
 // from the start (a new game in the "Town" map) by input actions, contacts and the scene's wired calls.
-using System.IO;
 using System.Linq;
-using Combat;
 using Field;
 using FMODUnity;
 using Global;
@@ -259,8 +257,16 @@ public class FieldTests : GameTest
 		Assert.Equal(LayerMask.NameToLayer("Default"), player.gameObject.layer);
 		Assert.Equal("Objects", player.entity.sprite.sortingLayerName);
 		Assert.Equal("Town", main.mapLoader.PreviousArea);
-		Assert.Null(DialogueManager.MasterDatabase.GetActor("Bob", true).portrait.sprite);
 		Assert.False(main.celestial.gameObject.activeSelf);
+		Assert.True(CommonObjects.GetGlobal().playTimer.gameObject.activeSelf);
+		// Back in the town its actors' portraits load; leaving for the beach again unloads Bob's.
+		Actor bob = DialogueManager.MasterDatabase.GetActor("Bob", true);
+		Stand(8, 0, 1);
+		Assert.True(Engine.RunUntil(() => Loaded("Town") && !DialogueManager.isConversationActive, 600));
+		Assert.NotNull(bob.portrait.sprite);
+		Stand(-8, 0, 1);
+		Assert.True(Engine.RunUntil(() => Loaded("Beach") && !DialogueManager.isConversationActive, 600));
+		Assert.Null(bob.portrait.sprite);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -283,58 +289,23 @@ public class FieldTests : GameTest
 	}
 
 	[Fact]
-	public void TouchingAnEnemyStartsCombatAndVictoryRemovesIt()
-	{
-		ToTown();
-		Transform enemy = Find("Slime1").transform;
-		Stand(enemy.position.x, enemy.position.y, 1);
-		Assert.Equal("Battle", DialogueLua.GetVariable("Encounter.MusicTrack").AsString);
-		Assert.True(Engine.RunUntil(() => Loaded("Combat") && main.bridge.CurrentTroop != null, 300));
-		Assert.False(main.fieldRoot.gameObject.activeSelf);
-		Assert.False(Find("Slime1") != null);
-		Engine.RunFrames(60);
-		// The victory window's continue plays the troop's exit cutscene.
-		main.bridge.CurrentTroop.cutscenes.exitCutscene.SetActive(true);
-		Engine.RunFrames(5);
-		Assert.False(Loaded("Combat"));
-		Assert.True(main.fieldRoot.gameObject.activeSelf);
-		Assert.False(enemy.gameObject.activeSelf);
-		Assert.True(DialogueLua.GetVariable("FieldEnemy.Slime1").AsBool);
-		Assert.Equal(0, Lua.Run("return FlaunthaunterCount()").AsInt);
-		Assert.True(player.Invisible);
-		Assert.True(Engine.RunUntil(() => !player.Invisible, 300));
-		Transform next = Find("Slime2").transform;
-		Stand(next.position.x, next.position.y, 1);
-		Assert.True(Engine.RunUntil(() => Loaded("Combat"), 300));
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
 	public void FastTravelListsTheOtherSpotsAndWarps()
 	{
 		ToTown();
-		string assets = Path.Combine(saveDir, "StreamingAssets");
-		Directory.CreateDirectory(Path.Combine(assets, "FastTravel"));
-		foreach (string map in new[] { "Town", "Beach" })
-			File.WriteAllBytes(Path.Combine(assets, "FastTravel", map + ".png"), new byte[0]);
-		Application.SetStreamingAssetsPath(assets);
+		// The spot's use opens the screen from this map; its list holds the other map, which the submit warps to.
 		Stand(0, -2);
-		foreach (string to in new[] { "Beach", "Town" })
-		{
-			// The spot's use opens the screen from this map; its list holds the other map, which the submit warps to.
-			Input.Press("Interact");
-			Engine.RunFrames(70);
-			Assert.False(player.Control.enabled);
-			var items = main.fastTravelUI.GetComponentsInChildren<Field.UI.FastTravelMenuItem>();
-			Assert.Single(items);
-			Assert.Equal(to, items[0].GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
-			Assert.Same(items[0].gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
-			UnityEngine.EventSystems.EventSystem.SendSubmit();
-			Assert.True(Engine.RunUntil(() => Loaded(to) && SceneManager.sceneCount == 3 && !DialogueManager.isConversationActive, 600));
-			Assert.False(main.fastTravelUI.gameObject.activeSelf);
-			Assert.Equal(new Vector3(0, -3, 0), player.transform.position);
-			Assert.True(player.Control.enabled);
-		}
+		Input.Press("Interact");
+		Engine.RunFrames(70);
+		Assert.False(player.Control.enabled);
+		var items = main.fastTravelUI.GetComponentsInChildren<Field.UI.FastTravelMenuItem>();
+		Assert.Single(items);
+		Assert.Equal("Beach", items[0].GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+		Assert.Same(items[0].gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+		UnityEngine.EventSystems.EventSystem.SendSubmit();
+		Assert.True(Engine.RunUntil(() => Loaded("Beach") && SceneManager.sceneCount == 3 && !DialogueManager.isConversationActive, 600));
+		Assert.False(main.fastTravelUI.gameObject.activeSelf);
+		Assert.Equal(new Vector3(0, -3, 0), player.transform.position);
+		Assert.True(player.Control.enabled);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -2,6 +2,8 @@
 using System;
 using System.IO;
 using System.Reflection;
+using FMOD.Studio;
+using FMODUnity;
 using Rewired;
 using UnityEngine;
 using Xunit;
@@ -33,6 +35,18 @@ public abstract class GameTest : IDisposable
 	{
 		BootToTitle();
 		Assert.True(TitleScene.StartGame(0), "the field did not load");
+	}
+
+	// The last instance of the FMOD event, and whether it plays (started, not stopped nor paused).
+	protected static RuntimeManager.InstanceRecord Music(string path)
+	{
+		return RuntimeManager.Instances.FindLast(i => i.Path == path);
+	}
+
+	protected static bool Playing(string path)
+	{
+		RuntimeManager.InstanceRecord r = Music(path);
+		return r != null && r.State != PLAYBACK_STATE.STOPPED && !r.Paused;
 	}
 
 	// Presses an action on Rewired's player 0 (with an axis sign for UIVertical/UIHorizontal) and runs frames.

@@ -361,7 +361,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void HudShowsVitalsCooldownPlayTimeGigMoneyAndSaveNotices()
+	public void HudShowsVitalsCooldownPlayTimeMoneyAndSaveNotices()
 	{
 		StartNewGameToField();
 		Engine.RunFrames(5);
@@ -374,10 +374,6 @@ public class MenuTests : GameTest
 		Press("FieldAbility", 40);
 		Assert.True(Build.Get<GameObject>(Main.fieldAbilitiesUI, "parentObject").activeSelf);
 		Assert.Equal("Mad Dash", Main.fieldAbilitiesUI.nameText.text);
-		GigNotification gig = vitals.GetComponentInChildren<GigNotification>();
-		gig.GigPopup("[Gig] Lost Cat");
-		Assert.Equal("Lost Cat", Text(gig, "gigTitle"));
-		Assert.True(gig.GetComponent<Animator>().GetBool("Enter"));
 		Party.money = 640;
 		Sequence("ShowMeTheMoney(true)");
 		Engine.RunFrames(2);

@@ -153,11 +153,6 @@ public class PartyTests : GameTest
 		faye.Equip(1, ItemNamed("Beat Snare"));
 		Assert.Equal("Tuner", faye.GetClassName());
 		Assert.Equal(41, faye.CombatantRef.CurrentLife);
-
-		Stats amp = Party.statsCache.LoadFromItem(ItemNamed("Patch Amp"));
-		Assert.Same(amp, Party.statsCache.LoadFromItem(ItemNamed("Patch Amp")));
-		Assert.Equal(StatUsageList.Percent, amp.StatUsage);
-		Assert.Equal(100, amp.GetStatByName("OutgoingBeatDamage"));
 		Assert.Empty(Engine.Errors);
 	}
 

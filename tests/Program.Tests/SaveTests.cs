@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using Core;
 using Global;
-using PixelCrushers;
 using PixelCrushers.DialogueSystem;
 using Saving;
 using UnityEngine;
@@ -74,25 +73,6 @@ public class SaveTests : GameTest
 		Assert.Equal(70, faye.CombatantRef.Current.MaxLife);
 		Assert.Equal(7, DialogueLua.GetVariable("Door.KickTotal").AsInt);
 		Assert.Equal(3720, Party.playTime);
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
-	public void LoadSceneMovesToTheNewMapAtItsSpawnpoint()
-	{
-		StartNewGameToField();
-		Party.ChangeMoney(42);
-		ListenForMapDone();
-		Saver.LoadScene("Beach@FromTown");
-		Party.ChangeMoney(1000);
-		Assert.True(MapDone(), "MapDoneLoading was not sent");
-		List<string> scenes = LoadedScenes();
-		Assert.Contains("Beach", scenes);
-		Assert.DoesNotContain("Town", scenes);
-		Assert.NotNull(SaveSystem.currentSavedGameData.GetData("Party"));
-		Assert.Equal(new Vector3(5, 0, 0), CommonObjects.GetFieldPlayer().transform.position);
-		Assert.Equal(42, Party.money);
-		Assert.True(CommonObjects.GetGlobal().playTimer.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 

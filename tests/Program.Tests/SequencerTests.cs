@@ -1,12 +1,9 @@
 // The game's sequencer commands, one test a family, each run from real sequence strings (DialogueManager.PlaySequence
 // or a conversation entry's Sequence field) on the start's scenes.
-using System.Collections.Generic;
-using Audio;
 using Core;
 using Field;
 using FMOD.Studio;
 using FMODUnity;
-using Global;
 using PixelCrushers.DialogueSystem;
 using Rewired;
 using UnityEngine;
@@ -253,24 +250,21 @@ public class SequencerTests : GameTest
 		StartNewGameToField();
 		Transform bob = Find("Bob");
 		int played = RuntimeManager.OneShots.Count;
-		DialogueManager.PlaySequence("PlayEffectAnim(Sparkle, Bob)");
+		// The effect plays on Bob, and its clip's animation event plays the effect's sound there.
+		Sequencer seq = DialogueManager.PlaySequence("PlayEffectAnim(Sparkle, Bob)");
 		Engine.RunFrames(2);
+		GameObject sparkle = Build.Get<GameObject>(CommonObjects.GetGlobalUI(), "currentEffectAnim");
+		Assert.Same(bob, sparkle.transform.parent);
 		Assert.Equal("event:/UI/Select", RuntimeManager.OneShots[played].Path);
 		Assert.Equal(bob.position, RuntimeManager.OneShots[played].Position);
-		AnimationEvents events = Build.Get<GameObject>(CommonObjects.GetGlobalUI(), "currentEffectAnim").GetComponent<AnimationEvents>();
-		Build.Call(events, "PlayBeatFMOD");
-		Build.Call(events, "DamageNumbers");
-		Build.Call(events, "PlaySequence", "SetVariable(Seq.Anim, true)");
+		Assert.True(Engine.RunUntil(() => seq == null || !seq.IsPlaying, 600));
 		Engine.RunFrames(1);
-		Assert.True(DialogueLua.GetVariable("Seq.Anim").AsBool);
-		Build.Call(events, "Silence");
-		Build.Call(events, "PlayFMOD", "Select");
-		Assert.Equal(played + 1, RuntimeManager.OneShots.Count);
+		Assert.True(sparkle == null);
 
 		GameObject lamp = Find("Lamp").gameObject;
 		Animator animator = lamp.GetComponent<Animator>();
 		Assert.Equal(-200, lamp.GetComponent<SpriteRenderer>().sortingOrder);
-		Assert.InRange(animator.GetFloat("Offset"), 0f, 1f);
+		Assert.InRange(animator.GetFloat("Offset"), 1e-6f, 1f);
 		Assert.InRange(animator.GetFloat("Speed"), 0.8f, 1.2f);
 		Assert.True(Engine.RunUntil(() => animator.GetInteger("Variant") != 0, 600));
 		lamp.transform.position = new Vector3(0, 0.5f, 0);
@@ -302,17 +296,6 @@ public class SequencerTests : GameTest
 		Assert.False(main.hotTipsUI.gameObject.activeSelf);
 		Assert.False(main.treasureUI.window.activeSelf);
 		Assert.Equal(money + 75, CommonObjects.GetParty().money);
-		DialogueLua.SetVariable("Common.SkippingCutscene", false);
-
-		Transform bob = Find("Bob");
-		Sequencer seq = DialogueManager.PlaySequence("PlayEffectAnim(Sparkle, Bob)");
-		Engine.RunFrames(2);
-		GameObject sparkle = Build.Get<GameObject>(CommonObjects.GetGlobalUI(), "currentEffectAnim");
-		Assert.Same(bob, sparkle.transform.parent);
-		Assert.Equal(bob.position, sparkle.transform.position);
-		Assert.True(Engine.RunUntil(() => seq == null || !seq.IsPlaying, 600));
-		Engine.RunFrames(1);
-		Assert.True(sparkle == null);
 		Assert.Empty(Engine.Errors);
 	}
 

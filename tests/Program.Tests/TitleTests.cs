@@ -137,7 +137,7 @@ public class TitleTests : GameTest
 	[Fact]
 	public void OptionsReadAndWriteTheConfigFile()
 	{
-		File.WriteAllText(Path.Combine(saveDir, "config.ini"), "[Volume]\nMusicVolume=40\n");
+		File.WriteAllText(Path.Combine(saveDir, "config.ini"), "[Volume]\nMusicVolume=40\nSFXVolume=60\n");
 		BootToTitle();
 		Press("UIVertical", -1f);
 		Press("Submit");
@@ -157,17 +157,17 @@ public class TitleTests : GameTest
 		Assert.False(config.borderless);
 		Assert.Equal(40, config.musicVolume);
 		Assert.Equal(0.4f, FMODUnity.RuntimeManager.GlobalParameters["MusicVolumeSlider"], 3);
-		Assert.Equal(100, config.sfxVolume);
+		Assert.Equal(60, config.sfxVolume);
 		Assert.False(config.vSync);
 		string ini = File.ReadAllText(Path.Combine(saveDir, "config.ini"));
 		Assert.Contains("VSync=False", ini);
 		Assert.Contains("BorderlessFullscreen=False", ini);
 		Assert.Contains("MusicVolume=40", ini);
-		Assert.Contains("SFXVolume=100", ini);
+		Assert.Contains("SFXVolume=60", ini);
 		config.MuteAllBusses();
-		Assert.Equal(0f, FMODUnity.RuntimeManager.GlobalParameters["SFXVolumeSlider"]);
+		Assert.All(new[] { "MusicVolumeSlider", "SFXVolumeSlider", "VoiceVolumeSlider" }, p => Assert.Equal(0f, FMODUnity.RuntimeManager.GlobalParameters[p]));
 		config.ApplySFXVolume();
-		Assert.Equal(1f, FMODUnity.RuntimeManager.GlobalParameters["SFXVolumeSlider"], 3);
+		Assert.Equal(0.6f, FMODUnity.RuntimeManager.GlobalParameters["SFXVolumeSlider"], 3);
 		Assert.False(TitleScene.Config.gameObject.activeInHierarchy);
 		Assert.Equal("Play", Selected.name);
 		Assert.Empty(Engine.Errors);
