@@ -1,4 +1,4 @@
-// The base of the tests: a reset engine, a fresh save folder and the start's scene builders installed.
+// The base of the tests: a reset engine, fresh save and StreamingAssets folders, the start's scene builders installed.
 using System;
 using System.IO;
 using System.Reflection;
@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
 		saveDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(saveDir);
 		Application.SetPersistentDataPath(saveDir);
+		Application.SetStreamingAssetsPath(Path.Combine(saveDir, "StreamingAssets"));
 		Scenes.Install();
 	}
 
