@@ -1,7 +1,9 @@
-// The base of the tests: a reset engine, a fresh save folder and the start's scene builders installed.
+// The base of the tests: a reset engine, fresh save and StreamingAssets folders, the start's scene builders installed.
 using System;
 using System.IO;
 using System.Reflection;
+using FMOD.Studio;
+using FMODUnity;
 using Rewired;
 using UnityEngine;
 using Xunit;
@@ -19,6 +21,7 @@ public abstract class GameTest : IDisposable
 		saveDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(saveDir);
 		Application.SetPersistentDataPath(saveDir);
+		Application.SetStreamingAssetsPath(Path.Combine(saveDir, "StreamingAssets"));
 		Scenes.Install();
 	}
 
@@ -33,6 +36,18 @@ public abstract class GameTest : IDisposable
 	{
 		BootToTitle();
 		Assert.True(TitleScene.StartGame(0), "the field did not load");
+	}
+
+	// The last instance of the FMOD event, and whether it plays (started, not stopped nor paused).
+	protected static RuntimeManager.InstanceRecord Music(string path)
+	{
+		return RuntimeManager.Instances.FindLast(i => i.Path == path);
+	}
+
+	protected static bool Playing(string path)
+	{
+		RuntimeManager.InstanceRecord r = Music(path);
+		return r != null && r.State != PLAYBACK_STATE.STOPPED && !r.Paused;
 	}
 
 	// Presses an action on Rewired's player 0 (with an axis sign for UIVertical/UIHorizontal) and runs frames.
