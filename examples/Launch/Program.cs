@@ -20,6 +20,7 @@ public static class Program
 		string data = args.Length > 0 ? args[0] : Path.Combine(Path.GetDirectoryName(Path.GetFullPath(".")), "launch-data");
 		Directory.CreateDirectory(data);
 		Application.SetPersistentDataPath(data);
+		Application.SetStreamingAssetsPath(Path.Combine(data, "StreamingAssets"));
 		if (!Scenes.BootToTitle())
 			Console.WriteLine("(the title did not show)");
 		Console.Write(ScreenPrinter.Print());
