@@ -64,7 +64,7 @@ public static class CombatScene
 		B.Set(perfs, "main", main);
 		B.Set(perfs, "performanceBgs", new StringGameObjectDictionary { { "Stage Lights", Engine.CreatePrefab(() => B.Object("Stage Lights", null, typeof(Animator))) } });
 		B.Set(perfs, "flybyPortraits", new List<Image>());
-		B.Set(perfs, "barEffectClearName", "[Bar Effect] Clear");
+		B.Set(perfs, "barEffectClearName", "[Stave Action] Clear");
 		B.Set(perfs, "perfReviveActionName", "[Action] Revive");
 		EffectAnims effects = root.GetComponent<EffectAnims>();
 		B.Set(effects, "main", main);
@@ -393,7 +393,7 @@ public static class CombatScene
 		Addressables.RegisterPrefab("Effect Performance", () => EffectAnimation("Play", "EnablePerformance", "Play", "DamageNumbers"));
 		foreach (string key in new[] { "BeatFind", "InkDrop" })
 			Addressables.RegisterPrefab(key, () => EffectAnimation());
-		foreach (string key in new[] { "Stave Clear", "Measure Venom", "Measure Encore", "Measure Bomb", "Bar Amped", "Modifier Empower", "Modifier Lock" })
+		foreach (string key in new[] { "Stave Clear", "Measure Venom", "Measure Encore", "Measure Bomb", "Bar Amped", "Bar Feedback", "Modifier Empower", "Modifier Lock" })
 			Addressables.RegisterPrefab(key, StaveAnimation);
 	}
 

@@ -23,7 +23,7 @@ public static class GlobalScene
 {
 	public static readonly string[] CharNames = { "Faye", "Ian", "Briff" };
 	// Each character's classes (the class items' CodeName); the first is the default class.
-	public static readonly string[][] Classes = { new[] { "Well-toned", "Tuner" }, new[] { "Tuner" }, new[] { "Headbanger" } };
+	public static readonly string[][] Classes = { new[] { "Well-toned", "Tuner", "Sampler" }, new[] { "Tuner" }, new[] { "Headbanger" } };
 
 	public static void Build()
 	{

@@ -394,6 +394,33 @@ public class CombatTests : GameTest
 		Assert.Same(faye, main.performingAction.performer);
 		Assert.Same(python.WorldComb, main.performingAction.singleTarget);
 		Assert.Equal("[Action] Power Chord", main.performingAction.action.Name);
+		// The python's hit showed its name.
+		Assert.Contains(main.ui.namePlateText.text, new[] { "Bite", "Venomous Bite" });
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Mods and beats: Mic Drop's feedback goes on the enemy's bar; on the Sampler, a beat in an aux slot plays from the
+	// turn menu as its sampled enemy's move.
+	[Fact]
+	public void MicDropRingsOnTheEnemysBarAndTheSamplersBeatPlays()
+	{
+		CombatMain main = EnterCombat(CombatScene.PythonTroop, "[Mod] Mic Drop", "[Mod] Sample Pack", "[Beat] Clap Track");
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		Assert.Equal("Mic Drop", Selected());
+		Press("Submit");
+		Press("Submit");
+		Assert.True(Engine.RunUntil(() => main.enemyStave.GetBarEffect().Name == "[Bar Effect] Feedback", 600), "no feedback " + Errors());
+		Assert.True(main.playerStave.IsBarEffectClear());
+		Assert.True(Engine.RunUntil(() => MenuShows(main), 1200), "no turn " + Errors());
+		ReInput.players.GetPlayer(0).SetAxis("UIVertical", -1f);
+		Press("UIVertical");
+		Press("UIVertical");
+		Assert.Equal("Clap Track", Selected());
+		Press("Submit");
+		Press("Submit");
+		Assert.True(Engine.RunUntil(() => main.performingAction?.equipment?.Name == "[Beat] Clap Track", 300), "no beat " + Errors());
+		Assert.Equal("[Action] Clap", main.performingAction.action.Name);
+		Assert.Equal("Portrait Shrubbusher", Build.Get<SpriteRenderer>(main.GetActiveChar(), "vinylBeatPortrait").sprite.name);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -415,6 +442,10 @@ public class CombatTests : GameTest
 		Assert.Equal("Perform", Selected());
 		Press("Submit");
 		Press("Submit");
+		// The intro's line stays up while combat waits.
+		Assert.True(Engine.RunUntil(() => DialogueManager.CurrentConversationState?.subtitle.formattedText.text == "Hit it!", 300), "no intro " + Errors());
+		Engine.RunFrames(30);
+		Assert.True(DialogueManager.isConversationActive);
 		Assert.True(Engine.RunUntil(() => stage.gameObject.activeSelf, 600), "no stage " + Errors());
 		Assert.True(main.perfs.IsPlayerPerformanceActive());
 		Assert.False(main.IsGlamFull());
@@ -434,6 +465,10 @@ public class CombatTests : GameTest
 			}
 		Assert.True(main.perfs.GetCurrentPerformance() == null, "no end " + Errors());
 		Assert.True(encore);
+		// The class action's bar effect and measures go with the stage.
+		Settle(main);
+		Assert.True(main.playerStave.IsBarEffectClear());
+		Assert.True(main.playerStave.AllClear());
 		Assert.False(stage.gameObject.activeSelf);
 		Assert.Null(main.perfs.transform.Find("Stage Lights"));
 		Assert.Empty(Engine.Errors);

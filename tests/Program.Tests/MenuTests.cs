@@ -106,8 +106,11 @@ public class MenuTests : GameTest
 		Press("Submit");
 		Assert.Equal("ChooseGear", State(Menu));
 		Assert.Equal("Patches", Build.Get<TextMeshProUGUI>(Menu.gear, "equipmentListHeaderText").text);
+		// The list opens on Faye's starting patch, under the Sweatband.
+		Assert.Equal("Lucky Sock", Selected.GetComponentInChildren<TextMeshProUGUI>(true).text);
 		GameObject row = Menu.gear.menuList.GetFirstMenuItem();
 		Assert.Equal("Sweatband", row.GetComponentInChildren<TextMeshProUGUI>(true).text);
+		Move("UIVertical", 1f);
 		StatDisplay life = Menu.gear.statsWindow.GetComponent<StatDisplay>();
 		Assert.True(Build.Get<GameObject>(life, "arrowUp").activeSelf);
 		Click(row);
@@ -117,11 +120,22 @@ public class MenuTests : GameTest
 		GearSlotButton modSlot = Build.Get<List<GearSlotButton>>(Menu.gear, "modSlots")[0];
 		Move("UIVertical", -1f);
 		Assert.Same(modSlot.gameObject, Selected);
-		Press("Submit");
-		for (int i = 0; Menu.gear.menuList.GetMenuItem(i) != null; i++)
-			if (Menu.gear.menuList.GetMenuItem(i).GetComponentInChildren<TextMeshProUGUI>(true).text == "Mic Drop")
-				Click(Menu.gear.menuList.GetMenuItem(i));
+		void Pick(string name)
+		{
+			Press("Submit");
+			for (int i = 0; Menu.gear.menuList.GetMenuItem(i) != null; i++)
+				if (Menu.gear.menuList.GetMenuItem(i).GetComponentInChildren<TextMeshProUGUI>(true).text == name)
+					Click(Menu.gear.menuList.GetMenuItem(i));
+		}
+		Pick("Mic Drop");
 		Assert.Equal("[Mod] Mic Drop", Party.Chars[0].EquippedMods[0].Name);
+		// The Sampler's class mod in the class slot turns the aux slots to beat slots, the unequipped beat in the first.
+		Inventory.AddItem("[Mod] Sample Pack");
+		Inventory.AddItem("[Beat] Clap Track");
+		Move("UIVertical", -1f);
+		Pick("Sample Pack");
+		Assert.Equal("[Beat] Clap Track", Party.Chars[0].EquippedMods[2].Name);
+		Assert.Equal("Beat", Build.Get<List<TextMeshProUGUI>>(Menu.gear, "samplerSlotLabels")[0].text);
 		Press("SwapRight");
 		Assert.Equal(1, Menu.gear.charSelector.CharIndex);
 		Press("FieldAbility");
@@ -183,6 +197,8 @@ public class MenuTests : GameTest
 		Assert.Equal("Bring the cat home.", Text(Menu.gigs, "gigDescription"));
 		Assert.Equal(2, Build.Get<Transform>(Menu.gigs, "rewardsParentBG").childCount);
 		Assert.True(Build.Get<GameObject>(Menu.gigs, "rewardsLockedIcon").activeSelf);
+		Move("UIVertical", -1f);
+		Assert.Equal("Someone is playing for tips downtown.", Text(Menu.gigs, "gigDescription"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -258,7 +274,7 @@ public class MenuTests : GameTest
 		Use("Sal");
 		ShopsMenuUI shop = Main.shopUI;
 		Assert.Equal("ShopRoot", State(shop));
-		Assert.Equal(6, shop.shopMenuList.transform.childCount);
+		Assert.Equal(7, shop.shopMenuList.transform.childCount);
 		Assert.Equal("Welcome in!", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);
 		Click(Row(shop.shopMenuList, 2));
 		Assert.Equal("You're a little short.", shop.ownerQuote.GetComponent<TextMeshProUGUI>().text);

@@ -110,12 +110,14 @@ public class PartyTests : GameTest
 		Inventory.AddItem("Patch Amp");
 		faye.Equip(0, ItemNamed("Patch Amp"));
 		List<OutputItem> patches = Inventory.Get(ItemType.Patch, i => true, Inventory.SortItemName());
-		Assert.Equal(new[] { "Patch Amp", "Patch Toughen" }, patches.ConvertAll(o => o.item.Name));
-		Assert.Same(faye, patches[0].character);
-		Assert.Null(patches[1].character);
+		// Faye's starting patch, taken off for the Amp.
+		Assert.Equal(new[] { "[Patch] Lucky Sock", "Patch Amp", "Patch Toughen" }, patches.ConvertAll(o => o.item.Name));
+		Assert.Null(patches[0].character);
+		Assert.Same(faye, patches[1].character);
+		Assert.Null(patches[2].character);
 
 		Assert.True(PixelCrushers.DialogueSystem.Lua.IsTrue("HasItem('Stock Jar')"));
-		Assert.Equal(2, (int)Lua("ItemCount(" + (int)ItemType.Patch + ")"));
+		Assert.Equal(3, (int)Lua("ItemCount(" + (int)ItemType.Patch + ")"));
 		Assert.False(PixelCrushers.DialogueSystem.Lua.IsTrue("AllBeatsOwnedAndUpgraded()"));
 		DialogueManager.MasterDatabase.GetStrip("Orderings", "BeatOrdering").ForEach(b => Inventory.AddItem(b.Name));
 		Assert.True(PixelCrushers.DialogueSystem.Lua.IsTrue("AllBeatsOwnedAndUpgraded()"));
@@ -128,7 +130,7 @@ public class PartyTests : GameTest
 		BootToTitle();
 		PartyCharacter faye = Char("Faye");
 		faye.Equip(0, ItemNamed("Patch Toughen"));
-		Assert.Equal("Empty Slot", faye.EquippedPatches[0].Name);
+		Assert.Equal("[Patch] Lucky Sock", faye.EquippedPatches[0].Name);
 		Assert.Equal(60, Stat(faye, "MaxLife"));
 
 		Inventory.AddItem("Patch Toughen");
