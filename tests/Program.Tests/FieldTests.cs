@@ -200,7 +200,9 @@ public class FieldTests : GameTest
 			player.transform.position = enemy.position + new Vector3(offset, 0, 0);
 			return ai.GetCurrentAnimatorStateInfo(0).IsName("ReactiveMovement");
 		}, 600));
-		Stand(enemy.position.x + 40, enemy.position.y, 1);
+		// Far to the south, where no other enemy stands in the way (Slime2's straight way home misses its spot once
+		// Slime1, roaming east of it, has pushed it aside).
+		Stand(enemy.position.x, enemy.position.y - 40, 1);
 		Assert.True(Engine.RunUntil(() => ai.GetCurrentAnimatorStateInfo(0).IsName("Idle"), 900));
 		Assert.True(enemy.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
