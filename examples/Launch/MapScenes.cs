@@ -215,6 +215,8 @@ public static class MapScenes
 		go.transform.position = new Vector3(x, y, 0);
 		FieldEntity entity = FieldScene.Entity(go);
 		entity.path = go.GetComponent<AIPath>();
+		// The agent stands until the AI sends it somewhere (FieldEntity's idle moves drive the body meanwhile).
+		entity.path.canMove = entity.path.canSearch = false;
 		entity.aiDestination = go.GetComponent<AIDestinationSetter>();
 		FieldEnemy enemy = go.GetComponent<FieldEnemy>();
 		Collider2D collision = FieldScene.Collider("Collision", go.transform, false, null);
