@@ -102,11 +102,15 @@ public static class FieldScene
 		cutscene.conversation = "Warps/Warp";
 		B.Set(travel, "warpCutscene", cutscene);
 		List<FastTravelDestination> list = new List<FastTravelDestination>();
+		// The build's StreamingAssets: the maps' fast-travel screenshots (blank placeholders) that the screen reads.
+		string screenshots = Path.Combine(Application.streamingAssetsPath, "FastTravel");
+		Directory.CreateDirectory(screenshots);
 		foreach (string map in new[] { "Town", "Beach" })
 		{
 			FastTravelDestination dest = B.Child<FastTravelDestination>(map + "Travel", travel.transform);
 			B.Set(dest, "areaEntityName", "[Area] " + map);
 			dest.screenshotFilename = map + ".png";
+			File.WriteAllBytes(Path.Combine(screenshots, dest.screenshotFilename), new byte[0]);
 			dest.warp = B.Add<MapWarp>(dest.gameObject);
 			dest.warp.destinationMap = map;
 			dest.warp.destinationObject = map + "TravelSpot";
@@ -163,11 +167,6 @@ public static class FieldScene
 		}));
 		ActivateTree(travel.gameObject);
 		travel.gameObject.SetActive(false);
-		// The build's StreamingAssets: the maps' fast-travel screenshots (blank placeholders) that the screen reads.
-		string screenshots = Path.Combine(Application.streamingAssetsPath, "FastTravel");
-		Directory.CreateDirectory(screenshots);
-		foreach (string map in new[] { "Town", "Beach" })
-			File.WriteAllBytes(Path.Combine(screenshots, map + ".png"), new byte[0]);
 
 		SkipButton skip = main.skipButton = B.Child<SkipButton>("Skip", UIRoot);
 		B.Set(skip, "skipSequenceText", "None()");
