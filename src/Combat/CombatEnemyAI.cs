@@ -2900,6 +2900,10 @@ namespace Combat
             string actionName = "[Action] Glowstix";
             if(CommonObjects.GetFieldMain().celestial.GetState() == Field.CelestialAlignment.State.Stars)
             {
+                if(aiParams.enemy.variables.ints.Get("sequence",0) >= 2)
+                {
+                    aiParams.enemy.variables.ints.Set("sequence",0);
+                }
                 actionName = this.RepeatedSequence(aiParams.enemy.variables,"sequence",new List<string>{
                     "[Action] Glowstix",
                     EnumAccessors.GetPolarity(aiParams.interr.performer.selfStave.GetBarEffect()) == EffectPolarity.Positive ? "[Action] Trance" : "[Action] Starskin"
