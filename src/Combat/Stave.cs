@@ -263,14 +263,14 @@ namespace Combat
 
                     if (barEffect.LookupValue("SpecialProperty") == "Clear")
                     {
-                        StartCoroutine(OutroThenClearBarEffect());
+                        yield return OutroThenClearBarEffect();
                     }
                     else
                     {
                         ClearBarEffect();
                     }
-                    // The Clear path starts the outro as a separate coroutine, so the new effect
-                    // may be instantiated while the old one is still animating out.
+                    // The Clear path waits for the outro to finish, so the new effect is
+                    // instantiated only after the old one has been removed.
                     var effectHandle = AssetLoader.InstantiateAsync(animName, barEffectParent);
                     yield return effectHandle;
                     this.barEffect.effect = barEffect;

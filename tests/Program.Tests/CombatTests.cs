@@ -487,6 +487,8 @@ public class CombatTests : GameTest
 		// The class action's bar effect and measures go with the stage.
 		Settle(main);
 		Assert.True(main.playerStave.IsBarEffectClear());
+		// The clear bar's own animation comes after the old one's outro, and stays.
+		Assert.Equal(1, Build.Get<Transform>(main.playerStave, "barEffectParent").childCount);
 		Assert.True(main.playerStave.AllClear());
 		Assert.False(stage.gameObject.activeSelf);
 		Assert.Null(main.perfs.transform.Find("Stage Lights"));
