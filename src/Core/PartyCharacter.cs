@@ -221,11 +221,11 @@ namespace Core
 
             var iType = CoreHelper.GetItemType(item);
             // The class is read from the slot before it is overwritten; it only matters when slot
-            // 1 of the beat list changes.
+            // 1 of the shared beat and mod list changes.
             var oldClass = GetClass(typeEquipmentMapping[iType][slot]);
             typeEquipmentMapping[iType][slot] = item;
 
-            if (iType == ArticyEnums.ItemType.Beat && slot == 1)
+            if ((iType == ArticyEnums.ItemType.Beat || iType == ArticyEnums.ItemType.Mod) && slot == 1)
             {
                 // class replacement
                 ClassChange(oldClass);

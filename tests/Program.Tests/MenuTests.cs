@@ -135,6 +135,9 @@ public class MenuTests : GameTest
 		Move("UIVertical", -1f);
 		Pick("Sample Pack");
 		Assert.Equal("[Beat] Clap Track", Party.Chars[0].EquippedMods[2].Name);
+		// The new class brings its own graphics.
+		Engine.RunFrames(2);
+		Assert.Equal("Faye_Sampler_Field", Party.Chars[0].GetCurrentFieldAnim().name);
 		Assert.Equal("Beat", Build.Get<List<TextMeshProUGUI>>(Menu.gear, "samplerSlotLabels")[0].text);
 		Press("SwapRight");
 		Assert.Equal(1, Menu.gear.charSelector.CharIndex);
