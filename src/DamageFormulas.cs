@@ -1230,13 +1230,13 @@ public class DamageFormulas {
     }
 
     public static float AllMassiveMelodical(Core.FormulaArgs args) {
-        // Uses severityObscene, so it matches AllObsceneMelodical exactly.
-        return StandardDamage(args, "Focus", "Resistance", severityAll * severityObscene, damageRNGMult);
+        // Uses severityMassive, the party-wide Massive tier.
+        return StandardDamage(args, "Focus", "Resistance", severityAll * severityMassive, damageRNGMult);
     }
 
     public static float AllMassiveMelodicalMulti(Core.FormulaArgs args) {
-        // Uses severityObscene, so it matches AllObsceneMelodicalMulti exactly.
-        return StandardDamage(args, "Focus", "Resistance", severityAll * severityObscene * severityMulti, damageRNGMult);
+        // 1.6 is severityMulti × severityMassive.
+        return StandardDamage(args, "Focus", "Resistance", severityAll * 1.6f, damageRNGMult);
     }
 
     public static float AllObsceneMelodical(Core.FormulaArgs args) {
@@ -1351,7 +1351,7 @@ public class DamageFormulas {
     public static float PetSpiderDamageAllHeavy(Core.FormulaArgs args) { EggieMelodyLevelScale(args); return AllHeavyMelodical(args); }
 
     /// <summary>
-    /// AllMassiveMelodical uses Obscene severity, so this hits at the Obscene tier.
+    /// AllMassiveMelodical uses Massive severity, so this hits at the Massive tier.
     /// </summary>
     public static float PetSpiderDamageAllMassive(Core.FormulaArgs args) { EggieMelodyLevelScale(args); return AllMassiveMelodical(args); }
 
