@@ -165,8 +165,8 @@ public static class GameObjectHelper
 
     public static void MoveObjectTo(GameObject destination, GameObject objToMove, float time)
     {
-        // time.ToString uses the current culture, which can write a comma as the decimal mark and
-        // split the sequence's arguments.
-        GameObjectHelper.MoveObjectTo(destination, objToMove, time.ToString());
+        // time.ToString uses the invariant culture, so the decimal mark is always a point and
+        // cannot split the sequence's arguments.
+        GameObjectHelper.MoveObjectTo(destination, objToMove, time.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 }
