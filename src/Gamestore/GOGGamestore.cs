@@ -98,6 +98,7 @@ namespace Gamestore
             this.achievementStoreListener = null;
             this.authListener = null;
             this.gogServicesConnectionStateListener = null;
+            this.initialized = false;
         }
 
         public void Update()
