@@ -100,8 +100,26 @@ namespace Global
             }
             else
             {
-                // Append the whole number portion of the value.
                 int int_part = (int)float_val;
+                float remainder = System.Math.Abs(float_val - int_part);
+                uint decimal_digits = decimal_places;
+                float scale = 1.0f;
+                do
+                {
+                    // Scales the fraction by 10 per decimal place; e.g. 0.125 with 2 places
+                    // becomes 12.5, then 13 after rounding.
+                    remainder *= 10.0f;
+                    scale *= 10.0f;
+                    --decimal_places;
+                } while (decimal_places > 0);
+                remainder += 0.5f;
+                if (remainder >= scale)
+                {
+                    remainder -= scale;
+                    int_part += (float_val < 0 ? -1 : 1);
+                }
+
+                // Append the whole number portion of the value.
                 // Values between -1 and 0 truncate to integer 0, so the minus sign is written
                 // here; e.g. -0.25 prints "-0.25000".
                 if (float_val < 0 && int_part == 0)
@@ -110,16 +128,6 @@ namespace Global
 
                 // Append the decimal portion of the value.
                 string_builder.Append('.');
-                float remainder = System.Math.Abs(float_val - int_part);
-                uint decimal_digits = decimal_places;
-                do
-                {
-                    // Scales the fraction by 10 per decimal place; e.g. 0.125 with 2 places
-                    // becomes 12.5, then 13 after rounding.
-                    remainder *= 10.0f;
-                    --decimal_places;
-                } while (decimal_places > 0);
-                remainder += 0.5f;
                 // Pads the fraction to the full digit count so 0.05 with 2 places prints ".05",
                 // not ".5".
                 Concat(string_builder, (uint)remainder, decimal_digits, '0', 10);
