@@ -20,6 +20,7 @@ namespace Global.UI
         [SerializeField] private ModifierGameObjectDictionary modIcons;
 
         private AsyncOperationHandle<GameObject> staveAnimationPrefabHandle;
+        private int staveLoadVersion;
 
         /// <summary>
         /// A null action, an action without a stave slot, a hidden effect or no effect at all each
@@ -43,6 +44,7 @@ namespace Global.UI
 
             // Removes icons spawned by a previous Load before a new measure animation may be
             // added.
+            staveLoadVersion++;
             Clear();
 
             Item barEffect = DialogueManager.MasterDatabase.GetSlot(slot, "BarEffect");
@@ -127,17 +129,24 @@ namespace Global.UI
 
         private IEnumerator LoadStaveEffectThenPlay(string effectAnim, Transform root)
         {
-            // The handle field is overwritten on each call, so only the latest load is kept here;
-            // the handle is handed to the instance's AddressableInstance.
-            staveAnimationPrefabHandle = AssetLoader.LoadAssetAsync<GameObject>(effectAnim);
-            yield return staveAnimationPrefabHandle;
-            GameObject animInstance = Instantiate(staveAnimationPrefabHandle.Result, root);
+            // Each call keeps its own handle; a load superseded by a later Load is released,
+            // otherwise the handle is handed to the instance's AddressableInstance.
+            int version = staveLoadVersion;
+            AsyncOperationHandle<GameObject> handle = AssetLoader.LoadAssetAsync<GameObject>(effectAnim);
+            yield return handle;
+            if (version != staveLoadVersion)
+            {
+                Addressables.Release(handle);
+                yield break;
+            }
+            staveAnimationPrefabHandle = handle;
+            GameObject animInstance = Instantiate(handle.Result, root);
 
             if (animInstance != null)
             {
                 animInstance.transform.localPosition = Vector3.zero;
                 Logging.GetComponent<AnimationEvents>(animInstance).Silence();
-                Logging.GetComponent<AddressableInstance>(animInstance).PrefabHandle = staveAnimationPrefabHandle;
+                Logging.GetComponent<AddressableInstance>(animInstance).PrefabHandle = handle;
                 Animator anim = Logging.GetComponent<Animator>(animInstance);
                 // Unscaled time keeps the loop playing while game time is paused or scaled.
                 anim.updateMode = AnimatorUpdateMode.UnscaledTime;
