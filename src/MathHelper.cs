@@ -112,7 +112,7 @@ public static class MathHelper
             {
                 return 0;   
             }
-            else if(joyDir > 0f && joyDir < twoThirdsPi)
+            else if(joyDir >= 0f && joyDir < twoThirdsPi)
             {
                 return 1;
             }
