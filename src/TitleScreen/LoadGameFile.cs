@@ -97,17 +97,17 @@ namespace TitleScreen
         bandLevel.text = party.GetBandLevelStringFull(meta.data.bandLevel);
 
         photoCanvasGroup.alpha = 1f;
-        // A class below 0 leaves the current portrait; otherwise class 2 maps to index 0, so class
+        // A class below 2 leaves the current portrait; otherwise class 2 maps to index 0, so class
         // values 0 and 1 would give a negative index.
-        if(meta.data.fayeClass >= 0)
+        if(meta.data.fayeClass >= 2)
         {
           photoCharacters[0].sprite = fayePortraits[meta.data.fayeClass - 2];
         }
-        if(meta.data.ianClass >= 0)
+        if(meta.data.ianClass >= 2)
         {
           photoCharacters[1].sprite = ianPortraits[meta.data.ianClass - 2];
         }
-        if(meta.data.briffClass >= 0)
+        if(meta.data.briffClass >= 2)
         {
           photoCharacters[2].sprite = briffPortraits[meta.data.briffClass - 2];
         }
