@@ -20,7 +20,7 @@ using B = Build;
 public static class FieldScene
 {
 	public static FieldMain Main;
-	// The field UI's root: the menus (FieldMenus, issue 10) hang their objects here.
+	// The field UI's root: the menus (FieldMenus) hang their objects here.
 	public static Transform UIRoot;
 	public static DirectSwapUI DirectSwap;
 

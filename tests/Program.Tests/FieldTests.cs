@@ -1,4 +1,4 @@
-// The field jobs (issue 8): walking, abilities, talking, enemies, combat entry, warps, buildings and the rest, run
+// The field jobs: walking, abilities, talking, enemies, combat entry, warps, buildings and the rest, run
 // from the start (a new game in the "Town" map) by input actions, contacts and the scene's wired calls.
 using System.Linq;
 using Field;

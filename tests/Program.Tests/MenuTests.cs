@@ -1,4 +1,4 @@
-// The field's menus (issue 10): each job from its entry (input, button, sequence, public call) to its result.
+// The field's menus: each job from its entry (input, button, sequence, public call) to its result.
 using System.Collections.Generic;
 using System.IO;
 using Core;

@@ -1,4 +1,4 @@
-// Party, inventory, gear, stats and damage (issue 7): each job from its public entry on the start's Global scene.
+// Party, inventory, gear, stats and damage: each job from its public entry on the start's Global scene.
 using System.Collections.Generic;
 using ArticyEnums;
 using Core;

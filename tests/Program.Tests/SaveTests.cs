@@ -1,4 +1,4 @@
-// Saving, loading, map change, restart and play time (issue 7), through GameSaver and the Save System of the start's
+// Saving, loading, map change, restart and play time, through GameSaver and the Save System of the start's
 // Global scene.
 using System.Collections.Generic;
 using System.IO;
