@@ -108,7 +108,7 @@ public static class MathHelper
             // Atan2 takes x before y, so the angle is measured from straight up: the right third
             // gives 1, the left third gives 0 and the bottom third gives 2.
             float joyDir = Mathf.Atan2(disector.x, disector.y); 
-            if(joyDir < 0f && joyDir > -2.0943952f)
+            if(joyDir < 0f && joyDir > -twoThirdsPi)
             {
                 return 0;   
             }
