@@ -39,7 +39,7 @@ namespace Gamestore
             // Lock n' Load
             int numDoorsKicked = DialogueLua.GetVariable("Door.KickTotal").AsInt;
 
-            SetStatAndPopAchievementIfFull("STAT_DOORS", "ACH_DOORS", numDoorsKicked, 81);
+            SetStatAndPopAchievementIfFull("STAT_DOORS", "ACH_DOORS", numDoorsKicked, Consts.Gamestore.TOTAL_DOORS);
         }
         public void SubmitGigStats()
         {
@@ -53,7 +53,7 @@ namespace Gamestore
                     numGigsDone++;
             }
 
-            SetStatAndPopAchievementIfFull("STAT_GIGS", "ACH_GIGS", numGigsDone, 20);
+            SetStatAndPopAchievementIfFull("STAT_GIGS", "ACH_GIGS", numGigsDone, Consts.Gamestore.TOTAL_GIGS);
         }
         public void SubmitItemStats()
         {
@@ -72,12 +72,12 @@ namespace Gamestore
             // Mastered Thriftologist
             int stockGotten = inventory.Get(ArticyEnums.ItemType.Stock, item => true, (item1, item2) => 0).Count;
 
-            SetStatAndPopAchievementIfFull("STAT_BEATS_COLLECTED", "ACH_BEATS_COLLECTED", beatsFound, 36);
-            SetStatAndPopAchievementIfFull("STAT_BEATS_UPGRADED", "ACH_BEATS_UPGRADED", beatsUpgraded, 30);
-            SetStatAndPopAchievementIfFull("STAT_MODS", "ACH_MODS", modsFound, 76);
-            SetStatAndPopAchievementIfFull("STAT_PATCHES", "ACH_PATCHES", patchesFound, 30);
-            SetStatAndPopAchievementIfFull("STAT_MERCH", "ACH_MERCH", merchGotten, 19);
-            SetStatAndPopAchievementIfFull("STAT_STOCK", "ACH_STOCK", stockGotten, 25);
+            SetStatAndPopAchievementIfFull("STAT_BEATS_COLLECTED", "ACH_BEATS_COLLECTED", beatsFound, Consts.Gamestore.TOTAL_BEATS_COLLECTED);
+            SetStatAndPopAchievementIfFull("STAT_BEATS_UPGRADED", "ACH_BEATS_UPGRADED", beatsUpgraded, Consts.Gamestore.TOTAL_BEATS_UPGRADED);
+            SetStatAndPopAchievementIfFull("STAT_MODS", "ACH_MODS", modsFound, Consts.Gamestore.TOTAL_MODS);
+            SetStatAndPopAchievementIfFull("STAT_PATCHES", "ACH_PATCHES", patchesFound, Consts.Gamestore.TOTAL_PATCHES);
+            SetStatAndPopAchievementIfFull("STAT_MERCH", "ACH_MERCH", merchGotten, Consts.Gamestore.TOTAL_MERCH);
+            SetStatAndPopAchievementIfFull("STAT_STOCK", "ACH_STOCK", stockGotten, Consts.Gamestore.TOTAL_STOCK);
         }
 
         /// <summary>
