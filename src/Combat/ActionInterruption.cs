@@ -304,7 +304,7 @@ namespace Combat
             }
 
             // Add small break between interruptions
-            yield return new WaitForSeconds(0.25f);
+            yield return new WaitForSeconds(Consts.Combat.PostActionWaitTime);
         }
 
         IEnumerator CheckPatchProperties()

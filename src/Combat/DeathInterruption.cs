@@ -20,7 +20,7 @@ namespace Combat
         public override IEnumerator WaitForInterruption()
         {
             yield return main.HandleDeath(targets);
-            yield return new WaitForSeconds(0.5f);
+            yield return new WaitForSeconds(Consts.Combat.PostDeathWaitTime);
             main.CheckDoneStates();
         }
     }

@@ -18,7 +18,7 @@ namespace Combat
 
         public override IEnumerator WaitForInterruption()
         {
-            yield return new WaitForSeconds(0.2f);
+            yield return new WaitForSeconds(Consts.Combat.PreDialogueWaitTime);
             DialogueManager.StartConversation(cutsceneName);
             yield return new WaitUntil(() => interruptionDone);
         }

@@ -25,7 +25,7 @@ namespace Combat
             // Holds the queue until something outside sets interruptionDone once the player has
             // acted.
             yield return new UnityEngine.WaitUntil(() => { return interruptionDone; });
-            yield return new UnityEngine.WaitForSeconds(0.1f);
+            yield return new UnityEngine.WaitForSeconds(Consts.Combat.PostPlayerTurnWaitTime);
         }
 
     }

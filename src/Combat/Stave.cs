@@ -487,7 +487,7 @@ namespace Combat
                         // Sends the enemy key toward the center of the first slot. The 1.75s wait
                         // covers the key's travel.
                         main.ui.lockDestination.position = staveCenterPositions[oldStaveIndex].position;
-                        yield return new WaitForSeconds(1.75f);
+                        yield return new WaitForSeconds(Consts.Combat.PostLockWaitTime);
                     }
                 }
             }

@@ -27,7 +27,7 @@ namespace Combat
                 yield return staves[staveIndex].PlaceStave(this);
             }
 
-            yield return new UnityEngine.WaitForSeconds(0.25f);
+            yield return new UnityEngine.WaitForSeconds(Consts.Combat.PostStaveActionWaitTime);
         }
 
     }
