@@ -68,7 +68,7 @@ namespace Core
             DoneLoadingFieldAnim = false;
 
             // setup equipment
-            EquippedMods = inventory.GenerateEmptySlots(4);
+            EquippedMods = inventory.GenerateEmptySlots(Consts.Core.NumModSlots);
             // Mods always get four slots; the patch count comes from the party, so it must be set
             // before Init runs.
             EquippedPatches = inventory.GenerateEmptySlots(party.patchSlotAmountMax);
