@@ -130,7 +130,7 @@ namespace Field
         public bool LevelShouldAggro() {
             // Aggro only while the party is at most one level above the enemy: party 6 and enemy 5
             // gives 1, so it aggros; party 7 gives 2, so it does not.
-            return (party.level - enemyLevel) < 2;
+            return (party.level - enemyLevel) < Consts.Field.FieldEnemyAggroLevelDifference;
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Field
 
         public void FadeOuter(float from, float to)
         {
-            SpriteGroup.FadeSprite(from, to, 0.125f, outer);
+            SpriteGroup.FadeSprite(from, to, Consts.Field.IndoorFadeTime, outer);
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Field
             GameObjectHelper.SetMaskLayerIDChildren(destMask, SortingLayer.NameToID("IndoorBlack1"), SortingLayer.NameToID("IndoorBlack0"));
 
             SpriteGroup.SetAlpha(inner1, 0);
-            SpriteGroup.FadeSprite(0, 1, 0.125f, inner1);
+            SpriteGroup.FadeSprite(0, 1, Consts.Field.IndoorFadeTime, inner1);
         }
     }
 }
