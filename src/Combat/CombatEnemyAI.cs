@@ -2900,10 +2900,6 @@ namespace Combat
             string actionName = "[Action] Glowstix";
             if(CommonObjects.GetFieldMain().celestial.GetState() == Field.CelestialAlignment.State.Stars)
             {
-                if(aiParams.enemy.variables.ints.Get("sequence",0) >= 2)
-                {
-                    aiParams.enemy.variables.ints.Set("sequence",0);
-                }
                 actionName = this.RepeatedSequence(aiParams.enemy.variables,"sequence",new List<string>{
                     "[Action] Glowstix",
                     EnumAccessors.GetPolarity(aiParams.interr.performer.selfStave.GetBarEffect()) == EffectPolarity.Positive ? "[Action] Trance" : "[Action] Starskin"
@@ -4072,12 +4068,12 @@ namespace Combat
         /// wraps with modulo, so with 3 entries the stored index goes 0→1→2→0. Every entry in the
         /// list is built before the call, so any weighted random pick inside the list is rolled
         /// even on turns when another index is returned. A stored index at or beyond the list
-        /// length throws, so callers that share one varName between lists of different lengths must
-        /// reset it to 0 when they switch lists.
+        /// length wraps the same way, so a caller that shares one varName between lists of different
+        /// lengths goes on from the wrapped position when it switches to the shorter list.
         /// </summary>
         string RepeatedSequence(AIVariables vars, string varName, List<string> actionNames)
         {
-            int index = vars.ints.Get(varName,0);
+            int index = vars.ints.Get(varName,0) % actionNames.Count;
             string actionName = actionNames[index];
             // The index is stored before the caller inspects the result. A caller that sees index
             // 0 after the call knows the list has just wrapped.
