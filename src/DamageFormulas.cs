@@ -1235,8 +1235,7 @@ public class DamageFormulas {
     }
 
     public static float AllMassiveMelodicalMulti(Core.FormulaArgs args) {
-        // 1.6 is severityMulti × severityMassive.
-        return StandardDamage(args, "Focus", "Resistance", severityAll * 1.6f, damageRNGMult);
+        return StandardDamage(args, "Focus", "Resistance", severityAll * severityMassive * severityMulti, damageRNGMult);
     }
 
     public static float AllObsceneMelodical(Core.FormulaArgs args) {
