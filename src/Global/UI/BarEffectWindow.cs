@@ -19,7 +19,6 @@ namespace Global.UI
         [SerializeField] private GameObject rangeWindow;
         [SerializeField] private ModifierGameObjectDictionary modIcons;
 
-        private AsyncOperationHandle<GameObject> staveAnimationPrefabHandle;
         private int staveLoadVersion;
 
         /// <summary>
@@ -139,7 +138,6 @@ namespace Global.UI
                 Addressables.Release(handle);
                 yield break;
             }
-            staveAnimationPrefabHandle = handle;
             GameObject animInstance = Instantiate(handle.Result, root);
 
             if (animInstance != null)
