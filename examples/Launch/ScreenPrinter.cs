@@ -29,8 +29,9 @@ public static partial class ScreenPrinter
 		if (combat != null)
 		{
 			PrintCombat(sb, combat);
-			if (Object.FindObjectOfType<Field.FieldMain>() != null)
-				PrintOverFight(sb, Object.FindObjectOfType<Field.FieldMain>());
+			Field.FieldMain field = Object.FindObjectOfType<Field.FieldMain>();
+			if (field != null)
+				PrintOverFight(sb, field);
 		}
 		else if (SceneManager.GetSceneByName("Field").isLoaded)
 			PrintField(sb);
