@@ -164,12 +164,12 @@ namespace Saving
     /// </summary>
     public void LoadScene(string sceneNameAndSpawnpoint)   // Support "SceneName@SpawnpointName" param.
     {
+      if(string.IsNullOrEmpty(sceneNameAndSpawnpoint))
+        return;
+
       // The play timer is paused during the transition and turned back on once the data is
       // applied.
       CommonObjects.GetGlobal().playTimer.gameObject.SetActive(false);
-
-      if(string.IsNullOrEmpty(sceneNameAndSpawnpoint))
-        return;
 
       var sceneName = sceneNameAndSpawnpoint;
       var spawnpointName = string.Empty;

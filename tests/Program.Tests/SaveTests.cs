@@ -131,6 +131,9 @@ public class SaveTests : GameTest
 		PlayTimer timer = CommonObjects.GetGlobal().playTimer;
 		Assert.Equal("01:02:05", timer.GetPlaytimeString(true).ToString());
 		Assert.Equal("01:02", timer.GetPlaytimeString().ToString());
+		// A load with no destination loads nothing and leaves the timer running.
+		Saver.LoadScene("");
+		Assert.True(timer.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 
